@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using OwlDataAssetComponent;
+using Syderex.CodeExtensions;
+using UnityEngine;
+
+public class Garden_Harvest : MonoBehaviour
+{
+    private void Start()
+    {
+        this._sceneControl = GameObject.Find("sceneControl").GetComponent<sceneControl>();
+        this._mainControl = GameObject.Find("mainControl").GetComponent<Main_Control>();
+        this._soundControl = GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>();
+        this.waitFX = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this._sceneControl.obj_FlowerWaitFx, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        this.waitFX.transform.parent = base.transform;
+        this.waitFX.transform.localPosition = new Vector3(0f, 100f, -6f);
+        this.waitFX.SetActive(false);
+    }
+
+    public void GetMandrake(int Flower_id)
+    {
+        if (!this.waitFX.activeSelf)
+        {
+            this.FlowerID = Flower_id;
+            this.PotItemID = msystem.LoadCoolTime(Memory.Instance.pot_id[base.transform.parent.GetComponent<Garden_Pot>().Pot_id]);
+            this._soundControl.PlaySE_ID(8);
+            this.waitFxPos = base.transform.position;
+            this.waitFxPos.y += 100f;
+            this.waitFxPos.z -= 5f;
+            this.waitFX.SetActive(true);
+            this.waitFX.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("FlowerObj").Value = base.gameObject;
+            this.HarvestFlower();
+        }
+    }
+
+    private int GetNextMandrakeID()
+    {
+        Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", this.PotItemID[3]);
+        string[] items = new string[3];
+        int[] numArray3 = new int[3];
+        for (int i = 0; i < 3; i++)
+        {
+            items[i] = dictionary[0][$"mid_{i + 1}"];
+            numArray3[i] = dictionary[0][$"mid_prob_{i + 1}"].ToInt();
+        }
+        return new ProbCalc2(items, numArray3).GetNext().ToInt();
+    }
+
+    private int GetRareMandrakeID(int a_normal_ID)
+    {
+        Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
+        string[] items = new string[dictionary.Count];
+        int[] numArray2 = new int[dictionary.Count];
+        int num = 0;
+        for (int i = 0; i < dictionary.Count; i++)
+        {
+            if (dictionary[i]["check_rare_id"] == "0")
+            {
+                items[i] = dictionary[i]["id"];
+                numArray2[i] = dictionary[i]["prob"].ToInt();
+                num++;
+            }
+            else if (msystem.GetMandCount(1, dictionary[i]["check_rare_id"].ToInt()) > 0)
+            {
+                items[i] = dictionary[i]["id"];
+                numArray2[i] = dictionary[i]["prob"].ToInt();
+                num++;
+            }
+        }
+        if (num > 0)
+        {
+            return new ProbCalc2(items, numArray2).GetNext().ToInt();
+        }
+        return 0;
+    }
+
+    private void HarvestFlower()
+    {
+        string[] flowerTime = msystem.LoadFlowerTime(this.FlowerID.ToString());
+        string url = Memory.Instance.serverUrl + "/ajax_Harvest_v3.aspx";
+        Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+        dictionary2.Add("uuid", Memory.Instance.uuid);
+        dictionary2.Add("user_key", Memory.Instance.userkey);
+        dictionary2.Add("pod_key", flowerTime[0]);
+        dictionary2.Add("pod_id", this.FlowerID.ToString());
+        dictionary2.Add("harvest_id", flowerTime[3]);
+        dictionary2.Add("harvest_rare", flowerTime[4]);
+        dictionary2.Add("harvest_total_count", "1");
+        dictionary2.Add("mandrake_table_type", flowerTime[4]);
+        if (flowerTime[3] == "0")
+        {
+            this.HarvestMandrakeVoice = "null";
+        }
+        else if (flowerTime[4] == "0")
+        {
+            this.HarvestMandrakeVoice = OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "voice", flowerTime[3]);
+        }
+        else if (flowerTime[4] == "1")
+        {
+            this.HarvestMandrakeVoice = OwlDataAssetManager.Instance.GetDataById("db_mand_list_rare", "voice", flowerTime[3]);
+        }
+        if (flowerTime[3] == "0")
+        {
+            dictionary2.Add("mandrake_table_key", "0");
+            dictionary2.Add("inc_money", "0");
+        }
+        else
+        {
+            dictionary2.Add("mandrake_table_key", msystem.GetMandrakeTableKey(flowerTime[4].ToInt(), flowerTime[3].ToInt()));
+            dictionary2.Add("inc_money", msystem.GetMandrakeData(flowerTime[4], flowerTime[3])["coin"]);
+        }
+        dictionary2.Add("inc_heart_exp", "0");
+        dictionary2.Add("max_heart_exp", "100");
+        int nextMandrakeID = this.GetNextMandrakeID();
+        Dictionary<int, Dictionary<string, string>> dictionary = new Dictionary<int, Dictionary<string, string>>();
+        if (msystem.GetMandMasterCheck(nextMandrakeID))
+        {
+            int num5 = (int) (OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString()).ToSingle() * 100f);
+            if (UnityEngine.Random.Range(1, 0x2711) <= num5)
+            {
+                int num6 = this.GetRareMandrakeID(nextMandrakeID);
+                if (num6 > 0)
+                {
+                    dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "id", num6.ToString());
+                    dictionary2.Add("next_rare", "1");
+                }
+                else
+                {
+                    dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+                    dictionary2.Add("next_rare", "0");
+                }
+            }
+            else
+            {
+                dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+                dictionary2.Add("next_rare", "0");
+            }
+        }
+        else
+        {
+            dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+            dictionary2.Add("next_rare", "0");
+        }
+        int a = UnityEngine.Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), dictionary[0]["time"].ToInt() * 60 + 1);
+        if (((DateTime.Parse(this.PotItemID[2]) - DateTime.Now).TotalSeconds <= 0.0) && (this.PotItemID[4] == "1"))
+        {
+            if (UnityEngine.Random.Range(0, 0x2710) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100))
+            {
+                dictionary[0]["id"] = "0";
+                a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
+            }
+        }
+        else if (UnityEngine.Random.Range(0, 0x2710) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_2").ToInt() * 100))
+        {
+            dictionary[0]["id"] = "0";
+            a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
+        }
+        dictionary2.Add("next_id", dictionary[0]["id"]);
+        dictionary2.Add("next_endTime_scalar", a.ToString());
+        dictionary2.Add("next_seed_type", "0");
+        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<HarvestResult_v2>(url, dictionary2, new HttpRequester_ForStructure.Response_Success_Function<HarvestResult_v2>(this.SaveServerComplete), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect));
+    }
+
+    private void Fail_Connect(int result, string msg)
+    {
+        UnityEngine.Debug.Log("Fail_Connect");
+        this._mainControl.Alert(msystem.TextLoad(0x26), msystem.TextLoad(3), 0, string.Empty);
+        base.GetComponent<Garden_Flower>().TouchedEnable = true;
+        base.GetComponent<Garden_Flower>().LoadFlower();
+        this.waitFX.SetActive(false);
+    }
+
+    private void SaveServerComplete(HarvestResult_v2 flowerData)
+    {
+        msystem.SaveFlowerTime(flowerData.pod_key.ToString(), flowerData.pod_id.ToString(), DateTime.Now.AddSeconds((double) flowerData.next_endTime_scalar).ToString(), flowerData.next_id, flowerData.next_rare, flowerData.next_seed_type, flowerData.next_endTime_scalar.ToString());
+        if (flowerData.is_success)
+        {
+            if (flowerData.harvest_id > 0)
+            {
+                msystem.ChangeUserData(1, flowerData.inc_money, true);
+                msystem.SaveMandrakeCount(flowerData.harvest_rare, flowerData.harvest_id, 1);
+                GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(true);
+                if (Memory.Instance.SetMenu == "menu1")
+                {
+                    this._soundControl.PlaySE_Mandrake(this.HarvestMandrakeVoice);
+                    Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(flowerData.harvest_rare.ToString(), flowerData.harvest_id.ToString());
+                    GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Mandrake(base.gameObject.transform, mandrakeData["group"], mandrakeData["sprite"]);
+                    if ((flowerData.harvest_rare == 0) && (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == msystem.GetMandrakeData("0", flowerData.harvest_id.ToString())["master_count"].ToInt()))
+                    {
+                        Dictionary<string, int> item = new Dictionary<string, int>();
+                        item.Add("mand_type", flowerData.harvest_rare);
+                        item.Add("mand_id", flowerData.harvest_id);
+                        item.Add("info_type", 1);
+                        this._mainControl.CheckNewFind.Push(item);
+                    }
+                    if (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == 1)
+                    {
+                        Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
+                        dictionary2.Add("mand_type", flowerData.harvest_rare);
+                        dictionary2.Add("mand_id", flowerData.harvest_id);
+                        dictionary2.Add("info_type", 0);
+                        this._mainControl.CheckNewFind.Push(dictionary2);
+                    }
+                }
+            }
+            else
+            {
+                this.waitFxPos = base.transform.position;
+                this.waitFxPos.y += 100f;
+                this.waitFxPos.z -= 5f;
+                UnityEngine.Object.Instantiate((UnityEngine.Object) this._sceneControl.obj_FlowerJabchoFx, this.waitFxPos, Quaternion.identity);
+            }
+            base.GetComponent<Garden_Flower>().TouchedEnable = true;
+            base.GetComponent<Garden_Flower>().LoadFlower();
+            this.waitFX.SetActive(false);
+        }
+        else
+        {
+            this.Fail_Connect(0, "error");
+        }
+    }
+
+    private void SyncFlower()
+    {
+        string url = Memory.Instance.serverUrl + "/ajax_GetFlowerValue.aspx";
+        Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+        dictionary2.Add("user_key", Memory.Instance.userkey);
+        dictionary2.Add("uuid", Memory.Instance.uuid);
+        dictionary2.Add("pod_key", msystem.LoadFlowerTime(this.FlowerID.ToString())[0]);
+        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetFlowersResult>(url, dictionary2, new HttpRequester_ForStructure.Response_Success_Function<GetFlowersResult>(this.SyncSuccesFlower), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect_Sync));
+    }
+
+    private void SyncSuccesFlower(GetFlowersResult result)
+    {
+        string pod_key = result.flower.pod_key.ToString();
+        string podId = result.flower.podid.ToString();
+        int mandrakeid = result.flower.mandrakeid;
+        int rare = result.flower.rare;
+        int seedType = result.flower.seedtype;
+        int num5 = result.flower.endtime_scalar;
+        string remaintime = result.flower.endtime_scalar_origin.ToString();
+        int resttime = result.flower.resttime;
+        DateTime now = DateTime.Now;
+        now = now.AddSeconds((double) (resttime * -1));
+        msystem.ChangeFlowerTime(pod_key, podId, now.ToString(), num5, mandrakeid, rare, seedType, remaintime);
+        GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(0x69), msystem.TextLoad(3), 0, string.Empty);
+        base.GetComponent<Garden_Flower>().TouchedEnable = true;
+        base.GetComponent<Garden_Flower>().LoadFlower();
+        this.waitFX.SetActive(false);
+    }
+
+    private void Fail_Connect_Sync(int result, string msg)
+    {
+    }
+
+    private int FlowerID;
+    private string[] PotItemID;
+    private GameObject waitFX;
+    private Vector3 waitFxPos;
+    private string HarvestMandrakeVoice;
+    private sceneControl _sceneControl;
+    private Main_Control _mainControl;
+    private System_Sound _soundControl;
+}

@@ -1,0 +1,8 @@
+namespace Nex8Tracking.Internal.Serialize
+{
+    interface IJsonSerializer
+    {
+        string ToJsonString();
+
+    }
+}

@@ -1,0 +1,13 @@
+public enum ScreenPosition
+{
+    UpperLeft , 
+    UpperMiddle , 
+    UpperRight , 
+    Left , 
+    Middle , 
+    Right , 
+    LowerLeft , 
+    LowerMiddle , 
+    LowerRight 
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Garden_PotBuy : MonoBehaviour {
+	
+	void Start ()
+	{
+
+	}
+	
+	void Update () {
+	}	
+}

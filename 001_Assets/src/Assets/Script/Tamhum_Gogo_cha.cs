@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class Tamhum_Gogo_cha : MonoBehaviour {
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CommonDummy : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class HttpRequesterManager : MonoBehaviour
+{
+void Start()
+{
+}
+
+void Update()
+{
+}
+}
