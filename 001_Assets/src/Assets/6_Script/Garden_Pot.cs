@@ -34,6 +34,19 @@ public class Garden_Pot : MonoBehaviour {
 		else
 			return null;
 	}
+	//모든 꽃이 다 자랐는지
+	public bool IsAllFlowerGrown
+	{
+		get
+		{
+			for (int i = 1; i <= 4; i++) {
+				Transform flower = transform.FindChild("Flower" + i);
+				if (flower != null && flower.gameObject.activeSelf && !GetComponent<Garden_Harvest_All>().harvest_check[i - 1])
+					return false;
+			}
+			return true;
+		}
+	}
 	void Start()
 	{
 		_mainControl = GameObject.Find("mainControl").GetComponent<Main_Control>();

@@ -686,7 +686,7 @@ public class Tamhum_List : MonoBehaviour
         int idx = m_db_SelectedExploringSlot["start_price_type"].ToInt();
         int count = m_db_SelectedExploringSlot["start_price"].ToInt();
         
-        Dictionary<int, int> user_data = msystem.LoadUserData();
+        int[] user_data = msystem.LoadUserData();
         
         if (user_data[idx] >= count)
         {

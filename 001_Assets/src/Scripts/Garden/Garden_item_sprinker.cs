@@ -38,7 +38,7 @@ public class Garden_item_sprinker : MonoBehaviour
         string[] cool = msystem.LoadCoolTime((int)GardenItemType.Sprinkler);
         if (cool == null)
         {
-            msystem.ResetCoolTime((int)GardenItemType.Sprinkler, msystem.LoadCoolTime((int)GardenItemType.Sprinkler)[3].ToInt());
+            msystem.ResetCoolTime((int)GardenItemType.Sprinkler, 1);
             cool = msystem.LoadCoolTime((int)GardenItemType.Sprinkler);
         }
 
@@ -151,7 +151,7 @@ public class Garden_item_sprinker : MonoBehaviour
 
     void ResetCoolTimeData()
     {
-        msystem.ResetCoolTime((int)GardenItemType.Sprinkler, msystem.LoadCoolTime((int)GardenItemType.Sprinkler)[3].ToInt());
+        msystem.ResetCoolTime((int)GardenItemType.Sprinkler, 1);
 
         LoadGardenItem();
         nowFull = false;

@@ -5,6 +5,14 @@ namespace Veltalor
 {
 public class NetworksUtility : MonoBehaviour
 {
+public enum ERROR_CODE
+{
+	COMMON_SUCCEEDED = (int)GlobalConsts.ErrorNumber.Success,
+	LOGIN_NG_INVALID_API = (int)GlobalConsts.ErrorNumber.Invalid_UUID,
+	RECOMMEND_REGISTER_TARGET_USER_PUBLIC_SERIAL_NOT_FOUND = (int)GlobalConsts.ErrorNumber.RECOMMAND_FAIELD_REGISTER_TARGET_NOT_EXISTS,
+	RECOMMEND_REGISTER_TARGET_USER_PUBLIC_SERIAL_IS_ALREADY_RECEIVED = (int)GlobalConsts.ErrorNumber.RECOMMEND_FAIELD_REGISTER_TARGET_ALREADY_RECOMMENDED,
+}
+
 /// <summary>
 /// HttpRequesterを使用しサーバにPOSTを送信する
 /// </summary>

@@ -252,7 +252,7 @@ public class TwitterImageCommitter : MonoBehaviour
         Destroy(this.gameObject);
     }
 
-    public void Do(SettingGroup settings, System.Action committedEvent, System.Action commitCancelEvent)
+    public void Do(SettingGroup settings, System.Action committedEvent = null, System.Action commitCancelEvent = null)
     {
         this.m_CommittedEvent = committedEvent;
         this.m_CommitCancelEvent = commitCancelEvent;

@@ -148,7 +148,7 @@ public class combine_info : MonoBehaviour {
 	{
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
 		
-		float[] tmp_userData =msystem.LoadUserData();
+		int[] tmp_userData =msystem.LoadUserData();
 		
 		// 마련에 필요한 재화 체크 
 		if(tmp_userData[set_price_type] >= set_price_value)

@@ -194,7 +194,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 					dictionary.Add("user_avata_type", "mix");
 				}
 				 else {
-					dictionary.Add("user_chara", msystem.GetNormalMandIDfromAvata(result.helper_friend_list[i - 1].avata.ToString()));
+					dictionary.Add("user_chara", msystem.GetNormalMandIDfromAvata(num.ToString()));
 					dictionary.Add("user_avata_type", "normal");
 				}
 				dictionary.Add("user_mand_count", result.helper_friend_list[i - 1].cnt_mandrake.ToString());

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+//	marker component that Update_GameStart keeps on its object (no members are used)
+public class ConnectInfo : MonoBehaviour {
+}
