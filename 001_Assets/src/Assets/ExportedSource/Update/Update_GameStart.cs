@@ -187,12 +187,12 @@ public class Update_GameStart : MonoBehaviour {
 		this.voice_check = false;
 		
 		if(Load.LoadBool("ReDownloadAssetForce")){
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeReDownLoad", "Exit_Game", true, 0, null);
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeReDownLoad", "QuitGame", true, 0, null);
 			return;
 		}
 
 		if(!Load.LoadBool("AgreeAssetDownload2")){
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad", "Exit_Game", true, 0, null);
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad", "QuitGame", true, 0, null);
 			return;
 		}
 
@@ -202,7 +202,7 @@ public class Update_GameStart : MonoBehaviour {
 	void ShowVersionChigauAlert(){
 		// version_stat :: 0=> 현재 저장한 버전 정보가 다름 (스토리 하드파일 용량 증량에 대한 사용자 인지 강화 위해)
 		if(set_versionStat == 0){
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad_v2", "Exit_Game", true, 0, null);
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad_v2", "QuitGame", true, 0, null);
 			return;
 		}
 

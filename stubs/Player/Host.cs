@@ -1,0 +1,253 @@
+// Stand-in for the Unity player (the host): does Unity's part and no more. It builds each scene from a compact table
+// (the root objects the game finds by name, their components, prefab names, inspector arrays and values), runs frames
+// on the simulated clock and reads typed commands, one a line, from standard input:
+//   click <object> <method> [arg] | type <object> <text> | wait <seconds> | show | quit
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GameServerStub;
+using UnityEngine;
+using UnityStub;
+
+public static class Host
+{
+	public const float FrameTime = 1f / 30;
+	const int MaxFrames = 3000, QuietFrames = 3;		// cap of frames run to settle one command (100 simulated seconds)
+	public static string Scene;		// the scene built last
+	static TextWriter output = Console.Out;
+
+	// Prefab placeholders named as the clones the code looks for, where the field name is not the prefab's name.
+	static readonly Dictionary<string, string> prefabNames = new Dictionary<string, string> {
+		{ "obj_FriendPanel", "Friend_List" }, { "obj_FriendFindPanel", "Friend_Find" }, { "obj_FriendRequestPanel", "Friend_Request" },
+		{ "obj_HouseMain", "House_Panel" }, { "obj_HousePanelMix", "House_Panel_Mix" }, { "obj_HouseInfo", "House_Info" },
+		{ "obj_GameHelp", "Menu_Help" }, { "obj_CollectionReward", "CollectionReward_Panel" },
+		{ "panel_selectfriend", "Select_Friend" }, { "panel_notification", "Notification_Win" },
+	};
+
+	// ---- the scene table ----
+
+	static void Build(string scene)
+	{
+		Scene = scene;
+		Engine.BeginScene();
+		if (scene != "0_logo") {
+			Obj("mainControl", typeof(Main_Control));
+			Obj("soundControl", typeof(System_Sound));
+		}
+		switch (scene) {
+		case "0_logo":
+			Obj("Logo", typeof(Logo_Scene));
+			GameObject keep = Obj("UnDisposableObjectsManager", typeof(UnDisposableObjectsManager));
+			Obj("HttpRequesterManager", typeof(HttpRequester_ForStructure), typeof(HttpRequesterManager)).transform.parent = keep.transform;
+			Obj("EventManager", typeof(EventManager)).transform.parent = keep.transform;
+			break;
+		case "1_update":
+			Obj("IgaworksUnityPluginAOS");
+			Update_GameStart update = Obj("Update", typeof(Update_GameStart), typeof(VersionChecker), typeof(AssetBundleLoader)).GetComponent<Update_GameStart>();
+			update.voice_story_01_01 = Enumerable.Range(0, StoryVoices).Select(i => new AudioClip()).ToArray();
+			break;
+		case "2_title":
+			Obj("TitlePanel", typeof(title_main), typeof(title_gamestart), typeof(PlayMakerFSM), typeof(HttpRequester), typeof(WebImageDownLoader));
+			Obj("GameStart_User", typeof(PlayMakerFSM));
+			break;
+		case "3_tutorial":
+			Obj("effectControl", typeof(effectControl));
+			Obj("Tutorial", typeof(Tutorial_Scene), typeof(AssetBundleLoader));
+			break;
+		case "4_main":
+			Obj("sceneControl", typeof(sceneControl), typeof(assetbundleControl), typeof(HttpRequester), typeof(ModuleIAP));
+			Obj("effectControl", typeof(effectControl));
+			Obj("main_top", typeof(Menu_Top));
+			Obj("main_bottom", typeof(Menu_Bottom));
+			Obj("Main Camera", typeof(Camera), typeof(PlayMakerFSM)).tag = "MainCamera";
+			Obj("Garden_MainBg", typeof(Garden_Background));
+			Obj("Sprite2", typeof(tk2dTiledSprite)).transform.parent = GameObject.Find("Garden_MainBg").transform;
+			Obj("Garden_Dorongi", typeof(Garden_Dorong), typeof(PlayMakerFSM));
+			Obj("Garden_Tamhum_Time", typeof(main_tamhum_check), typeof(PlayMakerFSM));
+			Obj("0_Sprinkler", typeof(Garden_item_sprinker), typeof(tk2dSprite), typeof(PlayMakerFSM));
+			Garden_Pot_panel panel = Obj("Garden_Pot", typeof(Garden_Pot_panel), typeof(UIDraggablePanel)).GetComponent<Garden_Pot_panel>();
+			for (int pot = 1; pot <= 5; pot++) {
+				GameObject potObj = panel.Pot_System_List[pot - 1] = Obj("Pot" + pot, typeof(Garden_Pot), typeof(Garden_Harvest_All), typeof(PlayMakerFSM), typeof(tk2dSprite));
+				potObj.tag = "Pot";
+				potObj.GetComponent<Garden_Pot>().Pot_id = pot;
+				for (int i = 1; i <= 4; i++) {
+					GameObject flower = Obj("Flower" + i, typeof(Garden_Flower), typeof(Garden_Harvest), typeof(PlayMakerFSM), typeof(tk2dSprite));
+					flower.transform.parent = potObj.transform;
+					flower.GetComponent<Garden_Flower>().Flower_id = (pot - 1) * 4 + i;
+					flower.GetComponent<Garden_Flower>().Flower_index = i - 1;
+				}
+				Obj("Harvest", typeof(tk2dSprite)).transform.parent = potObj.transform;
+				GameObject buy = panel.Pot_System_List_Buy[pot - 1] = Obj(string.Format("Pot{0}_buy", pot));
+				Obj("PotBuy_Text", typeof(SysFontText)).transform.parent = buy.transform;
+			}
+			break;
+		}
+		Engine.EndScene();
+	}
+
+	// story 1's rows in db_story_detail (the clips of Update_GameStart.voice_story_01_01)
+	const int StoryVoices = 3;
+
+	static GameObject Obj(string name, params Type[] components)
+	{
+		GameObject obj = new GameObject(name);
+		foreach (Type component in components) obj.AddComponent(component);
+		return obj;
+	}
+
+	// ---- running ----
+
+	// Sets up the engine for a device whose data lives in persistentDataPath and loads the first scene.
+	public static void Start(string persistentDataPath, Action<string> log)
+	{
+		Directory.CreateDirectory(persistentDataPath);
+		Engine.PersistentDataPath = persistentDataPath;
+		Engine.Log = log;
+		Engine.LoadScene = Build;
+		// the window FSMs (prefab data) destroy their window once closed
+		Engine.FsmEvent = (fsm, name) => { if (name == "close_win" && fsm.name.EndsWith("(Clone)")) UnityEngine.Object.Destroy(fsm.gameObject); };
+		foreach (KeyValuePair<string, string> name in prefabNames) Engine.PrefabNames[name.Key] = name.Value;
+		Build("0_logo");
+		Settle();
+	}
+
+	// Runs frames until nothing is pending (HTTP, coroutines, scene loads) for a few frames in a row, so that an Update
+	// polling what a coroutine finished gets its frame too.
+	public static void Settle()
+	{
+		for (int i = 0, quiet = 0; i < MaxFrames && quiet < QuietFrames && !Engine.QuitRequested; i++) {
+			Engine.Frame(FrameTime);
+			bool busy = Engine.Busy;
+			quiet = busy ? 0 : quiet + 1;
+			if (busy) Thread.Sleep(1);	// lets a request in flight answer before the clock runs on
+		}
+	}
+
+	public static void Wait(float seconds)
+	{
+		for (float t = 0; t < seconds && !Engine.QuitRequested; t += FrameTime) Engine.Frame(FrameTime);
+		Settle();
+	}
+
+	// What an NGUI button message or an FSM action sends: the method by name on the object found by name.
+	public static void Click(string name, string method, string arg = null)
+	{
+		GameObject obj = Find(name) ?? throw new ArgumentException("no active object " + name);
+		ParameterInfo parameter = Components(obj).Select(c => c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+			.Where(m => m != null && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).FirstOrDefault();
+		if (arg == null) obj.SendMessage(method);
+		else if (parameter != null && parameter.ParameterType == typeof(GameObject)) obj.SendMessage(method, Find(arg, obj) ?? Find(arg) ?? throw new ArgumentException("no active object " + arg));
+		else obj.SendMessage(method, parameter == null ? arg : Convert.ChangeType(arg, parameter.ParameterType));
+		Settle();
+	}
+
+	public static void TypeText(string name, string text)
+	{
+		GameObject obj = Find(name) ?? throw new ArgumentException("no active object " + name);
+		obj.GetComponent<UIInput>().value = text;
+		Settle();
+	}
+
+	// The active object of that name (clones included), depth first, under root or in the whole scene.
+	public static GameObject Find(string name, GameObject root = null)
+	{
+		foreach (GameObject obj in root == null ? Engine.Roots : Children(root)) {
+			if (!obj.activeSelf) continue;
+			if (obj.name == name) return obj;
+			GameObject found = Find(name, obj);
+			if (found != null) return found;
+		}
+		return null;
+	}
+
+	static IEnumerable<GameObject> Children(GameObject obj)
+	{
+		for (int i = 0; i < obj.transform.childCount; i++) yield return obj.transform.GetChild(i).gameObject;
+	}
+
+	// The active objects with their game components, texts, sprites and last FSM event, indented by hierarchy
+	// (blank objects without shown children are left out).
+	public static void Show()
+	{
+		List<string> blocks = new List<string>();
+		foreach (GameObject root in Engine.Roots) {
+			List<string> lines = new List<string>();
+			Show(root, "", lines);
+			if (lines.Count > 0) blocks.Add(string.Join("\n", lines));
+		}
+		foreach (IGrouping<string, string> same in blocks.GroupBy(b => b)) {	// alike roots (pooled clones) once, with their count
+			string[] lines = same.Key.Split('\n');
+			if (same.Count() > 1) lines[0] += " ×" + same.Count();
+			foreach (string line in lines) output.WriteLine(line);
+		}
+	}
+
+	static void Show(GameObject obj, string indent, List<string> lines)
+	{
+		if (!obj.activeSelf) return;
+		List<string> parts = new List<string>();
+		foreach (Component c in Components(obj)) {
+			if (c is SysFontText) parts.Add(Quote(((SysFontText)c).Text));
+			else if (c is UILabel) parts.Add(Quote(((UILabel)c).text));
+			else if (c is tk2dTextMesh) parts.Add(Quote(((tk2dTextMesh)c).text));
+			else if (c is UIInput) parts.Add("input " + Quote(((UIInput)c).value));
+			else if (c is UISprite && ((UISprite)c).spriteName != "") parts.Add("sprite " + ((UISprite)c).spriteName);
+			else if (c is tk2dBaseSprite && ((tk2dBaseSprite)c).spriteName != "") parts.Add("sprite " + ((tk2dBaseSprite)c).spriteName);
+			else if (c is PlayMakerFSM && ((PlayMakerFSM)c).Fsm.LastEvent != null) parts.Add("fsm " + ((PlayMakerFSM)c).Fsm.LastEvent);
+			else if (c.GetType().Assembly.GetName().Name == "Assembly-CSharp") parts.Add("<" + c.GetType().Name + ">");
+		}
+		int at = lines.Count;
+		foreach (GameObject child in Children(obj)) Show(child, indent + "  ", lines);
+		if (parts.Count > 0 || lines.Count > at || obj.name.EndsWith("(Clone)")) lines.Insert(at, indent + obj.name + (parts.Count > 0 ? " " + string.Join(" ", parts) : ""));
+	}
+
+	// the object's components, without the lenient lookup that would add the asked one to a placeholder
+	static IEnumerable<Component> Components(GameObject obj)
+	{
+		return ((List<Component>)typeof(GameObject).GetField("comps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj)).ToArray();
+	}
+
+	static string Quote(string text)
+	{
+		return "\"" + (text ?? "").Replace("\n", "/n") + "\"";
+	}
+
+	// One typed command; false on quit.
+	public static bool Command(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return true;
+		try {
+			switch (words[0]) {
+			case "click":
+				string[] rest = words.Length > 2 ? words[2].Split(new[] { ' ' }, 2) : new string[0];
+				Click(words[1], rest[0], rest.Length > 1 ? rest[1] : null);
+				break;
+			case "type": TypeText(words[1], words.Length > 2 ? words[2] : ""); break;
+			case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "show": Show(); break;
+			case "quit": return false;
+			default: output.WriteLine("commands: click <object> <method> [arg] | type <object> <text> | wait <seconds> | show | quit"); break;
+			}
+		} catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException) {
+			output.WriteLine(e is ArgumentException ? e.Message : "usage: " + words[0] + " …");
+		}
+		return !Engine.QuitRequested;
+	}
+
+	// dotnet run --project stubs/Player [--reset]
+	static void Main(string[] args)
+	{
+		string device = Path.Combine(AppContext.BaseDirectory, "device");
+		if (args.Contains("--reset") && Directory.Exists(device)) Directory.Delete(device, true);
+		GameServer server = GameServer.IsAnswering() ? null : new GameServer();
+		server?.Start();
+		Start(device, output.WriteLine);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && Command(line)) { }
+		server?.Stop();
+	}
+}
