@@ -1,5 +1,5 @@
 // Stand-in for PlayMaker (Hutong Games): the FSM graphs are prefab data and are not written; an FSM records the events
-// sent to it (LastEvent, SentEvents; Engine.FsmEvent is told) and creates its variables by name on first use.
+// sent to it (LastEvent; Engine.FsmEvent is told) and creates its variables by name on first use.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityStub;
@@ -19,23 +19,21 @@ namespace HutongGames.PlayMaker
 		internal Fsm(PlayMakerFSM owner) { this.owner = owner; }
 		public FsmVariables Variables { get; } = new FsmVariables();
 		public string LastEvent { get; private set; }
-		public List<string> SentEvents { get; } = new List<string>();
 
 		public void Event(string fsmEventName)
 		{
 			LastEvent = fsmEventName;
-			SentEvents.Add(fsmEventName);
 			Engine.FsmEvent?.Invoke(owner, fsmEventName);
 		}
 	}
 
 	public class FsmVariables
 	{
-		public Dictionary<string, NamedVariable> All { get; } = new Dictionary<string, NamedVariable>();
+		readonly Dictionary<string, NamedVariable> all = new Dictionary<string, NamedVariable>();
 
 		T Get<T>(string name) where T : NamedVariable, new()
 		{
-			if (!All.TryGetValue(name, out var v)) All[name] = v = new T { Name = name };
+			if (!all.TryGetValue(name, out var v)) all[name] = v = new T { Name = name };
 			return (T)v;
 		}
 		public FsmString GetFsmString(string name) { return Get<FsmString>(name); }
