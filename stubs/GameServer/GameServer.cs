@@ -13,23 +13,13 @@ using System.Net.Sockets;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Web;
 
 namespace GameServerStub
 {
-	// One player's account; later pages add the player's state here.
-	public class Account
-	{
-		public string Uuid;
-		public long UserKey;
-		public long ServiceKey;		// the number the player sees (service_serial / service_key)
-		public string Nick;			// as the client sends it (URL-escaped)
-		public int AccountType;		// MainMenu.Login: 0 none (guest), 1 Facebook, 2 own ID
-		public string AccountId;	// Facebook e-mail or own ID; null for a guest
-	}
-
-	public class GameServer : IDisposable
+	public partial class GameServer : IDisposable
 	{
 		static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 		static readonly string[] StartBundles = { "Database.unity3d", "icon_default.unity3d", "garden_bg_0.unity3d", "garden_table_100.unity3d" };
@@ -40,12 +30,14 @@ namespace GameServerStub
 		public string ContentVersion { get; set; } = "1";	// Con_Version.cfg
 		public string Version { get; set; }				// {Version_folder}/Version.cfg; "0" / "1" = maintenance
 		public Action<string> Log;				// one line per request
+		public string StateFile;				// the file that keeps the accounts between runs; null: in memory only
+		public static readonly string DefaultStateFile = Path.Combine(Path.GetTempPath(), "MandrakeKingdom-server.json");
 
 		readonly Dictionary<string, string> settings;
 		readonly Dictionary<string, Func<Dictionary<string, string>, string>> pages;
 		readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
 		readonly Random random = new Random();
-		long lastServiceKey = 100000;
+		long lastServiceKey = 100000, lastKey;	// the last service number and table key given
 		HttpListener listener;
 		Thread loop;
 
@@ -61,11 +53,18 @@ namespace GameServerStub
 			{
 				{ "GetServerTime", GetServerTime },
 				{ "GetAccountInfo_v2", GetAccountInfo_v2 },
+				{ "IsExistNick", IsExistNick }, { "CreateAccount", CreateAccount }, { "CheckValidate", CheckValidate },
+				{ "GetUserProperties_v2", GetUserProperties_v2 }, { "GetUserData_v3", GetUserData_v3 },
+				{ "GetFlowerList", GetFlowerList }, { "GetCooltimeData_v2", GetCooltimeData_v2 }, { "AddNewCoolTime", AddNewCoolTime },
+				{ "GetTreasureHuntStateList", GetTreasureHuntStateList }, { "GetCompleteCollectQuestList", GetCompleteCollectQuestList },
+				{ "GetLoginRewardState", GetLoginRewardState }, { "GetLoginRewardInfoList", GetLoginRewardInfoList },
+				{ "AcquireLoginReward", AcquireLoginReward }, { "GetEventEnableList", GetEventEnableList },
 			};
 		}
 
 		public void Start()
 		{
+			LoadState();
 			listener = new HttpListener();
 			listener.Prefixes.Add(GameUrl + "/");
 			listener.Prefixes.Add(ResourceUrl + "/");
@@ -103,8 +102,21 @@ namespace GameServerStub
 			lock (accounts) {
 				Account account = new Account { Uuid = Guid.NewGuid().ToString(), UserKey = random.NextInt64(1, long.MaxValue), ServiceKey = ++lastServiceKey,
 					Nick = nick, AccountType = accountType, AccountId = accountId };
+				SetUpAccount(account);
 				accounts.Add(account.Uuid, account);
 				return account;
+			}
+		}
+
+		// blocks or unblocks the account with that service number; false when there is none
+		public bool Block(string serviceKey, bool blocked)
+		{
+			lock (accounts) {
+				Account account = accounts.Values.FirstOrDefault(a => a.ServiceKey.ToString(CultureInfo.InvariantCulture) == serviceKey);
+				if (account == null) return false;
+				account.Blocked = blocked;
+				SaveState();
+				return true;
 			}
 		}
 
@@ -183,7 +195,10 @@ namespace GameServerStub
 			if (path.StartsWith(game) && path.EndsWith(".aspx")) {
 				Func<Dictionary<string, string>, string> page;
 				string name = path.Substring(game.Length, path.Length - game.Length - ".aspx".Length);
-				return pages.TryGetValue(name, out page) ? Encoding.UTF8.GetBytes(page(form)) : null;
+				if (!pages.TryGetValue(name, out page)) return null;
+				byte[] reply = Encoding.UTF8.GetBytes(page(form));
+				SaveState();
+				return reply;
 			}
 			string android = new Uri(ResourceUrl).AbsolutePath.TrimEnd('/') + "/" + settings["AssetBundlesFolder"] + "/Android/";
 			if (path == android + "Con_Version.cfg") return Encoding.UTF8.GetBytes(VersionXml(ContentVersion));
@@ -281,15 +296,92 @@ namespace GameServerStub
 		// <root><name>value</name>…</root> as XmlSerializer reads it; a null value leaves its element out.
 		static string Xml(string root, params object[] fields)
 		{
-			StringBuilder xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><").Append(root).Append('>');
+			return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><{0}>{1}</{0}>", root, Fields(fields));
+		}
+
+		// <name>value</name>… (a Raw value is written as it is: a list's items)
+		static string Fields(params object[] fields)
+		{
+			StringBuilder xml = new StringBuilder();
 			for (int i = 0; i < fields.Length; i += 2) {
 				object value = fields[i + 1];
 				if (value == null) continue;
-				string text = value is DateTime ? ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)
-					: value is bool ? ((bool)value ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture);
-				xml.AppendFormat("<{0}>{1}</{0}>", fields[i], SecurityElement.Escape(text));
+				string text = value is Raw ? ((Raw)value).Xml : SecurityElement.Escape(value is DateTime ? ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)
+					: value is bool ? ((bool)value ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture));
+				xml.AppendFormat("<{0}>{1}</{0}>", fields[i], text);
 			}
-			return xml.Append("</").Append(root).Append('>').ToString();
+			return xml.ToString();
+		}
+
+		class Raw
+		{
+			public readonly string Xml;
+			public Raw(string xml) { Xml = xml; }
+		}
+
+		static int Int(string text, int fallback = 0)
+		{
+			int value;
+			return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : fallback;
+		}
+
+		long NextKey()
+		{
+			return ++lastKey;
+		}
+
+		// ---- master data (the tables of 001_Assets/Database) ----
+
+		List<Dictionary<string, string>> Table(string name)
+		{
+			string[] lines = File.ReadAllLines(Path.Combine(ProjectRoot, "001_Assets", "Database", name + ".txt"));
+			string[] columns = lines[0].Split('\t').Select(c => c.Trim()).ToArray();
+			return lines.Skip(1).Where(l => l.Trim() != "").Select(l => {
+				string[] cells = l.Split('\t');
+				Dictionary<string, string> row = new Dictionary<string, string>();
+				for (int i = 0; i < columns.Length; i++) row[columns[i]] = i < cells.Length ? cells[i].Trim() : "";
+				return row;
+			}).ToList();
+		}
+
+		Dictionary<string, string> Row(string table, string column, object value)
+		{
+			return Table(table).First(r => r[column] == Convert.ToString(value, CultureInfo.InvariantCulture));
+		}
+
+		IEnumerable<int> Column(string table, string column)
+		{
+			return Table(table).Select(r => Int(r[column], -1));
+		}
+
+		string Setting(string key)
+		{
+			return Row("db_setting", "id", key)["value"];
+		}
+
+		// ---- the accounts kept between runs ----
+
+		class State
+		{
+			public List<Account> Accounts;
+			public long LastServiceKey, LastKey;
+		}
+
+		static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true };
+
+		void LoadState()
+		{
+			if (StateFile == null || !File.Exists(StateFile)) return;
+			State state = JsonSerializer.Deserialize<State>(File.ReadAllText(StateFile), StateJson);
+			foreach (Account account in state.Accounts) accounts[account.Uuid] = account;
+			lastServiceKey = state.LastServiceKey;
+			lastKey = state.LastKey;
+		}
+
+		void SaveState()
+		{
+			if (StateFile == null) return;
+			File.WriteAllText(StateFile, JsonSerializer.Serialize(new State { Accounts = accounts.Values.ToList(), LastServiceKey = lastServiceKey, LastKey = lastKey }, StateJson));
 		}
 
 		static string Field(Dictionary<string, string> form, string name)

@@ -27,6 +27,13 @@ public static class Host
 		{ "panel_selectfriend", "Select_Friend" }, { "panel_notification", "Notification_Win" },
 	};
 
+	// What the absent prefabs give their clones: the components whose handlers the clicks reach, inspector values.
+	static readonly Dictionary<string, Action<GameObject>> prefabSetup = new Dictionary<string, Action<GameObject>> {
+		{ "nicknamePanel", o => o.AddComponent<titl_nickname>() },
+		{ "CreateSyderexAccount", o => o.AddComponent<Account_CreateAccount>().New_Start = true },
+		{ "DailyRewardPanel", o => o.AddComponent<daily_reward_main>().grid.transform.GetChild(DailyRewardDays - 1) },
+	};
+
 	// ---- the scene table ----
 
 	static void Build(string scene)
@@ -55,10 +62,10 @@ public static class Host
 			break;
 		case "3_tutorial":
 			Obj("effectControl", typeof(effectControl));
-			Obj("Tutorial", typeof(Tutorial_Scene), typeof(AssetBundleLoader));
+			Obj("Tutorial", typeof(Tutorial_Scene), typeof(AssetBundleLoader), typeof(HttpRequester));
 			break;
 		case "4_main":
-			Obj("sceneControl", typeof(sceneControl), typeof(assetbundleControl), typeof(HttpRequester), typeof(ModuleIAP));
+			Obj("sceneControl", typeof(sceneControl), typeof(assetbundleControl), typeof(HttpRequester), typeof(ModuleIAP), typeof(AssetBundleLoader));
 			Obj("effectControl", typeof(effectControl));
 			Obj("main_top", typeof(Menu_Top));
 			Obj("main_bottom", typeof(Menu_Bottom));
@@ -88,6 +95,9 @@ public static class Host
 		Engine.EndScene();
 	}
 
+	// the day slots of the daily reward panel's grid
+	const int DailyRewardDays = 7;
+
 	// story 1's rows in db_story_detail (the clips of Update_GameStart.voice_story_01_01)
 	const int StoryVoices = 3;
 
@@ -110,6 +120,7 @@ public static class Host
 		// the window FSMs (prefab data) destroy their window once closed
 		Engine.FsmEvent = (fsm, name) => { if (name == "close_win" && fsm.name.EndsWith("(Clone)")) UnityEngine.Object.Destroy(fsm.gameObject); };
 		foreach (KeyValuePair<string, string> name in prefabNames) Engine.PrefabNames[name.Key] = name.Value;
+		foreach (KeyValuePair<string, Action<GameObject>> setup in prefabSetup) Engine.PrefabSetup[setup.Key] = setup.Value;
 		Build("0_logo");
 		Settle();
 	}
@@ -169,7 +180,7 @@ public static class Host
 	}
 
 	// The active objects with their game components, texts, sprites and last FSM event, indented by hierarchy
-	// (blank objects without shown children are left out).
+	// (blank objects without shown children are left out, and so are those the game hides by scaling them to nothing).
 	public static void Show()
 	{
 		List<string> blocks = new List<string>();
@@ -187,7 +198,7 @@ public static class Host
 
 	static void Show(GameObject obj, string indent, List<string> lines)
 	{
-		if (!obj.activeSelf) return;
+		if (!obj.activeSelf || obj.transform.localScale.x == 0 || obj.transform.localScale.y == 0) return;
 		List<string> parts = new List<string>();
 		foreach (Component c in Components(obj)) {
 			if (c is SysFontText) parts.Add(Quote(((SysFontText)c).Text));
@@ -243,7 +254,7 @@ public static class Host
 	{
 		string device = Path.Combine(AppContext.BaseDirectory, "device");
 		if (args.Contains("--reset") && Directory.Exists(device)) Directory.Delete(device, true);
-		GameServer server = GameServer.IsAnswering() ? null : new GameServer();
+		GameServer server = GameServer.IsAnswering() ? null : new GameServer { StateFile = GameServer.DefaultStateFile };
 		server?.Start();
 		Start(device, output.WriteLine);
 		string line;

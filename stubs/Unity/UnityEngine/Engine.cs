@@ -23,6 +23,8 @@ namespace UnityStub
 		public static Action<string> LoadScene;
 		public static Action<string> Log = Console.WriteLine;
 		public static Dictionary<string, string> PrefabNames = new Dictionary<string, string>();
+		// added: by prefab name, what the absent prefab gives a placeholder's clone (components a click must find, inspector values)
+		public static Dictionary<string, Action<GameObject>> PrefabSetup = new Dictionary<string, Action<GameObject>>();
 		public static bool QuitRequested { get; set; }
 		// added: called after every PlayMaker Fsm.Event/SendEvent (fsm, event name), so a host can act for the absent FSM graphs
 		public static Action<PlayMakerFSM, string> FsmEvent;

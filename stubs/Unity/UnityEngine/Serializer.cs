@@ -139,6 +139,8 @@ namespace UnityEngine
 				if (from is Behaviour b) ((Behaviour)to).m_enabled = b.m_enabled;
 			}
 			Engine.EndScene();
+			// a prefab placeholder's clone gets what the host's table gives that prefab (components, inspector values)
+			if (src.lenient && Engine.PrefabSetup.TryGetValue(src.name, out var setup)) setup(root);
 			return original is Component oc ? map[oc] : root;
 		}
 
