@@ -69,6 +69,7 @@ public static class Host
 			Obj("effectControl", typeof(effectControl));
 			Obj("main_top", typeof(Menu_Top));
 			Obj("main_bottom", typeof(Menu_Bottom));
+			Obj("main_tip", typeof(tip_script), typeof(SysFontText), typeof(PlayMakerFSM)).GetComponent<tip_script>().Tip_Type = "2";
 			Obj("Main Camera", typeof(Camera), typeof(PlayMakerFSM)).tag = "MainCamera";
 			Obj("Garden_MainBg", typeof(Garden_Background));
 			Obj("Sprite2", typeof(tk2dTiledSprite)).transform.parent = GameObject.Find("Garden_MainBg").transform;
