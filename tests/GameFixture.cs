@@ -66,17 +66,25 @@ public abstract class GameFixture : IDisposable
 		}
 	}
 
-	// a device whose account the server holds (with pot 1 unless told otherwise), started and its Start button pressed
+	// a device that has run before, whose account the server holds (with pot 1 unless told otherwise), started again and
+	// its Start button pressed
 	public Account StartExisting(bool withPot1 = true, Action<Account> state = null)
 	{
 		Account account = Server.AddAccount(NewNick());
 		if (withPot1) account.Cooltimes[5] = new Cooltime { ItemId = 1001, End = DateTime.Now.AddHours(1), Total = 7200 };
 		state?.Invoke(account);
-		Engine.PersistentDataPath = Device;
-		msystem.SaveUUID(account.Uuid, account.UserKey.ToString(), account.ServiceKey.ToString());
 		ReachTitle();
+		msystem.SaveUUID(account.Uuid, account.UserKey.ToString(), account.ServiceKey.ToString());
+		Relaunch();
 		Host.Click("TitlePanel", "Click_GameStart");
 		return account;
+	}
+
+	// the app started again on this device
+	public void Relaunch()
+	{
+		Engine.Reset();
+		Host.Start(Device, Log.Add);
 	}
 
 	public static string AlertText()

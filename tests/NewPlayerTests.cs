@@ -113,8 +113,7 @@ public class NewPlayerTests : GameFixture
 		Assert.StartsWith(msystem.TextLoad(85).Replace("/d", "1").Replace("/t", msystem.TextLoad(87)).Replace("/c", "100"), AlertText());
 		Assert.Null(GameObject.Find("DailyRewardPanel(Clone)"));
 
-		UnityStub.Engine.Reset();
-		Host.Start(Device, Log.Add);
+		Relaunch();
 		Host.Click("TitlePanel", "Click_GameStart");
 		Assert.Equal("4_main", Host.Scene);
 		Assert.Null(GameObject.Find("DailyRewardPanel(Clone)"));

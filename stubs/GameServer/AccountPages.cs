@@ -1,8 +1,10 @@
 // Stand-in for the game server's account pages: nickname check, account creation, the block check, the player's
-// properties and data blobs (GetUserData_v3, and CreateAccount's user_data).
+// properties and data blobs (GetUserData_v3, and CreateAccount's user_data); logging in by ID or Facebook, the ID's
+// security question and password, registering a guest's ID or Facebook, deleting the account.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 
 namespace GameServerStub
 {
@@ -90,6 +92,69 @@ namespace GameServerStub
 				"uillust", string.Join(",", Enumerable.Range(0, flags).Select(i => account.Bought.Contains(i) ? "1" : "0")), "useed", Account.SlotText(account.Inventory),
 				"ututorial", Account.SlotText(account.Tutorial), "umaterial", Account.SlotText(account.Materials), "ubook_c", Account.SlotText(account.BookMix),
 				"explore", Account.SlotText(account.Explore));
+		}
+
+		// type 1 Facebook (id = e-mail; the token is taken as Facebook checked it), 2 own ID (id, Password)
+		string AccountLogin(Dictionary<string, string> form)
+		{
+			int type = Int(Field(form, "type"));
+			Account account = IdAccount(type, Field(form, "id"));
+			if (account == null || (type == 2 && account.Password != Field(form, "Password"))) return Xml("AccountLoginResult", "result", 500);
+			if (type == 1) account.Token = Field(form, "token");
+			return Xml("AccountLoginResult", "result", 0, "uuid", account.Uuid, "key", account.UserKey, "service_key", account.ServiceKey);
+		}
+
+		Account IdAccount(int type, string id)
+		{
+			return type == 0 || id == null ? null : accounts.Values.FirstOrDefault(a => a.AccountType == type && a.AccountId == id);
+		}
+
+		// the ID's security question, as it was typed
+		string GetQuestion(Dictionary<string, string> form)
+		{
+			Account account = IdAccount(Int(Field(form, "type")), Field(form, "id"));
+			return Xml("SimpleResult", "is_success", account != null, "result_text", account == null ? null : WebUtility.UrlDecode(account.Question));
+		}
+
+		// a right answer gets the account's uuid, which the password change then names
+		string IsItCorrectAnswer(Dictionary<string, string> form)
+		{
+			Account account = IdAccount(Int(Field(form, "type")), Field(form, "id"));
+			bool right = account != null && account.Answer == Field(form, "Answer");
+			return Xml("SimpleResult", "is_success", right, "result_text", right ? account.Uuid : null);
+		}
+
+		string ChangePassword(Dictionary<string, string> form)
+		{
+			Account account = IdAccount(Int(Field(form, "type")), Field(form, "id"));
+			bool changed = account != null && account.Uuid == Field(form, "uuid") && !string.IsNullOrEmpty(Field(form, "Password"));
+			if (changed) account.Password = Field(form, "Password");
+			return Xml("SimpleResult", "is_success", changed);
+		}
+
+		// a guest's account gets an ID (type 2: id, Password, Question, Answer) or a Facebook login (type 1: id, token)
+		string RegistAccount(Dictionary<string, string> form)
+		{
+			Account account = Player(form);
+			int type = Int(Field(form, "type"));
+			string id = Field(form, "id");
+			if (account == null) return Xml("Result", "result", 502, "message", "");
+			if (IdAccount(type, id) != null) return Xml("Result", "result", 500, "message", "");
+			if (account.AccountType != 0 || string.IsNullOrEmpty(id)) return Xml("Result", "result", 501, "message", "");
+			account.AccountType = type;
+			account.AccountId = id;
+			account.Token = Field(form, "token");
+			account.Password = Field(form, "Password");
+			account.Question = Field(form, "Question");
+			account.Answer = Field(form, "Answer");
+			return Xml("Result", "result", 0, "message", "");
+		}
+
+		string DeleteAccount(Dictionary<string, string> form)
+		{
+			Account account = Player(form);
+			if (account != null) accounts.Remove(account.Uuid);
+			return Xml("DeleteAccountResult", "result", account == null ? 502 : 0);
 		}
 
 		// the account that the form's uuid (or UUID) and user_key name; null when there is none

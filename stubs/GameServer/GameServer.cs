@@ -59,6 +59,8 @@ namespace GameServerStub
 				{ "GetTreasureHuntStateList", GetTreasureHuntStateList }, { "GetCompleteCollectQuestList", GetCompleteCollectQuestList },
 				{ "GetLoginRewardState", GetLoginRewardState }, { "GetLoginRewardInfoList", GetLoginRewardInfoList },
 				{ "AcquireLoginReward", AcquireLoginReward }, { "GetEventEnableList", GetEventEnableList },
+				{ "AccountLogin", AccountLogin }, { "GetQuestion", GetQuestion }, { "IsItCorrectAnswer", IsItCorrectAnswer },
+				{ "ChangePassword", ChangePassword }, { "RegistAccount", RegistAccount }, { "DeleteAccount", DeleteAccount },
 			};
 		}
 

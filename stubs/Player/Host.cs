@@ -32,7 +32,17 @@ public static class Host
 		{ "nicknamePanel", o => o.AddComponent<titl_nickname>() },
 		{ "CreateSyderexAccount", o => o.AddComponent<Account_CreateAccount>().New_Start = true },
 		{ "DailyRewardPanel", o => o.AddComponent<daily_reward_main>().grid.transform.GetChild(DailyRewardDays - 1) },
+		{ "Menu_Panel", o => { Menu_Panel menu = o.AddComponent<Menu_Panel>(); Nest(menu.label_mail_count, "mail_badge"); Nest(menu.label_help_count, "help_badge"); } },
+		{ "inputwin", o => Nest(o.AddComponent<System_InputWindow>().Label_Btn, "Button") },
 	};
+
+	// a label inside the badge or button that the game shows and hides by the label's parent
+	static void Nest(Component label, string parent)
+	{
+		GameObject holder = new GameObject(parent);
+		holder.transform.parent = label.transform.parent;
+		label.transform.parent = holder.transform;
+	}
 
 	// ---- the scene table ----
 
@@ -151,7 +161,8 @@ public static class Host
 		ParameterInfo parameter = Components(obj).Select(c => c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 			.Where(m => m != null && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).FirstOrDefault();
 		if (arg == null) obj.SendMessage(method);
-		else if (parameter != null && parameter.ParameterType == typeof(GameObject)) obj.SendMessage(method, Find(arg, obj) ?? Find(arg) ?? throw new ArgumentException("no active object " + arg));
+		else if (parameter != null && parameter.ParameterType == typeof(GameObject))	// a button of the window, or of a placeholder's absent prefab
+			obj.SendMessage(method, Find(arg, obj) ?? Find(arg) ?? obj.transform.FindChild(arg)?.gameObject ?? throw new ArgumentException("no active object " + arg));
 		else obj.SendMessage(method, parameter == null ? arg : Convert.ChangeType(arg, parameter.ParameterType));
 		Settle();
 	}
