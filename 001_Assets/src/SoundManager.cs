@@ -1,28 +1,25 @@
 using UnityEngine;
 
-// 소리 채널 (clip, loop, volume). 채널 번호는 1 부터, 0 = 없음.
+// 소리 채널: 채널마다 AudioSource 하나 (clip, loop, volume). 채널 번호는 1 부터, 0 = 없음.
 public class SoundManager {
-	class Channel {
-		public AudioClip clip;
-		public bool loop;
-		public float volume = 1f;
-	}
-
 	const int CHANNEL_COUNT = 16;
 
 	static SoundManager singleton;
 
-	Channel[] channels = new Channel[CHANNEL_COUNT + 1];
+	GameObject holder;
+	AudioSource[] channels = new AudioSource[CHANNEL_COUNT + 1];
 	int last_channel;
 
 	SoundManager() {
-		for(int i = 0; i < channels.Length; i++) {
-			channels[i] = new Channel();
+		holder = new GameObject("SoundManager");
+		Object.DontDestroyOnLoad(holder);
+		for(int i = 1; i < channels.Length; i++) {
+			channels[i] = holder.AddComponent<AudioSource>();
 		}
 	}
 
 	public static SoundManager GetSingleton() {
-		if(singleton == null) {
+		if(singleton == null || singleton.holder == null) {
 			singleton = new SoundManager();
 		}
 		return singleton;
@@ -39,26 +36,31 @@ public class SoundManager {
 		}
 		channels[channel].clip = clip;
 		channels[channel].loop = loop;
+		channels[channel].Play();
 		return channel;
 	}
 
 	public void SetVolume(int channel, float volume) {
-		channels[channel].volume = volume;
+		if(channel > 0) {
+			channels[channel].volume = volume;
+		}
 	}
 
 	public void StopChannel(int channel) {
-		channels[channel].clip = null;
+		if(channel > 0) {
+			channels[channel].Stop();
+		}
 	}
 
 	public void StopOthers() {
-		foreach(Channel channel in channels) {
-			channel.clip = null;
+		for(int i = 1; i < channels.Length; i++) {
+			channels[i].Stop();
 		}
 	}
 
 	int FreeChannel() {
 		for(int i = 1; i <= CHANNEL_COUNT; i++) {
-			if(channels[i].clip == null) {
+			if(!channels[i].isPlaying) {
 				return i;
 			}
 		}

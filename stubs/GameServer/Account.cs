@@ -17,6 +17,7 @@ namespace GameServerStub
 		public string Token;		// the Facebook token
 		public bool Blocked;		// ajax_CheckValidate answers 201
 		public string Comment = "", PushToken = "";
+		public bool Push = true;	// push notices wanted (SetOption)
 		public int Avata, AvataIllust, BadgeId, CntMandrake, CntIllust;
 		public int[] Currencies = new int[9];		// udata: index 1 coin, 2 star, 8 heart
 		// DataSlotLists by id: inventory (useed), books (ubookn, ubookr, ubook_c), tutorial, materials, explorations

@@ -150,6 +150,15 @@ namespace GameServerStub
 			return Xml("Result", "result", 0, "message", "");
 		}
 
+		// the push notice choice (Push = Enable / Disable)
+		string SetOption(Dictionary<string, string> form)
+		{
+			Account account = FindAccount(Field(form, "SenderUUID"));
+			if (account == null || account.UserKey.ToString() != Field(form, "user_key")) return Xml("error", "code", 502);
+			account.Push = Field(form, "Push") == "Enable";
+			return Xml("option", "push", account.Push ? "Enable" : "Disable");
+		}
+
 		string DeleteAccount(Dictionary<string, string> form)
 		{
 			Account account = Player(form);

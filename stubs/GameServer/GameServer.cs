@@ -61,6 +61,7 @@ namespace GameServerStub
 				{ "AcquireLoginReward", AcquireLoginReward }, { "GetEventEnableList", GetEventEnableList },
 				{ "AccountLogin", AccountLogin }, { "GetQuestion", GetQuestion }, { "IsItCorrectAnswer", IsItCorrectAnswer },
 				{ "ChangePassword", ChangePassword }, { "RegistAccount", RegistAccount }, { "DeleteAccount", DeleteAccount },
+				{ "SetOption", SetOption },
 			};
 		}
 

@@ -34,6 +34,8 @@ public static class Host
 		{ "DailyRewardPanel", o => o.AddComponent<daily_reward_main>().grid.transform.GetChild(DailyRewardDays - 1) },
 		{ "Menu_Panel", o => { Menu_Panel menu = o.AddComponent<Menu_Panel>(); Nest(menu.label_mail_count, "mail_badge"); Nest(menu.label_help_count, "help_badge"); } },
 		{ "inputwin", o => Nest(o.AddComponent<System_InputWindow>().Label_Btn, "Button") },
+		{ "Menu_Help", o => o.AddComponent<Menu_Help>().Obj_List_Grid.transform.GetChild(HelpSlots - 1) },
+		{ "StaffInfo", o => o.AddComponent<Menu_Staff>() },
 	};
 
 	// a label inside the badge or button that the game shows and hides by the label's parent
@@ -52,7 +54,9 @@ public static class Host
 		Engine.BeginScene();
 		if (scene != "0_logo") {
 			Obj("mainControl", typeof(Main_Control));
-			Obj("soundControl", typeof(System_Sound));
+			System_Sound sound = Obj("soundControl", typeof(System_Sound)).GetComponent<System_Sound>();
+			sound.SE = Clips(sound.SE.Length);		// the inspector's clips
+			sound.BGM = Clips(sound.BGM.Length);
 		}
 		switch (scene) {
 		case "0_logo":
@@ -64,7 +68,7 @@ public static class Host
 		case "1_update":
 			Obj("IgaworksUnityPluginAOS");
 			Update_GameStart update = Obj("Update", typeof(Update_GameStart), typeof(VersionChecker), typeof(AssetBundleLoader)).GetComponent<Update_GameStart>();
-			update.voice_story_01_01 = Enumerable.Range(0, StoryVoices).Select(i => new AudioClip()).ToArray();
+			update.voice_story_01_01 = Clips(StoryVoices);
 			break;
 		case "2_title":
 			Obj("TitlePanel", typeof(title_main), typeof(title_gamestart), typeof(PlayMakerFSM), typeof(HttpRequester), typeof(WebImageDownLoader));
@@ -109,8 +113,16 @@ public static class Host
 	// the day slots of the daily reward panel's grid
 	const int DailyRewardDays = 7;
 
+	// the entries of the help window's list
+	const int HelpSlots = 5;
+
 	// story 1's rows in db_story_detail (the clips of Update_GameStart.voice_story_01_01)
 	const int StoryVoices = 3;
+
+	static AudioClip[] Clips(int count)
+	{
+		return Enumerable.Range(0, count).Select(i => new AudioClip()).ToArray();
+	}
 
 	static GameObject Obj(string name, params Type[] components)
 	{
@@ -174,9 +186,15 @@ public static class Host
 		Settle();
 	}
 
-	// The active object of that name (clones included), depth first, under root or in the whole scene.
+	// The active object of that name (clones included), depth first, under root or in the whole scene; a path
+	// "a/b/c" names b under a and c under b.
 	public static GameObject Find(string name, GameObject root = null)
 	{
+		int slash = name.IndexOf('/');
+		if (slash > 0) {
+			GameObject parent = Find(name.Substring(0, slash), root);
+			return parent == null ? null : Find(name.Substring(slash + 1), parent);
+		}
 		foreach (GameObject obj in root == null ? Engine.Roots : Children(root)) {
 			if (!obj.activeSelf) continue;
 			if (obj.name == name) return obj;
@@ -191,7 +209,7 @@ public static class Host
 		for (int i = 0; i < obj.transform.childCount; i++) yield return obj.transform.GetChild(i).gameObject;
 	}
 
-	// The active objects with their game components, texts, sprites and last FSM event, indented by hierarchy
+	// The active objects with their game components, texts, inputs, toggles, slider values, sprites and last FSM event, indented by hierarchy
 	// (blank objects without shown children are left out, and so are those the game hides by scaling them to nothing).
 	public static void Show()
 	{
@@ -217,6 +235,8 @@ public static class Host
 			else if (c is UILabel) parts.Add(Quote(((UILabel)c).text));
 			else if (c is tk2dTextMesh) parts.Add(Quote(((tk2dTextMesh)c).text));
 			else if (c is UIInput) parts.Add("input " + Quote(((UIInput)c).value));
+			else if (c is UIToggle) parts.Add("toggle " + (((UIToggle)c).value ? "on" : "off"));
+			else if (c is UIProgressBar) parts.Add("value " + ((UIProgressBar)c).value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			else if (c is UISprite && ((UISprite)c).spriteName != "") parts.Add("sprite " + ((UISprite)c).spriteName);
 			else if (c is tk2dBaseSprite && ((tk2dBaseSprite)c).spriteName != "") parts.Add("sprite " + ((tk2dBaseSprite)c).spriteName);
 			else if (c is PlayMakerFSM && ((PlayMakerFSM)c).Fsm.LastEvent != null) parts.Add("fsm " + ((PlayMakerFSM)c).Fsm.LastEvent);

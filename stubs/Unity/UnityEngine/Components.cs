@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components the game touches: Renderer/MeshRenderer, Collider/BoxCollider, Camera,
-// ParticleSystem and the legacy ParticleEmitter/ParticleAnimator. Inert: they keep the values written to them.
+// ParticleSystem, the legacy ParticleEmitter/ParticleAnimator and AudioSource. Inert: they keep the values written to
+// them (a source plays until it is stopped: clips have no length here).
 using System.Linq;
 using UnityStub;
 
@@ -38,6 +39,16 @@ namespace UnityEngine
 		}
 		public RenderTexture targetTexture { get; set; }
 		public void Render() { }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
 	}
 
 	public class ParticleSystem : Component
