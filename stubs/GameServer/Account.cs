@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace GameServerStub
 {
-	public class Account
+	public partial class Account
 	{
 		public string Uuid;
 		public long UserKey;

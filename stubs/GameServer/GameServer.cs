@@ -10,6 +10,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
@@ -48,21 +49,11 @@ namespace GameServerStub
 			GameUrl = settings["GameServerUrl_t"].TrimEnd('/');
 			ResourceUrl = settings["ResourceServerUrl_t"].TrimEnd('/');
 			Version = settings["Version_check"];
-			// page name (ajax_<name>.aspx) -> reply from the form fields
-			pages = new Dictionary<string, Func<Dictionary<string, string>, string>>
-			{
-				{ "GetServerTime", GetServerTime },
-				{ "GetAccountInfo_v2", GetAccountInfo_v2 },
-				{ "IsExistNick", IsExistNick }, { "CreateAccount", CreateAccount }, { "CheckValidate", CheckValidate },
-				{ "GetUserProperties_v2", GetUserProperties_v2 }, { "GetUserData_v3", GetUserData_v3 },
-				{ "GetFlowerList", GetFlowerList }, { "GetCooltimeData_v2", GetCooltimeData_v2 }, { "AddNewCoolTime", AddNewCoolTime },
-				{ "GetTreasureHuntStateList", GetTreasureHuntStateList }, { "GetCompleteCollectQuestList", GetCompleteCollectQuestList },
-				{ "GetLoginRewardState", GetLoginRewardState }, { "GetLoginRewardInfoList", GetLoginRewardInfoList },
-				{ "AcquireLoginReward", AcquireLoginReward }, { "GetEventEnableList", GetEventEnableList },
-				{ "AccountLogin", AccountLogin }, { "GetQuestion", GetQuestion }, { "IsItCorrectAnswer", IsItCorrectAnswer },
-				{ "ChangePassword", ChangePassword }, { "RegistAccount", RegistAccount }, { "DeleteAccount", DeleteAccount },
-				{ "SetOption", SetOption },
-			};
+			// page name (ajax_<name>.aspx) -> reply from the form fields: every method string Name(Dictionary<string, string>)
+			pages = new Dictionary<string, Func<Dictionary<string, string>, string>>();
+			foreach (MethodInfo method in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (method.ReturnType == typeof(string) && method.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(Dictionary<string, string>) }))
+					pages[method.Name] = method.CreateDelegate<Func<Dictionary<string, string>, string>>(this);
 		}
 
 		public void Start()
