@@ -113,7 +113,7 @@ public class MsystemTests
 			mandrakes.Add(mand["type"] + ":" + mand["id"]);
 
 		Assert.Equal(new[] { "0:1", "0:2", "0:3", "1:1" }, mandrakes);
-		Assert.Single(msystem.MandrakeListCreate("2"));
+		Assert.Equal(2, msystem.MandrakeListCreate("2").Count);		// the radish and its rare
 	}
 
 	[Theory]

@@ -15,13 +15,20 @@ namespace GameServerStub
 		// the events the server runs: seed events (type 1) name a db_seed_list item_id, exploration events (type 2) a db_tamhum_list id
 		readonly List<ServerEvent> events = new List<ServerEvent> {
 			new ServerEvent { Key = 1, Type = 1, ExecuteId = 3, Name = "Potato Festival", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddDays(30) },
-			new ServerEvent { Key = 2, Type = 2, ExecuteId = 4, Name = "Moonlight Party", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddDays(30) } };
+			new ServerEvent { Key = 2, Type = 2, ExecuteId = 4, Name = "Moonlight Party", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddDays(30), Repeat = true } };
 
 		class ServerEvent
 		{
 			public int Key, Type, ExecuteId;
 			public string Name;
 			public DateTime Start, End;
+			public bool Repeat;		// false: once an account
+		}
+
+		// the events running now that the account may still take part in
+		IEnumerable<ServerEvent> RunningEvents(Account account, DateTime now)
+		{
+			return events.Where(e => e.Start <= now && now < e.End && !account.UsedEvents.Contains(e.Key));
 		}
 
 		// the day whose reward comes next: the one after yesterday's (or today's), day 1 after a missed day or the last day
@@ -73,10 +80,11 @@ namespace GameServerStub
 		// the events running now, with the seconds since they started (negative) and until they end
 		string GetEventEnableList(Dictionary<string, string> form)
 		{
-			if (Player(form) == null) return Xml("error", "code", 502);
+			Account account = Player(form);
+			if (account == null) return Xml("error", "code", 502);
 			DateTime now = DateTime.Now;
-			return Xml("EventEnableListResult", "event_state_list", new Raw(string.Concat(events.Where(e => e.Start <= now && now < e.End).Select(e => string.Format(
-				"<EventState>{0}</EventState>", Fields("event_key", e.Key, "event_type", e.Type, "excute_id", e.ExecuteId, "is_repeat", true, "name", e.Name,
+			return Xml("EventEnableListResult", "event_state_list", new Raw(string.Concat(RunningEvents(account, now).Select(e => string.Format(
+				"<EventState>{0}</EventState>", Fields("event_key", e.Key, "event_type", e.Type, "excute_id", e.ExecuteId, "is_repeat", e.Repeat, "name", e.Name,
 				"left_enable_start_time", (int)(e.Start - now).TotalSeconds, "left_enable_end_time", (int)(e.End - now).TotalSeconds))))));
 		}
 
@@ -91,5 +99,10 @@ namespace GameServerStub
 		{
 			return Xml("CompleteCollectQuestList", "result", Player(form) == null ? 502 : 0, "completeChunkList", new Raw(""));
 		}
+	}
+
+	public partial class Account
+	{
+		public SortedSet<int> UsedEvents = new SortedSet<int>();	// the events taken part in that do not repeat
 	}
 }

@@ -36,14 +36,21 @@ public static class Host
 		{ "inputwin", o => Nest(o.AddComponent<System_InputWindow>().Label_Btn, "Button") },
 		{ "Menu_Help", o => o.AddComponent<Menu_Help>().Obj_List_Grid.transform.GetChild(HelpSlots - 1) },
 		{ "StaffInfo", o => o.AddComponent<Menu_Staff>() },
+		{ "Shop_PotList", o => o.AddComponent<Shop_PotList_Main>().Object_Detail_view.GetComponent<Shop_PotList_Detail>().Parent_panel = o },
+		{ "Garden_PotInfo", o => o.AddComponent<Garden_Pot_rare>().Object_Button_Group = new[] { Child(o, "Button_Rare"), Child(o, "Button_Rare_Off") } },
 	};
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
 
 	// a label inside the badge or button that the game shows and hides by the label's parent
 	static void Nest(Component label, string parent)
 	{
-		GameObject holder = new GameObject(parent);
-		holder.transform.parent = label.transform.parent;
-		label.transform.parent = holder.transform;
+		label.transform.parent = Child(label.transform.parent.gameObject, parent).transform;
 	}
 
 	// ---- the scene table ----

@@ -44,16 +44,21 @@ IEnumerator cor_Request_For_Structured<T>( string arg_URL, Dictionary<string, st
 		yield break;
 	}
 
-	T result;
+	object result;
 	try
 	{
-		result = (T)new XmlSerializer( typeof(T) ).Deserialize( new StringReader( www.text ) );
+		result = new XmlSerializer( typeof(T) ).Deserialize( new StringReader( www.text ) );
 	}
 	catch( InvalidOperationException e )
 	{
 		arg_Error( (int)GlobalConsts.ErrorNumber.UnkownFailed, e.Message );
 		yield break;
 	}
-	arg_Success( result );
+	if( result == null )		// 다른 루트 요소 (오류 응답)
+	{
+		arg_Error( (int)GlobalConsts.ErrorNumber.UnkownFailed, www.text );
+		yield break;
+	}
+	arg_Success( (T)result );
 }
 }

@@ -151,7 +151,7 @@ public class Garden_item_sprinker : MonoBehaviour
 
     void ResetCoolTimeData()
     {
-        msystem.ResetCoolTime((int)GardenItemType.Sprinkler, 1);
+        msystem.ResetCoolTime((int)GardenItemType.Sprinkler, msystem.LoadCoolTime((int)GardenItemType.Sprinkler)[3].ToInt());
 
         LoadGardenItem();
         nowFull = false;
