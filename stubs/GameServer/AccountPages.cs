@@ -87,9 +87,8 @@ namespace GameServerStub
 		// the nine blobs (formats: msystem.cs)
 		string UserData(Account account)
 		{
-			int flags = Math.Max(Column("db_seed_list", "item_id").Max(), Column("db_item_skins", "value").Max()) + 1;
 			return Fields("udata", string.Join(",", account.Currencies), "ubookn", Account.SlotText(account.BookNormal), "ubookr", Account.SlotText(account.BookRare),
-				"uillust", string.Join(",", Enumerable.Range(0, flags).Select(i => account.Bought.Contains(i) ? "1" : "0")), "useed", Account.SlotText(account.Inventory),
+				"uillust", IllustFlags(account), "useed", Account.SlotText(account.Inventory),
 				"ututorial", Account.SlotText(account.Tutorial), "umaterial", Account.SlotText(account.Materials), "ubook_c", Account.SlotText(account.BookMix),
 				"explore", Account.SlotText(account.Explore));
 		}
@@ -164,6 +163,13 @@ namespace GameServerStub
 			Account account = Player(form);
 			if (account != null) accounts.Remove(account.Uuid);
 			return Xml("DeleteAccountResult", "result", account == null ? 502 : 0);
+		}
+
+		// uillust: a bought flag for every seed item_id and skin value of the master data
+		string IllustFlags(Account account)
+		{
+			int flags = Math.Max(Column("db_seed_list", "item_id").Max(), Column("db_item_skins", "value").Max()) + 1;
+			return string.Join(",", Enumerable.Range(0, flags).Select(i => account.Bought.Contains(i) ? "1" : "0"));
 		}
 
 		// the account that the form's uuid (or UUID) and user_key name; null when there is none

@@ -83,7 +83,7 @@ namespace GameServerStub
 		}
 
 		// a cooltime slot's item changed (a drawn seed, key_category 4; an upgraded garden item, key_category 1), paid with
-		// money or star; a positive endtime starts its time again
+		// money or star; its time starts again, endtime seconds long
 		string ChangeCoolTimeInfo_v2(Dictionary<string, string> form)
 		{
 			Account account = Player(form);
@@ -93,10 +93,8 @@ namespace GameServerStub
 				|| CurrencyCheck(account, form, money, star) != 0) return Xml("ChangeCoolTimeInfoResult", "is_success", false, "id", id, "item_id", cooltime?.ItemId ?? 0);
 			Pay(account, money, star);
 			cooltime.ItemId = item;
-			if (endtime > 0) {
-				cooltime.End = DateTime.Now.AddSeconds(endtime);
-				cooltime.Total = endtime;
-			}
+			cooltime.End = DateTime.Now.AddSeconds(endtime);
+			cooltime.Total = endtime;
 			return Xml("ChangeCoolTimeInfoResult", "is_success", true, "id", id, "item_id", item, "endtime", endtime, "money", account.Currencies[1], "star", account.Currencies[2]);
 		}
 
@@ -159,8 +157,7 @@ namespace GameServerStub
 				if (type == 1) account.Cooltimes[Sprinkler].End = now.AddSeconds(account.Cooltimes[Sprinkler].Total = Int(Field(form, "next_sprinkler_time")));
 				if (type == 3) account.Inventory[item].Count -= count;
 			}
-			return Xml("ReduceTimeResult", "is_success", ok, "type", type, "reduce_time", reduce,
-				"flowerDatas", FlowerList(ok ? flowers : new List<KeyValuePair<int, Flower>>(), now));
+			return Xml("ReduceTimeResult", "is_success", ok, "type", type, "reduce_time", reduce, "flowerDatas", FlowerList(flowers, now));
 		}
 
 		// the client picks what it harvested, its coins and the next crop; the server checks the flower is grown and records them
@@ -194,6 +191,65 @@ namespace GameServerStub
 			Pay(account, money, star);
 			account.Add(type == 1 ? account.BookRare : account.BookNormal, id, 1, NextKey());
 			return Xml("IncMandrakeCurrencyResult", "result", 0, "mandrake_id", id, "use_star", account.Currencies[2]);
+		}
+
+		// a garden item's cooltime (the sprinkler's) ends now, paid with money or star
+		string ReduceCoolTime(Dictionary<string, string> form)
+		{
+			Account account = Player(form);
+			int id = Int(Field(form, "id")), item = Int(Field(form, "item_id")), money = Int(Field(form, "money")), star = Int(Field(form, "star"));
+			Cooltime cooltime = null;
+			bool ok = account != null && account.Cooltimes.TryGetValue(id, out cooltime) && cooltime.ItemId == item && CurrencyCheck(account, form, money, star) == 0;
+			if (ok) {
+				Pay(account, money, star);
+				cooltime.End = DateTime.Now;
+			}
+			return Xml("ReduceCoolTimeResult", "is_success", ok, "id", id, "item_id", item, "money", account?.Currencies[1] ?? 0, "star", account?.Currencies[2] ?? 0);
+		}
+
+		// a skin (or seed) bought: its illust_id flag is set in uillust
+		string BuyIllust(Dictionary<string, string> form)
+		{
+			Account account = Player(form);
+			int id = Int(Field(form, "illust_id")), money = Int(Field(form, "money")), star = Int(Field(form, "star"));
+			int result = account == null ? 502 : account.Bought.Contains(id) ? 517 : CurrencyCheck(account, form, money, star);
+			if (result != 0) return Xml("BuyIllustResult", "result", result, "illust_id", id);
+			Pay(account, money, star);
+			account.Bought.Add(id);
+			return Xml("BuyIllustResult", "result", 0, "illust_id", id, "money", account.Currencies[1], "star", account.Currencies[2]);
+		}
+
+		string GetIllust(Dictionary<string, string> form)
+		{
+			Account account = Player(form);
+			return account == null ? Xml("error", "code", 502) : Xml("GetIllustResult", "illust", IllustFlags(account));
+		}
+
+		// a ladybug caught once its cooltime (10 small, 11 big) is over: its coins (and stars) as the client sends them,
+		// and the next one after endtime seconds
+		string GainMoneyForCoolTime(Dictionary<string, string> form)
+		{
+			return GainForCoolTime(form, "GainMoneyForCoolTimeResult");
+		}
+
+		string GainStarForCoolTime(Dictionary<string, string> form)
+		{
+			return GainForCoolTime(form, "GainStarForCoolTimeResult");
+		}
+
+		string GainForCoolTime(Dictionary<string, string> form, string root)
+		{
+			Account account = Player(form);
+			int id = Int(Field(form, "id")), money = Int(Field(form, "gain_money")), star = Int(Field(form, "gain_star")), endtime = Int(Field(form, "endtime"));
+			DateTime now = DateTime.Now;
+			Cooltime cooltime = null;
+			int result = account == null ? 502 : !account.Cooltimes.TryGetValue(id, out cooltime) ? 557 : cooltime.Rest(now) > 0 ? 537 : 0;
+			if (result != 0) return Xml(root, "result", result, "id", id);
+			account.Currencies[1] += money;
+			account.Currencies[2] += star;
+			cooltime.End = now.AddSeconds(endtime);
+			cooltime.Total = endtime;
+			return Xml(root, "result", 0, "id", id, "endtime", endtime, "item_id", cooltime.ItemId, "gain_money", money, "gain_star", star);
 		}
 	}
 }

@@ -37,7 +37,17 @@ public static class Host
 		{ "Menu_Help", o => o.AddComponent<Menu_Help>().Obj_List_Grid.transform.GetChild(HelpSlots - 1) },
 		{ "StaffInfo", o => o.AddComponent<Menu_Staff>() },
 		{ "Shop_PotList", o => o.AddComponent<Shop_PotList_Main>().Object_Detail_view.GetComponent<Shop_PotList_Detail>().Parent_panel = o },
-		{ "Garden_PotInfo", o => o.AddComponent<Garden_Pot_rare>().Object_Button_Group = new[] { Child(o, "Button_Rare"), Child(o, "Button_Rare_Off") } },
+		{ "Garden_PotInfo", o => {
+			o.AddComponent<Garden_Pot_rare>().Object_Button_Group = new[] { Child(o, "Button_Rare"), Child(o, "Button_Rare_Off") };
+			o.AddComponent<Garden_Pot_change>();
+		} },
+		{ "Garden_ItemInfo", o => o.AddComponent<Garden_item_skin>().m_grid.transform.GetChild(SkinSlots - 1) },
+		{ "Garden_Pot_List", o => o.AddComponent<Garden_Pot_List>().m_grid.transform.GetChild(SkinSlots - 1) },
+		{ "GardenBG_List", o => {
+			GardenBG_List list = o.AddComponent<GardenBG_List>();
+			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
+			list.m_grid_table.transform.GetChild(SkinSlots - 1);
+		} },
 	};
 
 	static GameObject Child(GameObject parent, string name)
@@ -97,6 +107,9 @@ public static class Host
 			Obj("Garden_Dorongi", typeof(Garden_Dorong), typeof(PlayMakerFSM));
 			Obj("Garden_Tamhum_Time", typeof(main_tamhum_check), typeof(PlayMakerFSM));
 			Obj("0_Sprinkler", typeof(Garden_item_sprinker), typeof(tk2dSprite), typeof(PlayMakerFSM));
+			Obj("GardenBG_EditBtn", typeof(GardenBG_EditBtn));
+			Obj("Ladybug_Small", typeof(Garden_Ladybug), typeof(PlayMakerFSM));
+			Obj("Ladybug_Big", typeof(Garden_Ladybug), typeof(PlayMakerFSM)).GetComponent<Garden_Ladybug>().BugType = 1;
 			Garden_Pot_panel panel = Obj("Garden_Pot", typeof(Garden_Pot_panel), typeof(UIDraggablePanel)).GetComponent<Garden_Pot_panel>();
 			for (int pot = 1; pot <= 5; pot++) {
 				GameObject potObj = panel.Pot_System_List[pot - 1] = Obj("Pot" + pot, typeof(Garden_Pot), typeof(Garden_Harvest_All), typeof(PlayMakerFSM), typeof(tk2dSprite));
@@ -119,6 +132,9 @@ public static class Host
 
 	// the day slots of the daily reward panel's grid
 	const int DailyRewardDays = 7;
+
+	// the slots of a skin list
+	const int SkinSlots = 4;
 
 	// the entries of the help window's list
 	const int HelpSlots = 5;

@@ -322,7 +322,7 @@ public class Garden_Pot_List : MonoBehaviour
 		
 		//알림창
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0);//완료
-		this.GetComponent<Garden_item_info>().CloseWin();
+		this.CloseWin();
 	}
 	
 	void GetIllustResult(GetIllustResult result)
@@ -333,7 +333,7 @@ public class Garden_Pot_List : MonoBehaviour
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();				
 		
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0);//완료
-		this.GetComponent<Garden_item_info>().CloseWin();
+		this.CloseWin();
 	}
 
 	void Fail_Connect(int result, string message)
@@ -342,6 +342,6 @@ public class Garden_Pot_List : MonoBehaviour
 
 		//실패했어요 root1
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0);
-		this.GetComponent<Garden_item_info>().CloseWin();
+		this.CloseWin();
 	}	
 }

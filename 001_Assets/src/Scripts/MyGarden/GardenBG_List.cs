@@ -393,7 +393,7 @@ public class GardenBG_List : MonoBehaviour
 
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad((int)Txt.common_update), msystem.TextLoad((int)Txt.common_ok), 0, string.Empty);
-        GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
 
     void GetIllustResult(GetIllustResult result)
@@ -401,14 +401,14 @@ public class GardenBG_List : MonoBehaviour
         Memory.Instance.LoadIllustData = result.illust;
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad((int)Txt.common_update), msystem.TextLoad((int)Txt.common_ok), 0, string.Empty);
-        GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
 
     void Fail_Connect(int result, string message)
     {
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad((int)Txt.common_retry), msystem.TextLoad((int)Txt.common_ok), 0, string.Empty);
-        GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
     #endregion
 }
