@@ -298,7 +298,10 @@ public static class msystem {
 			int mand_type = list.Count < 5 ? Random.Range(0, 2) : 2;
 			Dictionary<int, Dictionary<string, string>> rows = OwlDataAssetManager.Instance.FindData(MandTables[mand_type], "get", "1");
 			Dictionary<string, string> mand = GetMandrakeData(mand_type.ToString(), rows[Random.Range(0, rows.Count)]["id"]);
-			if(!list.Exists(m => m["mandType"] == mand["mandType"] && m["id"] == mand["id"])) list.Add(mand);
+			if(list.Exists(m => m["mandType"] == mand["mandType"] && m["id"] == mand["id"])) continue;
+			mand.Add("is_complete", "False");		// as the title's rows from the server (slot_idx from 1)
+			mand.Add("slot_idx", (list.Count + 1).ToString());
+			list.Add(mand);
 		}
 		return list;
 	}

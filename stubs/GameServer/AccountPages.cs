@@ -43,7 +43,7 @@ namespace GameServerStub
 				"user_data", UserData(account));
 		}
 
-		// a new account's state: currencies, watering cans, the sprinkler, and every flower slot (a weed)
+		// a new account's state: currencies, watering cans, the sprinkler, every flower slot (a weed), the treasure hunt
 		void SetUpAccount(Account account)
 		{
 			account.Currencies[1] = StartCoins;
@@ -53,6 +53,10 @@ namespace GameServerStub
 			account.Cooltimes[Sprinkler] = new Cooltime { ItemId = SprinklerItem, End = now, Total = Int(Row("db_garden_items", "id", SprinklerItem)["regen_time"]) * 60 };
 			for (int pod = 1; pod <= Int(Setting("use_flower_count")); pod++)
 				account.Flowers[pod] = new Flower { PodKey = NextKey(), Planted = now };
+			// a treasure-hunt day already over: the first hunt draws the new one
+			int[] normals = Column("db_mand_list_normal", "id").Take(5).ToArray();
+			account.Treasure = Enumerable.Range(1, 6).Select(i => new TreasureSlot { Index = i, Expire = now,
+				MandrakeType = i < 6 ? 3 : 5, MandrakeId = i < 6 ? normals[i - 1] : Column("db_mand_list_mix", "id").First() }).ToList();
 		}
 
 		string CheckValidate(Dictionary<string, string> form)

@@ -64,14 +64,7 @@ namespace GameServerStub
 			if (account.LoginRewardDate == now.Date) return Xml("LoginRewardAcquireResponse", "result", 521);
 			if (day != NextLoginRewardDay(account, now)) return Xml("LoginRewardAcquireResponse", "result", 566);
 			if (!LoginRewards[day - 1].SequenceEqual(new[] { type, id, count })) return Xml("LoginRewardAcquireResponse", "result", 565);
-			switch (type) {
-			case 1: account.Currencies[id] += count; break;
-			case 2: account.Add(account.Inventory, id, count, NextKey()); break;
-			case 3: account.Add(account.BookNormal, id, count, NextKey()); break;
-			case 4: account.Add(account.BookRare, id, count, NextKey()); break;
-			case 5: account.Add(account.BookMix, id, count, NextKey()); break;
-			case 6: account.Add(account.Materials, id, count, NextKey()); break;
-			}
+			Grant(account, type, id, count);
 			account.LoginRewardDay = day;
 			account.LoginRewardDate = now.Date;
 			return Xml("LoginRewardAcquireResponse", "result", 0, "rewardLoginDay", day, "rewardItemType", type, "rewardItemID", id, "rewardItemCount", count);
@@ -88,10 +81,14 @@ namespace GameServerStub
 				"left_enable_start_time", (int)(e.Start - now).TotalSeconds, "left_enable_end_time", (int)(e.End - now).TotalSeconds))))));
 		}
 
-		// no treasure-hunt slots are drawn yet (the treasure hunt fills them)
+		// the day's treasure-hunt slots (none before the first hunt), with the seconds until they expire
 		string GetTreasureHuntStateList(Dictionary<string, string> form)
 		{
-			return Xml("GetTreasureHuntStateListResponse", "result", Player(form) == null ? 502 : 0, "stete_list", new Raw(""));
+			Account account = Player(form);
+			DateTime now = DateTime.Now;
+			return Xml("GetTreasureHuntStateListResponse", "result", account == null ? 502 : 0, "stete_list", new Raw(account == null ? "" : string.Concat(account.Treasure.Select(t =>
+				"<TreasureHuntState>" + Fields("mandrake_type", t.MandrakeType, "mandrake_id", t.MandrakeId, "is_complete", t.Complete, "slot_idx", t.Index,
+				"left_expire_second", (int)(t.Expire - now).TotalSeconds) + "</TreasureHuntState>"))));
 		}
 
 		// 60 completed-quest bits a chunk (bit k = save_slot k + 1); none are completed yet (the collection rewards complete them)

@@ -43,6 +43,24 @@ public static class Host
 		} },
 		{ "Garden_ItemInfo", o => o.AddComponent<Garden_item_skin>().m_grid.transform.GetChild(SkinSlots - 1) },
 		{ "Garden_Pot_List", o => o.AddComponent<Garden_Pot_List>().m_grid.transform.GetChild(SkinSlots - 1) },
+		{ "Tamhum_Main", o => {
+			o.AddComponent<Tamhum_Main>().area_list.transform.GetChild(ListSlots - 1);
+			o.AddComponent<Tamhum_goguma>();
+		} },
+		{ "Tamhum_Gogo", o => {
+			Tamhum_Gogo gogo = o.AddComponent<Tamhum_Gogo>();
+			gogo.CharaList = Enumerable.Range(1, 5).Select(i => Child(o, "Chara" + i, typeof(tk2dSpriteAnimator), typeof(PlayMakerFSM))).ToArray();
+			gogo.CharaFocus = Enumerable.Range(1, 5).Select(i => Child(o, "Focus" + i)).ToArray();
+			gogo.FriendInfo_RequestButton.AddComponent<Tamhum_FriendYoChung>().main_panel = gogo;
+		} },
+		{ "Select_Friend", o => o.AddComponent<System_SelectFriend>().Object_Friend_Grid.transform.GetChild(ListSlots - 1) },
+		{ "Tamhum_Goguma", o => o.AddComponent<Tamhum_goguma_main>().MandrakeGrid.transform.GetChild(TreasureSlots - 1) },
+		{ "Tamhum_Goguma_result", o => {
+			Tamhum_goguma_result result = o.AddComponent<Tamhum_goguma_result>();
+			result.TileGroup.transform.GetChild(TreasureTiles - 1);
+			result.ObjectGroup.transform.GetChild(TreasureBoxes - 1);
+			result.ResultGrid.transform.GetChild(TreasureBoxes - 1);
+		} },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -50,9 +68,9 @@ public static class Host
 		} },
 	};
 
-	static GameObject Child(GameObject parent, string name)
+	static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
-		GameObject child = new GameObject(name);
+		GameObject child = Obj(name, components);
 		child.transform.parent = parent.transform;
 		return child;
 	}
@@ -133,6 +151,9 @@ public static class Host
 	// the day slots of the daily reward panel's grid
 	const int DailyRewardDays = 7;
 
+	// the rows of a list window (areas, friends to take along); the treasure hunt's six mandrakes, its tiles and boxes
+	const int ListSlots = 10, TreasureSlots = 6, TreasureTiles = 40, TreasureBoxes = 20;
+
 	// the slots of a skin list
 	const int SkinSlots = 4;
 
@@ -205,12 +226,14 @@ public static class Host
 	public static void TypeText(string name, string text)
 	{
 		GameObject obj = Find(name) ?? throw new ArgumentException("no active object " + name);
-		obj.GetComponent<UIInput>().value = text;
+		UIToggle toggle = Components(obj).OfType<UIToggle>().FirstOrDefault();	// a checkbox: "on" or "off"
+		if (toggle != null) toggle.value = text == "on";
+		else obj.GetComponent<UIInput>().value = text;
 		Settle();
 	}
 
 	// The active object of that name (clones included), depth first, under root or in the whole scene; a path
-	// "a/b/c" names b under a and c under b.
+	// "a/b/c" names b under a and c under b; "a[n]" the n-th such object (from 0), where list items share a name.
 	public static GameObject Find(string name, GameObject root = null)
 	{
 		int slash = name.IndexOf('/');
@@ -218,13 +241,18 @@ public static class Host
 			GameObject parent = Find(name.Substring(0, slash), root);
 			return parent == null ? null : Find(name.Substring(slash + 1), parent);
 		}
+		int bracket = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+		int index = bracket > 0 && int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out index) ? index : 0;
+		return Matches(bracket > 0 ? name.Substring(0, bracket) : name, root).Skip(index).FirstOrDefault();
+	}
+
+	static IEnumerable<GameObject> Matches(string name, GameObject root)
+	{
 		foreach (GameObject obj in root == null ? Engine.Roots : Children(root)) {
 			if (!obj.activeSelf) continue;
-			if (obj.name == name) return obj;
-			GameObject found = Find(name, obj);
-			if (found != null) return found;
+			if (obj.name == name) yield return obj;
+			foreach (GameObject found in Matches(name, obj)) yield return found;
 		}
-		return null;
 	}
 
 	static IEnumerable<GameObject> Children(GameObject obj)

@@ -445,6 +445,7 @@ public class Tamhum_List : MonoBehaviour
     public void StartTamhum(Dictionary<string, string> getDB)
 	{
         m_db_SelectedExploringSlot = getDB;
+        select_tamhum_id = getDB["id"];
 
 
         string get_group_id = this.GetGroupID();
