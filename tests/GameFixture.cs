@@ -94,8 +94,10 @@ public abstract class GameFixture : IDisposable
 
 	public void Dispose()
 	{
+		string exception = Log.Find(line => line.StartsWith("EXCEPTION"));
 		Engine.Reset();
 		if (Directory.Exists(Device)) Directory.Delete(Device, true);
+		Xunit.Assert.Null(exception);		// the game's code ran through
 	}
 
 	static GameFixture()

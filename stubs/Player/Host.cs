@@ -38,7 +38,7 @@ public static class Host
 		{ "StaffInfo", o => o.AddComponent<Menu_Staff>() },
 		{ "Shop_PotList", o => o.AddComponent<Shop_PotList_Main>().Object_Detail_view.GetComponent<Shop_PotList_Detail>().Parent_panel = o },
 		{ "Garden_PotInfo", o => {
-			o.AddComponent<Garden_Pot_rare>().Object_Button_Group = new[] { Child(o, "Button_Rare"), Child(o, "Button_Rare_Off") };
+			o.AddComponent<Garden_Pot_rare>().Object_Button_Group = new[] { Part(o, "Button_Rare"), Part(o, "Button_Rare_Off") };
 			o.AddComponent<Garden_Pot_change>();
 		} },
 		{ "Garden_ItemInfo", o => o.AddComponent<Garden_item_skin>().m_grid.transform.GetChild(SkinSlots - 1) },
@@ -49,8 +49,8 @@ public static class Host
 		} },
 		{ "Tamhum_Gogo", o => {
 			Tamhum_Gogo gogo = o.AddComponent<Tamhum_Gogo>();
-			gogo.CharaList = Enumerable.Range(1, 5).Select(i => Child(o, "Chara" + i, typeof(tk2dSpriteAnimator), typeof(PlayMakerFSM))).ToArray();
-			gogo.CharaFocus = Enumerable.Range(1, 5).Select(i => Child(o, "Focus" + i)).ToArray();
+			gogo.CharaList = Enumerable.Range(1, 5).Select(i => Part(o, "Chara" + i)).ToArray();
+			gogo.CharaFocus = Enumerable.Range(1, 5).Select(i => Part(o, "Focus" + i)).ToArray();
 			gogo.FriendInfo_RequestButton.AddComponent<Tamhum_FriendYoChung>().main_panel = gogo;
 		} },
 		{ "Select_Friend", o => o.AddComponent<System_SelectFriend>().Object_Friend_Grid.transform.GetChild(ListSlots - 1) },
@@ -61,6 +61,9 @@ public static class Host
 			result.ObjectGroup.transform.GetChild(TreasureBoxes - 1);
 			result.ResultGrid.transform.GetChild(TreasureBoxes - 1);
 		} },
+		{ "Combine_Panel", o => o.AddComponent<combine_list>().ListController.ItemPrefab.transform.GetChild(ListSlots - 1) },
+		{ "Combine_Info", o => o.AddComponent<combine_info>().Slot_Mate = Enumerable.Range(1, 3).Select(i => Part(o, "mate" + i)).ToArray() },
+		{ "Combine_Inven", o => o.AddComponent<combine_inven>().Object_Grid.transform.GetChild(ListSlots - 1) },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -68,11 +71,17 @@ public static class Host
 		} },
 	};
 
-	static GameObject Child(GameObject parent, string name, params Type[] components)
+	static GameObject Child(GameObject parent, string name)
 	{
-		GameObject child = Obj(name, components);
+		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
 		return child;
+	}
+
+	// a part of the absent prefab that an inspector array names: a blank placeholder like those of its fields
+	static GameObject Part(GameObject prefab, string name)
+	{
+		return prefab.transform.FindChild(name).gameObject;
 	}
 
 	// a label inside the badge or button that the game shows and hides by the label's parent
