@@ -62,6 +62,7 @@ namespace GameServerStub
 		string CheckValidate(Dictionary<string, string> form)
 		{
 			Account account = Player(form);
+			if (account != null) account.LastLogin = DateTime.Now;
 			return Xml("Result", "result", account == null ? 502 : account.Blocked ? 201 : 0, "message", "");
 		}
 

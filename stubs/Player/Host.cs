@@ -64,6 +64,15 @@ public static class Host
 		{ "Combine_Panel", o => o.AddComponent<combine_list>().ListController.ItemPrefab.transform.GetChild(ListSlots - 1) },
 		{ "Combine_Info", o => o.AddComponent<combine_info>().Slot_Mate = Enumerable.Range(1, 3).Select(i => Part(o, "mate" + i)).ToArray() },
 		{ "Combine_Inven", o => o.AddComponent<combine_inven>().Object_Grid.transform.GetChild(ListSlots - 1) },
+		{ "Friend_List", o => {
+			Transform grid = o.AddComponent<Friend_GetList>().Object_Friend_Grid.transform;
+			grid.FindChild("0_user").gameObject.AddComponent<Friend_Slot>();		// the player's own row, first
+			grid.GetChild(ListSlots);
+		} },
+		{ "Friend_Find", o => o.AddComponent<Friend_Find>().ListGrid.transform.GetChild(PageRows - 1) },
+		{ "Friend_Request", o => o.AddComponent<Friend_Request>().ListGrid.transform.GetChild(PageRows - 1) },
+		{ "FriendEditPanel", o => o.AddComponent<Syderex.Misc.BannedWordFilter>().ReferenceFilename = "ngwordlist" },
+		{ "FriendInvitePanel", o => o.AddComponent<Friend_Invite>().Item = Enumerable.Range(1, InviteRewards).Select(i => Part(o, "Item" + i)).ToArray() },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -162,6 +171,8 @@ public static class Host
 
 	// the rows of a list window (areas, friends to take along); the treasure hunt's six mandrakes, its tiles and boxes
 	const int ListSlots = 10, TreasureSlots = 6, TreasureTiles = 40, TreasureBoxes = 20;
+	// the rows of a page of users, the invitation rewards (db_friend_invite)
+	const int PageRows = 5, InviteRewards = 10;
 
 	// the slots of a skin list
 	const int SkinSlots = 4;
