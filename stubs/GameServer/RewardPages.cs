@@ -91,10 +91,14 @@ namespace GameServerStub
 				"left_expire_second", (int)(t.Expire - now).TotalSeconds) + "</TreasureHuntState>"))));
 		}
 
-		// 60 completed-quest bits a chunk (bit k = save_slot k + 1); none are completed yet (the collection rewards complete them)
+		// 60 completed-quest bits a chunk (bit k = save_slot k + 1), at least one chunk
 		string GetCompleteCollectQuestList(Dictionary<string, string> form)
 		{
-			return Xml("CompleteCollectQuestList", "result", Player(form) == null ? 502 : 0, "completeChunkList", new Raw(""));
+			Account account = Player(form);
+			if (account == null) return Xml("CompleteCollectQuestList", "result", 502);
+			long[] chunks = new long[Math.Max(1, (account.CollectQuests.DefaultIfEmpty(0).Max() + 59) / 60)];
+			foreach (int slot in account.CollectQuests) chunks[(slot - 1) / 60] |= 1L << ((slot - 1) % 60);
+			return Xml("CompleteCollectQuestList", "result", 0, "completeChunkList", new Raw(string.Concat(chunks.Select(c => "<long>" + c + "</long>"))));
 		}
 	}
 

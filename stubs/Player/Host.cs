@@ -73,6 +73,8 @@ public static class Host
 		{ "Friend_Request", o => o.AddComponent<Friend_Request>().ListGrid.transform.GetChild(PageRows - 1) },
 		{ "FriendEditPanel", o => o.AddComponent<Syderex.Misc.BannedWordFilter>().ReferenceFilename = "ngwordlist" },
 		{ "FriendInvitePanel", o => o.AddComponent<Friend_Invite>().Item = Enumerable.Range(1, InviteRewards).Select(i => Part(o, "Item" + i)).ToArray() },
+		{ "MailPanel", o => o.AddComponent<mail_main>().listObj.transform.GetChild(PageRows - 1) },
+		{ "CollectionBoolIllust", o => o.AddComponent<CollectionBook_Illust>().ListController.ItemPrefab.transform.GetChild(PageRows) },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -352,11 +354,12 @@ public static class Host
 		return !Engine.QuitRequested;
 	}
 
-	// dotnet run --project stubs/Player [--reset]
+	// dotnet run --project stubs/Player [--reset] [--app <package>]…
 	static void Main(string[] args)
 	{
 		string device = Path.Combine(AppContext.BaseDirectory, "device");
 		if (args.Contains("--reset") && Directory.Exists(device)) Directory.Delete(device, true);
+		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--app") Engine.InstalledApps.Add(args[i + 1]);	// an app the device has
 		GameServer server = GameServer.IsAnswering() ? null : new GameServer { StateFile = GameServer.DefaultStateFile };
 		server?.Start();
 		Start(device, output.WriteLine);

@@ -1,6 +1,7 @@
 // Stand-in for the Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI): no device here, so each call is
 // logged through Engine.Log ("[android] class.method(args)") and answers a default: a stand-in object for a Java object,
-// "" for a string, 0/false otherwise. A purchase or any other native action is therefore never completed.
+// "" for a string, 0/false otherwise (IsAppInstalled answers whether the host's device has that app: Engine.InstalledApps).
+// A purchase or any other native action is therefore never completed.
 using System;
 using UnityStub;
 
@@ -18,7 +19,12 @@ namespace UnityEngine
 		internal AndroidJavaObject(string name, bool quiet) { m_name = name; }
 
 		public void Call(string methodName, params object[] args) { Engine.Bridge("android", m_name, methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(m_name + "." + methodName + "()"); }
+		public T Call<T>(string methodName, params object[] args)
+		{
+			Call(methodName, args);
+			if (methodName == "IsAppInstalled" && typeof(T) == typeof(bool)) return (T)(object)Engine.InstalledApps.Contains(args[0] as string);
+			return Answer<T>(m_name + "." + methodName + "()");
+		}
 		public void CallStatic(string methodName, params object[] args) { Engine.Bridge("android", m_name, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Answer<T>(m_name + "." + methodName + "()"); }
 		public T GetStatic<T>(string fieldName)

@@ -23,6 +23,8 @@ namespace UnityStub
 		public static Action<string> LoadScene;
 		public static Action<string> Log = Console.WriteLine;
 		public static Dictionary<string, string> PrefabNames = new Dictionary<string, string>();
+		// added: the packages of the apps installed on the device (the Android stand-in's IsAppInstalled)
+		public static HashSet<string> InstalledApps = new HashSet<string>();
 		// added: by prefab name, what the absent prefab gives a placeholder's clone (components a click must find, inspector values)
 		public static Dictionary<string, Action<GameObject>> PrefabSetup = new Dictionary<string, Action<GameObject>>();
 		public static bool QuitRequested { get; set; }
@@ -121,8 +123,10 @@ namespace UnityStub
 		{
 			if (c.gameObject.asset) return;
 			if (c is MonoBehaviour b) { behaviours.Add(b); pendingAwake.Add(b); }
-			if (building > 0) deferredFill.Add(c);
-			else { Serializer.Fill(c); FlushAwake(); }
+			// filled as one pass (with the placeholders its filling adds) before any Awake, as a prefab is whole when it wakes
+			BeginScene();
+			deferredFill.Add(c);
+			EndScene();
 		}
 
 		internal static void FlushAwake()
