@@ -75,6 +75,7 @@ public static class Host
 		{ "FriendInvitePanel", o => o.AddComponent<Friend_Invite>().Item = Enumerable.Range(1, InviteRewards).Select(i => Part(o, "Item" + i)).ToArray() },
 		{ "MailPanel", o => o.AddComponent<mail_main>().listObj.transform.GetChild(PageRows - 1) },
 		{ "CollectionBoolIllust", o => o.AddComponent<CollectionBook_Illust>().ListController.ItemPrefab.transform.GetChild(PageRows) },
+		{ "Shop_Store", o => o.AddComponent<Shop_Store_Main>().ItemListGrid.transform.GetChild(PageRows - 1) },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -121,7 +122,7 @@ public static class Host
 			Obj("EventManager", typeof(EventManager)).transform.parent = keep.transform;
 			break;
 		case "1_update":
-			Obj("IgaworksUnityPluginAOS");
+			Obj("IgaworksUnityPluginAOS", typeof(IgaworksUnityAOS.IgaworksUnityPluginAOS));
 			Update_GameStart update = Obj("Update", typeof(Update_GameStart), typeof(VersionChecker), typeof(AssetBundleLoader)).GetComponent<Update_GameStart>();
 			update.voice_story_01_01 = Clips(StoryVoices);
 			break;

@@ -1,5 +1,6 @@
 // Stand-in for the IGAWorks SDK (IgaworksUnityAOS: Adbrix, Adpopcorn offerwall, cross-promotion): calls are logged
-// ("[sdk] ..."); the offerwall never opens, so OnClosedOfferwallPage is never raised.
+// ("[sdk] ..."); the offerwall shows nothing. When the device closes it, the SDK's message to its object
+// (OnClosedOfferwallPageCallback, as the device would send it) raises OnClosedOfferwallPage.
 using System;
 using UnityEngine;
 using UnityStub;
@@ -8,9 +9,12 @@ namespace IgaworksUnityAOS
 {
 	public class IgaworksUnityPluginAOS : MonoBehaviour
 	{
-#pragma warning disable CS0067
 		public static event Action OnClosedOfferwallPage;
-#pragma warning restore CS0067
+
+		void OnClosedOfferwallPageCallback(string message)
+		{
+			OnClosedOfferwallPage?.Invoke();
+		}
 
 		public static void InitPlugin() { Log("InitPlugin"); }
 
