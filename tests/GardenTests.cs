@@ -38,7 +38,7 @@ public class GardenTests : GameFixture
 
 		Cooltime pot2 = account.Cooltimes[6];
 		if (item > 0) Assert.Equal(item, pot2.ItemId);
-		else Assert.InRange(pot2.ItemId, 1001, 1018);		// a seed of the grades the mystery seed draws from
+		else Assert.InRange(pot2.ItemId, 1001, 1020);		// a seed of the grades the mystery seed draws from
 		Assert.Equal(new[] { coins, stars }, new[] { account.Currencies[1], account.Currencies[2] });
 		Assert.Equal(new[] { coins, stars }, new[] { msystem.LoadUserData()[1], msystem.LoadUserData()[2] });
 		Assert.Equal(pot2.ItemId.ToString(), msystem.LoadCoolTime(6)[5]);

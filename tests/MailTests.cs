@@ -41,7 +41,7 @@ public class MailTests : GameFixture
 		Account account = OpenMenu(a => { a.Add(a.BookNormal, 1, 1, 1); a.Add(a.Explore, 1, 1, 2); });
 		Host.Click("Menu_Panel(Clone)", "TouchedMenu", "Menu_Icon_1");
 		Host.Wait(0.1f);		// the list fills on its first frame
-		Assert.Equal("1/23", GameObject.Find("CollectionBoolMand(Clone)").GetComponent<CollectionBook_Mandrake>().Object_Count_Label.text);
+		Assert.Equal("1/25", GameObject.Find("CollectionBoolMand(Clone)").GetComponent<CollectionBook_Mandrake>().Object_Count_Label.text);
 		Host.Click("CollectionBoolMand(Clone)/ItemPrefab(Clone)/1", "ShowDetail");
 		Assert.NotNull(GameObject.Find("DetailMandrakePanel(Clone)").GetComponent<mandrakeDetail>());
 

@@ -76,6 +76,28 @@ public static class Host
 		{ "MailPanel", o => o.AddComponent<mail_main>().listObj.transform.GetChild(PageRows - 1) },
 		{ "CollectionBoolIllust", o => o.AddComponent<CollectionBook_Illust>().ListController.ItemPrefab.transform.GetChild(PageRows) },
 		{ "Shop_Store", o => o.AddComponent<Shop_Store_Main>().ItemListGrid.transform.GetChild(PageRows - 1) },
+		{ "House_Panel", o => {
+			House_Panel town = o.AddComponent<House_Panel>();
+			town.obj_build.transform.GetChild(Houses - 1);
+			town.obj_build.transform.FindChild("EditMenu");		// after the houses
+			town.obj_chara.transform.GetChild(Houses - 1);
+		} },
+		{ "House_Info", o => {
+			House_Info info = o.AddComponent<House_Info>();
+			info.Object_Mand_Grid.transform.GetChild(PageRows);
+			info.Object_Illust_Grid.transform.GetChild(PageRows - 1);
+			info.Object_Story_Grid.transform.GetChild(PageRows - 1);
+		} },
+		{ "House_Panel_Mix", o => {
+			House_Panel_Mix mix = o.AddComponent<House_Panel_Mix>();
+			mix.obj_map.transform.GetChild(PageRows - 1);
+			mix.obj_chara.transform.GetChild(PageRows - 1);
+		} },
+		{ "House_EditPanel", o => {
+			House_EditPanel edit = o.AddComponent<House_EditPanel>();
+			edit.ListController.ItemParent = edit.SeedListGrid;
+			edit.GridSetHouse.transform.GetChild(Houses - 1);
+		} },
 		{ "GardenBG_List", o => {
 			GardenBG_List list = o.AddComponent<GardenBG_List>();
 			list.m_grid_bg.transform.GetChild(SkinSlots - 1);
@@ -138,7 +160,8 @@ public static class Host
 			Obj("sceneControl", typeof(sceneControl), typeof(assetbundleControl), typeof(HttpRequester), typeof(ModuleIAP), typeof(AssetBundleLoader));
 			Obj("effectControl", typeof(effectControl));
 			Obj("main_top", typeof(Menu_Top));
-			Obj("main_bottom", typeof(Menu_Bottom));
+			GameObject tabs = Obj("main_bottom", typeof(Menu_Bottom));
+			for (int tab = 0; tab <= 4; tab++) Obj("menu" + tab, typeof(UIToggle)).transform.parent = tabs.transform;
 			Obj("main_tip", typeof(tip_script), typeof(SysFontText), typeof(PlayMakerFSM)).GetComponent<tip_script>().Tip_Type = "2";
 			Obj("Main Camera", typeof(Camera), typeof(PlayMakerFSM)).tag = "MainCamera";
 			Obj("Garden_MainBg", typeof(Garden_Background));
@@ -176,6 +199,8 @@ public static class Host
 	const int ListSlots = 10, TreasureSlots = 6, TreasureTiles = 40, TreasureBoxes = 20;
 	// the rows of a page of users, the invitation rewards (db_friend_invite)
 	const int PageRows = 5, InviteRewards = 10;
+	// the town's houses (one a seed group shown)
+	const int Houses = 20;
 
 	// the slots of a skin list
 	const int SkinSlots = 4;
