@@ -30,6 +30,8 @@ public class HouseTests : GameFixture
 		Host.Click("House_Panel(Clone)/build/0", "TouchedHouse");
 		Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_seed_list", "discript_1", "0"),
 			GameObject.Find("House_Info(Clone)").GetComponent<House_Info>().Object_titleTxt.Text);
+		Host.Click("House_Info(Clone)/Object_Mand_Grid/0", "ShowDetail");		// a mandrake had opens its book detail
+		Assert.NotNull(Memory.Instance.UI_Layer_3.GetComponent<mandrakeDetail>());
 
 		Host.Click("sceneControl", "Open_House_Mix");
 		Host.Click("House_Panel_Mix(Clone)/map/0", "TouchedBlock");

@@ -87,6 +87,8 @@ public static class Host
 			info.Object_Mand_Grid.transform.GetChild(PageRows);
 			info.Object_Illust_Grid.transform.GetChild(PageRows - 1);
 			info.Object_Story_Grid.transform.GetChild(PageRows - 1);
+			foreach (UIGrid grid in new[] { info.Object_Mand_Grid, info.Object_Illust_Grid, info.Object_Story_Grid })
+				foreach (Transform icon in grid.transform) icon.gameObject.AddComponent<CollectionBook_Icon>().return_object = null;	// they open the book's detail
 		} },
 		{ "House_Panel_Mix", o => {
 			House_Panel_Mix mix = o.AddComponent<House_Panel_Mix>();
