@@ -43,20 +43,24 @@ public class FriendTests : GameFixture
 		Assert.Equal(msystem.TextLoad(131), AlertText());
 	}
 
-	// a request accepted makes both friends; one declined is gone
+	// a request accepted makes both friends; one declined is gone; a full list (the settings' limit) keeps it
 	[Theory]
-	[InlineData("RequestAccept")]
-	[InlineData("RequestRemove")]
-	public void RequestIsAnswered(string answer)
+	[InlineData("RequestAccept", 0)]
+	[InlineData("RequestRemove", 0)]
+	[InlineData("RequestAccept", 30)]
+	public void RequestIsAnswered(string answer, int friends)
 	{
 		Account other = Server.AddAccount(NewNick());
-		Account account = OpenFriends(other, false, a => a.Requests.Add(other.Uuid));
+		Account account = OpenFriends(other, false, a => {
+			a.Requests.Add(other.Uuid);
+			for (int n = 0; n < friends; n++) a.Friends.Add("friend" + n);
+		});
 		Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_1");
 		Host.Click("Friend_Request(Clone)/ListGrid/0", answer);
 
-		Assert.Empty(account.Requests);
-		Assert.Equal(answer == "RequestAccept", account.Friends.Contains(other.Uuid) && other.Friends.Contains(account.Uuid));
-		if (answer == "RequestAccept") Assert.Equal(msystem.TextLoad(136), AlertText());
+		Assert.Equal(friends > 0, account.Requests.Contains(other.Uuid));
+		Assert.Equal(answer == "RequestAccept" && friends == 0, account.Friends.Contains(other.Uuid) && other.Friends.Contains(account.Uuid));
+		if (answer == "RequestAccept") Assert.Equal(msystem.TextLoad(friends > 0 ? 137 : 136), AlertText());
 	}
 
 	[Fact]
@@ -80,6 +84,7 @@ public class FriendTests : GameFixture
 	{
 		Account other = Server.AddAccount(NewNick());
 		Account account = OpenFriends(other, true, a => a.PresentsFrom.Add(other.Uuid));
+		Assert.True(GameObject.Find("Friend_List(Clone)/Object_Friend_Grid/1/present_take").activeSelf);		// the list shows the present waiting
 		Host.Click("Friend_List(Clone)/Object_Friend_Grid/1", "PresentSend");
 		Assert.Equal(new[] { account.Uuid }, other.PresentsFrom);
 		Assert.Equal(msystem.TextLoad(140), AlertText());
@@ -153,5 +158,6 @@ public class FriendTests : GameFixture
 
 		Assert.Equal(other.PublicSerial, account.InvitedBy);
 		Assert.Equal(1, other.Invited);
+		Assert.Equal(new[] { 100, 100 }, new[] { account.Mails[0].Count, other.Mails[0].Count });		// each rewarded by mail
 	}
 }

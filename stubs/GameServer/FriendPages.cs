@@ -26,7 +26,8 @@ namespace GameServerStub
 
 	public partial class GameServer
 	{
-		const int MaxFriends = 30, HelpReward = 10, PageSize = 5;
+		const int HelpReward = 10, PageSize = 5;
+		int MaxFriends { get { return Int(Setting("friend_max_count")); } }
 
 		// <friend …/> a friend: the attributes Friend_GetList reads
 		string GetFriendList_v2(Dictionary<string, string> form)
@@ -35,9 +36,9 @@ namespace GameServerStub
 			if (account == null) return Xml("error", "code", 502);
 			List<Account> friends = account.Friends.Select(FindAccount).Where(f => f != null).ToList();
 			return "<?xml version=\"1.0\" encoding=\"utf-8\"?><friends>" + Fields("friend_count", friends.Count, "maxfriend_count", MaxFriends) + string.Concat(friends.Select(f =>
-				string.Format("<friend fuuid=\"{0}\" friendname=\"{1}\" comment=\"{2}\" friendavata=\"{3}\" avataillust=\"{4}\" cntmandrake=\"{5}\" cntillust=\"{6}\" didisendapresent=\"0\" " +
-				"istheremypresent=\"0\" logintime=\"0\" badge_id=\"{7}\" is_explore_help_reward=\"{8}\"/>", f.Uuid, Attribute(f.Nick), Attribute(f.Comment), Math.Max(1, f.Avata), f.AvataIllust,
-				f.CntMandrake, f.CntIllust, f.BadgeId, account.HelpedBy.Contains(f.Uuid) ? 1 : 0))) + "</friends>";
+				string.Format("<friend fuuid=\"{0}\" friendname=\"{1}\" comment=\"{2}\" friendavata=\"{3}\" avataillust=\"{4}\" cntmandrake=\"{5}\" cntillust=\"{6}\" didisendapresent=\"{9}\" " +
+				"istheremypresent=\"{10}\" logintime=\"0\" badge_id=\"{7}\" is_explore_help_reward=\"{8}\"/>", f.Uuid, Attribute(f.Nick), Attribute(f.Comment), Math.Max(1, f.Avata), f.AvataIllust,
+				f.CntMandrake, f.CntIllust, f.BadgeId, account.HelpedBy.Contains(f.Uuid) ? 1 : 0, SentToday(account, f.Uuid) ? 1 : 0, account.PresentsFrom.Contains(f.Uuid) ? 1 : 0))) + "</friends>";
 		}
 
 		static string Attribute(string value)
@@ -126,7 +127,11 @@ namespace GameServerStub
 		{
 			Account account = LegacyPlayer(form), friend = FindAccount(Field(form, "UUID_Friend"));
 			bool removed = account != null && friend != null && account.Friends.Remove(friend.Uuid);
-			if (removed) friend.Friends.Remove(account.Uuid);
+			if (removed) {
+				friend.Friends.Remove(account.Uuid);
+				account.PresentsFrom.Remove(friend.Uuid);
+				friend.PresentsFrom.Remove(account.Uuid);
+			}
 			return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><return value=\"{0}\"/></result>", removed ? 2 : 1);
 		}
 
@@ -223,8 +228,17 @@ namespace GameServerStub
 			if (result == 0) {
 				account.InvitedBy = serial;
 				target.Invited++;
+				InviteReward(account, 1);
+				InviteReward(target, target.Invited);
 			}
 			return Xml("RecommendRegisterTargetResult", "result", result);
+		}
+
+		// by mail, the reward of db_friend_invite's row n (coins or stars, by its icon): the invited's first, the inviter's by its count
+		void InviteReward(Account account, int n)
+		{
+			Dictionary<string, string> row = Table("db_friend_invite").FirstOrDefault(r => r["id"] == n.ToString());
+			if (row != null) SendMail(account, 1, row["icon"].Contains("star") ? 2 : 1, Int(row["value"]), "Invitation", "Your invitation reward.");
 		}
 	}
 }
