@@ -76,6 +76,7 @@ public class ExploreTests : GameFixture
 		Account account = StartExisting(true, a => {
 			a.Add(a.BookNormal, 1, 1, 1);
 			a.Add(a.Explore, 1, 1, 2);
+			a.Currencies[2] = 20;		// the Old Well's price
 		});
 		OpenArea(1);
 		Host.Click("ItemPrefab(Clone)[1]", "TamhumStart");
