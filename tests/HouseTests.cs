@@ -50,9 +50,12 @@ public class HouseTests : GameFixture
 	[Fact]
 	public void HouseListIsEditedAndSaved()
 	{
-		OpenTown(20);
+		OpenTown(0, a => {		// twenty groups had by their mandrakes, as a player grows them
+			foreach (int mandrake in new[] { 1, 4 }.Concat(Enumerable.Range(5, 18))) a.Add(a.BookNormal, mandrake, 1, 100 + mandrake);
+		});
 		Host.Click("House_Panel(Clone)/build/EditMenu", "TouchedHouseEdit");
 		Host.Wait(0.1f);		// the seed list fills on its first frame
+		Assert.Equal(20, GameObject.Find("House_EditPanel(Clone)").GetComponent<House_EditPanel>().ListController.Capacity);
 		foreach (int group in new[] { 3, 1, 2 }) {
 			Host.Click("House_EditPanel(Clone)", "SeedListTouch", "SeedListGrid/" + group + "/seed_icon");
 			Host.Click("House_EditPanel(Clone)", "HouseIn");

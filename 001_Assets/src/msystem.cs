@@ -121,13 +121,13 @@ public static class msystem {
 		return OwlDataAssetManager.Instance.FindData("db_illust_list_v2", "show", "1").Count;
 	}
 
-	// had seeds, one row a group: bought ones, and with_mandrake also those of a group with a collected mandrake.
-	// The town (House_Panel, true) builds from collected mandrakes as its GetLoadSettingData does; the edit list (false) offers bought seeds.
+	// had seeds, one row a group: bought ones and those of a group with a collected mandrake. The town (House_Panel, true) and its
+	// edit list (false, opened once the town's list counts 20) both want these; what the flag told apart is not known.
 	public static List<Dictionary<string, string>> CreateHaveSeedList(bool with_mandrake){
 		List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
 		string[] bought = LoadSeedShopData();
 		foreach(string item_id in OwlDataAssetManager.Instance.GetStringDataAll("db_seed_list", "item_id")){
-			if(item_id != "0" && !list.Exists(seed => seed["item_id"] == item_id) && (bought[item_id.ToInt()] != "0" || (with_mandrake && HaveMandCount(item_id) > 0))){
+			if(item_id != "0" && !list.Exists(seed => seed["item_id"] == item_id) && (bought[item_id.ToInt()] != "0" || HaveMandCount(item_id) > 0)){
 				list.Add(OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", item_id)[0]);
 			}
 		}
