@@ -123,7 +123,7 @@ public static class msystem {
 
 	// had seeds, one row a group: bought ones and those of a group with a collected mandrake. The town (House_Panel, true) and its
 	// edit list (false, opened once the town's list counts 20) both want these; what the flag told apart is not known.
-	public static List<Dictionary<string, string>> CreateHaveSeedList(bool with_mandrake){
+	public static List<Dictionary<string, string>> CreateHaveSeedList(bool flag){
 		List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
 		string[] bought = LoadSeedShopData();
 		foreach(string item_id in OwlDataAssetManager.Instance.GetStringDataAll("db_seed_list", "item_id")){
