@@ -157,8 +157,8 @@ namespace GameServerStub
 		// the push notice choice (Push = Enable / Disable)
 		string SetOption(Dictionary<string, string> form)
 		{
-			Account account = FindAccount(Field(form, "SenderUUID"));
-			if (account == null || account.UserKey.ToString() != Field(form, "user_key")) return Xml("error", "code", 502);
+			Account account = Player(form);
+			if (account == null) return Xml("error", "code", 502);
 			account.Push = Field(form, "Push") == "Enable";
 			return Xml("option", "push", account.Push ? "Enable" : "Disable");
 		}
@@ -177,10 +177,10 @@ namespace GameServerStub
 			return string.Join(",", Enumerable.Range(0, flags).Select(i => account.Bought.Contains(i) ? "1" : "0"));
 		}
 
-		// the account that the form's uuid (or UUID) and user_key name; null when there is none
+		// the account that the form's uuid (UUID, or the legacy pages' UUID_Player, uuid_sender, SenderUUID) and user_key name; null when there is none
 		Account Player(Dictionary<string, string> form)
 		{
-			Account account = FindAccount(Field(form, "uuid") ?? Field(form, "UUID"));
+			Account account = FindAccount(Field(form, "uuid") ?? Field(form, "UUID") ?? Field(form, "UUID_Player") ?? Field(form, "uuid_sender") ?? Field(form, "SenderUUID"));
 			return account != null && account.UserKey.ToString() == Field(form, "user_key") ? account : null;
 		}
 	}

@@ -49,8 +49,8 @@ namespace GameServerStub
 		// up to count other accounts that are not friends yet, the newest first: uuid, nickname, avatar, mandrakes, illusts, comment
 		string GetRecommandedUsers(Dictionary<string, string> form)
 		{
-			Account account = FindAccount(Field(form, "UUID_Player"));
-			if (account == null || account.UserKey.ToString() != Field(form, "user_key")) return Xml("error", "code", 502);
+			Account account = Player(form);
+			if (account == null) return Xml("error", "code", 502);
 			IEnumerable<Account> others = accounts.Values.Where(a => a != account && !account.Friends.Contains(a.Uuid)).OrderByDescending(a => a.ServiceKey).Take(Int(Field(form, "count"), 5));
 			return "<?xml version=\"1.0\" encoding=\"utf-8\"?><users><count>" + others.Count() + "</count>" + string.Concat(others.Select(UserRow("recommandeduser"))) + "</users>";
 		}
@@ -66,13 +66,6 @@ namespace GameServerStub
 			return account.PresentSent.TryGetValue(friend, out day) && day == DateTime.Now.Date;
 		}
 
-		// the account of the legacy pages' UUID_Player (or uuid_sender) and user_key
-		Account LegacyPlayer(Dictionary<string, string> form)
-		{
-			Account account = FindAccount(Field(form, "UUID_Player") ?? Field(form, "uuid_sender"));
-			return account != null && account.UserKey.ToString() == Field(form, "user_key") ? account : null;
-		}
-
 		static string Rows(string root, string total, int count, int page, IEnumerable<Account> users, string row)
 		{
 			return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><{0}><page>{1}</page><{2}>{3}</{2}>{4}</{0}>", root, page, total, count,
@@ -82,7 +75,7 @@ namespace GameServerStub
 		// users whose nickname holds the one typed (both URL-escaped as the client sends them), five a page
 		string GetFoundedUsers(Dictionary<string, string> form)
 		{
-			Account account = LegacyPlayer(form);
+			Account account = Player(form);
 			if (account == null) return Xml("error", "code", 502);
 			string nick = WebUtility.UrlDecode(Field(form, "NickName") ?? "");
 			List<Account> found = accounts.Values.Where(a => a != account && nick != "" && WebUtility.UrlDecode(a.Nick ?? "").IndexOf(nick, StringComparison.OrdinalIgnoreCase) >= 0)
@@ -101,7 +94,7 @@ namespace GameServerStub
 		// error code 1 sent, 0 not (self, already friends or asked), 2 the sender's list is full, 3 the receiver's
 		string RequestFriend(Dictionary<string, string> form)
 		{
-			Account sender = LegacyPlayer(form), receiver = FindAccount(Field(form, "uuid_receiver"));
+			Account sender = Player(form), receiver = FindAccount(Field(form, "uuid_receiver"));
 			int code = sender == null || receiver == null || receiver == sender || sender.Friends.Contains(receiver.Uuid) || receiver.Requests.Contains(sender.Uuid) ? 0
 				: sender.Friends.Count >= MaxFriends ? 2 : receiver.Friends.Count >= MaxFriends ? 3 : 1;
 			if (code == 1) receiver.Requests.Add(sender.Uuid);
@@ -111,7 +104,7 @@ namespace GameServerStub
 		// Confirm YES makes both friends (unless a list is full), NO declines; the request is gone either way
 		string ConfirmFriendRequest(Dictionary<string, string> form)
 		{
-			Account account = LegacyPlayer(form), friend = FindAccount(Field(form, "UUID_Friend"));
+			Account account = Player(form), friend = FindAccount(Field(form, "UUID_Friend"));
 			string answer = account == null || friend == null || !account.Requests.Contains(friend.Uuid) ? "FAIL"
 				: Field(form, "Confirm") != "YES" ? "SUCCESS" : account.Friends.Count >= MaxFriends ? "FRIEND_FULL" : friend.Friends.Count >= MaxFriends ? "FRIEND_TARGET_FULL" : "SUCCESS";
 			if (answer != "FAIL" && answer != "FRIEND_FULL") account.Requests.Remove(friend.Uuid);
@@ -125,7 +118,7 @@ namespace GameServerStub
 		// value 2: removed on both sides (the client then refreshes the list)
 		string RemoveFriend(Dictionary<string, string> form)
 		{
-			Account account = LegacyPlayer(form), friend = FindAccount(Field(form, "UUID_Friend"));
+			Account account = Player(form), friend = FindAccount(Field(form, "UUID_Friend"));
 			bool removed = account != null && friend != null && account.Friends.Remove(friend.Uuid);
 			if (removed) {
 				friend.Friends.Remove(account.Uuid);
@@ -146,14 +139,14 @@ namespace GameServerStub
 
 		string SendAPresent(Dictionary<string, string> form)
 		{
-			Account account = LegacyPlayer(form);
+			Account account = Player(form);
 			bool sent = account != null && SendPresent(account, FindAccount(Field(form, "UUID_Friend")));
 			return "<?xml version=\"1.0\" encoding=\"utf-8\"?><result>" + (sent ? 0 : 2) + "</result>";
 		}
 
 		string SendPresentsToAll(Dictionary<string, string> form)
 		{
-			Account account = LegacyPlayer(form);
+			Account account = Player(form);
 			int sent = account == null ? 0 : account.Friends.Select(FindAccount).ToList().Count(f => SendPresent(account, f));
 			return string.Format("<?xml version=\"1.0\" encoding=\"utf-8\"?><result><totalsent count=\"{0}\"/></result>", sent);
 		}

@@ -46,8 +46,7 @@ namespace GameServerStub
 			long endtime = Int(Field(form, "endtime"));
 			if (account == null || id < 0 || account.Cooltimes.ContainsKey(id) || money < 0 || star < 0
 				|| account.Currencies[1] < money || account.Currencies[2] < star) return Xml("AddNewCoolTimeResult", "is_success", false, "id", id);
-			account.Currencies[1] -= money;
-			account.Currencies[2] -= star;
+			Pay(account, money, star);
 			account.Cooltimes[id] = new Cooltime { ItemId = item, End = DateTime.Now.AddSeconds(endtime), Total = endtime };
 			return Xml("AddNewCoolTimeResult", "is_success", true, "id", id, "endtime", endtime, "item_id", item,
 				"money", account.Currencies[1], "star", account.Currencies[2]);
