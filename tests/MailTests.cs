@@ -34,7 +34,8 @@ public class MailTests : GameFixture
 		Assert.Equal(new[] { 15, 5 }, new[] { msystem.LoadUserData()[2], msystem.GetItemHaveCount(140) });
 	}
 
-	// Job 36: the mandrake book shows what is owned and opens its detail; the illust book downloads its picture; a story plays
+	// Job 36: the mandrake book shows what is owned and opens its detail; the illust book downloads its picture; the
+	// tutorial's Prologue plays from the story book
 	[Fact]
 	public void BooksShowWhatIsOwned()
 	{
@@ -53,9 +54,11 @@ public class MailTests : GameFixture
 
 		Host.Click("Menu_Panel(Clone)", "TouchedMenu", "Menu_Icon_3");
 		Host.Wait(0.1f);
-		Host.Click("CollectionBoolStory(Clone)/ItemPrefab(Clone)[3]/grid/1", "ShowDetail");		// the exploration's story
+		Assert.Equal("2/2", GameObject.Find("CollectionBoolStory(Clone)").GetComponent<CollectionBook_Story>().Object_Count_Label.text);	// the tutorial's and the exploration's
+		Host.Click("CollectionBoolStory(Clone)/ItemPrefab(Clone)[1]/grid/1", "ShowDetail");		// the Prologue
 		Host.Click("StoryPanel(Clone)", "StartStory_AleadyDownAsset");
 		Host.Click("StoryPanel(Clone)", "ShowStoryDetail");
+		Assert.Equal("Prologue", GameObject.Find("StoryPanel(Clone)").GetComponent<Story_Panel>().Object_Title_title.Text);
 		Assert.False(string.IsNullOrEmpty(GameObject.Find("StoryPanel(Clone)").GetComponent<Story_Panel>().Object_Story_Talk.Text));
 		Host.Click("StoryPanel(Clone)", "StorySkip");
 	}

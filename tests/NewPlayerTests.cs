@@ -61,6 +61,7 @@ public class NewPlayerTests : GameFixture
 		Assert.Equal(new[] { 1001, 1001, 1001 }, new[] { account.Cooltimes[5].ItemId, account.Cooltimes[6].ItemId, account.Cooltimes[7].ItemId });
 		Assert.Equal("1", msystem.LoadCoolTime(5)[3]);	// seed group 1
 		Assert.Equal(16, Memory.Instance.Tutorail_step);
+		Assert.Equal(1, msystem.LoadTamhumData(0));		// the tutorial's exploration: its Prologue opens in the story book
 		Assert.Equal(new Vector3(1, 1, 1), GameObject.Find("Pot3").transform.localScale);
 		Assert.Equal(Vector3.zero, GameObject.Find("Pot4").transform.localScale);
 	}

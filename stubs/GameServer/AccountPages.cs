@@ -12,7 +12,7 @@ namespace GameServerStub
 	{
 		// what a new account starts with
 		static readonly int StartCoins = 500, StartStars = 10, StartWateringCans = 3;
-		const int WateringCan = 140, Sprinkler = 1, SprinklerItem = 1;
+		const int WateringCan = 140, Sprinkler = 1, SprinklerItem = 1, TutorialExplore = 0;
 
 		string IsExistNick(Dictionary<string, string> form)
 		{
@@ -49,6 +49,9 @@ namespace GameServerStub
 			account.Currencies[1] = StartCoins;
 			account.Currencies[2] = StartStars;
 			account.Add(account.Inventory, WateringCan, StartWateringCans, NextKey());
+			// the tutorial's exploration (0), played before any other screen (the title sends an account without pot 1
+			// there) and reported to no page: its Prologue opens in the story book (db_story_list check_tamhurm 0)
+			account.Add(account.Explore, TutorialExplore, 1, NextKey());
 			DateTime now = DateTime.Now;
 			account.Cooltimes[Sprinkler] = new Cooltime { ItemId = SprinklerItem, End = now, Total = Int(Row("db_garden_items", "id", SprinklerItem)["regen_time"]) * 60 };
 			for (int pod = 1; pod <= Int(Setting("use_flower_count")); pod++)
