@@ -95,16 +95,21 @@ public class CombineTests : GameFixture
 		Assert.False(GameObject.Find("Combine_Info(Clone)").GetComponent<combine_info>().Button_Combine.activeSelf);
 	}
 
-	// Job 30: three leaves combined into the client's draw; materials sold for their price; too few, and selling none
+	// Job 30: two roots combined into their flowers, three leaves into the client's draw; materials sold for their price; too few, and selling none
 	[Fact]
 	public void MaterialsAreCombinedAndSold()
 	{
-		Account account = StartWithCombine(a => a.Add(a.Materials, 1, 5, 4));
+		Account account = StartWithCombine(a => { a.Add(a.Materials, 1, 5, 4); a.Add(a.Materials, 3, 2, 6); });
 		Host.Click("Combine_Panel(Clone)", "OpenMaterialInven");
+		Host.Click("Combine_Inven(Clone)/Object_Grid/2", "CombineMaterial");		// two roots for a star: four flowers
+		Host.Click("Meterial_Combine(Clone)", "ConfirmCombineItem");
+		Assert.Equal(new[] { 0, 4, 9 }, new[] { account.Materials[3].Count, account.Materials[2].Count, account.Currencies[2] });
+		Assert.Equal(4, Memory.Instance.MaterialData.Get(2));
+		Host.Click("NewFindMandPanel(Clone)", "CloseWin");
 		Host.Click("Combine_Inven(Clone)/Object_Grid/0", "CombineMaterial");
 		Host.Click("Meterial_Combine(Clone)", "ConfirmCombineItem");
 		Assert.Equal(2, account.Materials[1].Count);
-		Assert.Equal(1, (account.Materials.ContainsKey(2) ? account.Materials[2].Count : 0) + (account.Materials.ContainsKey(3) ? account.Materials[3].Count : 0));
+		Assert.Equal(5, account.Materials[2].Count + account.Materials[3].Count);
 		Host.Click("NewFindMandPanel(Clone)", "CloseWin");
 		Host.Click("Combine_Inven(Clone)/Object_Grid/0", "CombineMaterial");
 		Host.Click("Meterial_Combine(Clone)", "ConfirmCombineItem");
