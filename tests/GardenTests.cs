@@ -146,7 +146,7 @@ public class GardenTests : GameFixture
 		Account account = StartInGarden(a => {
 			a.Currencies[2] = stars;
 			a.Cooltimes[7] = new Cooltime { ItemId = 3002, End = DateTime.Now, Total = 0 };	// the radish seed does not wither
-			a.Add(a.BookNormal, 4, 2, 1);
+			a.Add(a.BookNormal, 4, 3, 1);
 			for (int pod = 9; pod <= 12; pod++) a.Flowers[pod].BloomSeconds = 600;
 		});
 		Host.Click("Pot3", "TouchedPot");
@@ -160,6 +160,27 @@ public class GardenTests : GameFixture
 			Assert.Equal(1, msystem.GetMandCount(1, 2));
 			Assert.NotNull(GameObject.Find("NewFindMandPanel(Clone)"));
 		}
+	}
+
+	// the rare draw's own messages: a pot on its seed's timer, the radish not yet mastered, too few radishes, no rare left
+	[Theory]
+	[InlineData(3001, 3600, 0, 553)]
+	[InlineData(3002, 0, 1, 551)]
+	[InlineData(3002, 0, 2, 552)]
+	[InlineData(3002, 0, 3, 554)]
+	public void RareDrawSaysWhyNot(int seed, int timer, int radishes, int text)
+	{
+		StartInGarden(a => {
+			a.Cooltimes[7] = new Cooltime { ItemId = seed, End = DateTime.Now.AddSeconds(timer), Total = timer };
+			if (radishes > 0) a.Add(a.BookNormal, 4, radishes, 1);
+			if (text == 554) a.Add(a.BookRare, 2, 1, 2);
+			for (int pod = 9; pod <= 12; pod++) a.Flowers[pod].BloomSeconds = 600;
+		});
+		Host.Click("Pot3", "TouchedPot");
+		Host.Click("Garden_PotInfo(Clone)", "GetRareMandrake");
+
+		string shown = text >= 553 ? GameObject.Find("Garden_PotInfo(Clone)").GetComponent<Garden_Pot_rare>().Object_Disable_Text.Text : AlertText();
+		Assert.Equal(string.Format(msystem.TextLoad(text), 3, radishes), shown);
 	}
 
 	// Job 20: pot 4 opens for coins; pot 5 wants stars the player lacks

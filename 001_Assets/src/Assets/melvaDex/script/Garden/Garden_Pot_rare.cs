@@ -49,7 +49,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 		case 0:
 			//不需抽出功能!
 			Object_Disable_Text.gameObject.SetActive (true);
-			Object_Disable_Text.Text = msystem.TextLoad (414);
+			Object_Disable_Text.Text = msystem.TextLoad (553);
 			Object_Button.SetActive (false);
 			break;
 		case 1:
@@ -68,7 +68,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 			break;
 		case 4:
 			Object_Disable_Text.gameObject.SetActive (true);
-			Object_Disable_Text.Text = msystem.TextLoad (416);
+			Object_Disable_Text.Text = msystem.TextLoad (554);
 			Object_Button.SetActive (false);
 			break;
 		case 5:
@@ -133,10 +133,10 @@ public class Garden_Pot_rare : MonoBehaviour {
 
 		switch (Check_button_state) {
 		case 2:
-			GameObject.Find ("mainControl").GetComponent<Main_Control> ().ViewMsg (msystem.TextLoad (411),msystem.TextLoad (3),0,string.Empty);
+			GameObject.Find ("mainControl").GetComponent<Main_Control> ().ViewMsg (msystem.TextLoad (551),msystem.TextLoad (3),0,string.Empty);
 			break;
 		case 3:
-			GameObject.Find ("mainControl").GetComponent<Main_Control> ().ViewMsg (string.Format (msystem.TextLoad (412), SeedDB["rare_count"], GetCheckMandrakeCount () ),msystem.TextLoad (3),0,string.Empty);
+			GameObject.Find ("mainControl").GetComponent<Main_Control> ().ViewMsg (string.Format (msystem.TextLoad (552), SeedDB["rare_count"], GetCheckMandrakeCount () ),msystem.TextLoad (3),0,string.Empty);
 			break;
 		case 5:
 			List<string> setPriceList = new List<string> ();
