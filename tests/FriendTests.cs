@@ -67,8 +67,10 @@ public class FriendTests : GameFixture
 	public void FriendIsDeleted()
 	{
 		Account other = Server.AddAccount(NewNick());
+		other.LastLogin = DateTime.Now.AddDays(-3);
 		Account account = OpenFriends(other, true);
 		Assert.Equal(other.Nick, GameObject.Find("Friend_List(Clone)/Object_Friend_Grid/1/user_name").GetComponent<SysFontText>().Text);
+		Assert.Equal(string.Format(msystem.TextLoad(117), 3), GameObject.Find("Friend_List(Clone)/Object_Friend_Grid/1/user_time").GetComponent<SysFontText>().Text);
 		Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_2");
 		Host.Click("Friend_List(Clone)/Object_Friend_Grid/1", "DeleteFriend");
 		Host.Click("confirm(Clone)", "Confirm");

@@ -29,7 +29,7 @@ namespace GameServerStub
 		const int HelpReward = 10, PageSize = 5;
 		int MaxFriends { get { return Int(Setting("friend_max_count")); } }
 
-		// <friend …/> a friend: the attributes Friend_GetList reads
+		// <friend …/> a friend: the attributes Friend_GetList reads (logintime: minutes since the friend's last start)
 		string GetFriendList_v2(Dictionary<string, string> form)
 		{
 			Account account = Player(form);
@@ -37,8 +37,9 @@ namespace GameServerStub
 			List<Account> friends = account.Friends.Select(FindAccount).Where(f => f != null).ToList();
 			return "<?xml version=\"1.0\" encoding=\"utf-8\"?><friends>" + Fields("friend_count", friends.Count, "maxfriend_count", MaxFriends) + string.Concat(friends.Select(f =>
 				string.Format("<friend fuuid=\"{0}\" friendname=\"{1}\" comment=\"{2}\" friendavata=\"{3}\" avataillust=\"{4}\" cntmandrake=\"{5}\" cntillust=\"{6}\" didisendapresent=\"{9}\" " +
-				"istheremypresent=\"{10}\" logintime=\"0\" badge_id=\"{7}\" is_explore_help_reward=\"{8}\"/>", f.Uuid, Attribute(f.Nick), Attribute(f.Comment), Math.Max(1, f.Avata), f.AvataIllust,
-				f.CntMandrake, f.CntIllust, f.BadgeId, account.HelpedBy.Contains(f.Uuid) ? 1 : 0, SentToday(account, f.Uuid) ? 1 : 0, account.PresentsFrom.Contains(f.Uuid) ? 1 : 0))) + "</friends>";
+				"istheremypresent=\"{10}\" logintime=\"{11}\" badge_id=\"{7}\" is_explore_help_reward=\"{8}\"/>", f.Uuid, Attribute(f.Nick), Attribute(f.Comment), Math.Max(1, f.Avata), f.AvataIllust,
+				f.CntMandrake, f.CntIllust, f.BadgeId, account.HelpedBy.Contains(f.Uuid) ? 1 : 0, SentToday(account, f.Uuid) ? 1 : 0, account.PresentsFrom.Contains(f.Uuid) ? 1 : 0,
+				(int)(DateTime.Now - f.LastLogin).TotalMinutes))) + "</friends>";
 		}
 
 		static string Attribute(string value)
