@@ -30,7 +30,7 @@ public class OptionsTests : GameFixture
 		Assert.Equal(0f, Memory.Instance.VolumeVOICE);
 		Assert.Equal(0f, Channels()[Memory.Instance.MainBGM_Chanel].volume);		// the garden's music, silenced
 		Assert.Contains(Channels(), c => c != null && c.clip == sound.SE[2] && c.isPlaying && c.volume == 0f);	// the buttons' sound, silent
-		config.Slider_BGM.value = 0.3f;
+		Host.TypeText("GameOption(Clone)/Slider_BGM", "0.3");
 		Host.Click("GameOption(Clone)", "Config_BGM_Volume");
 		Assert.Equal(0.3f, (float)Storage.Load("SET_BGM_VOLUME", 0f));
 		Assert.Equal(0.3f, Channels()[Memory.Instance.MainBGM_Chanel].volume);

@@ -277,7 +277,9 @@ public static class Host
 	{
 		GameObject obj = Find(name) ?? throw new ArgumentException("no active object " + name);
 		UIToggle toggle = Components(obj).OfType<UIToggle>().FirstOrDefault();	// a checkbox: "on" or "off"
+		UISlider slider = Components(obj).OfType<UISlider>().FirstOrDefault();	// a slider: its value, 0 to 1
 		if (toggle != null) toggle.value = text == "on";
+		else if (slider != null) slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 		else obj.GetComponent<UIInput>().value = text;
 		Settle();
 	}
