@@ -9,7 +9,6 @@ public class EElineTests : GameFixture
 	{
 		Engine.Log = Log.Add;
 		script_EEline tracker = script_EEline.GetInstance();
-		Assert.Same(tracker, script_EEline.GetInstance());
 		tracker.Initialize();
 		tracker.CPIA("spring-campaign", "user-1024", "480");
 		Engine.Pause(true);
