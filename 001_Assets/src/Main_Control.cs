@@ -853,7 +853,16 @@ public class Memory
 	public string garden_bg_id = "0";
 	public string garden_table_id = "100";
 
-	public enum AccountStatus { NONE = 0, FACEBOOK = 1, UUID = 2 }
-	public class Conditions {}
-	public class AccessArchive {}
+	public enum AccountStatus
+	{
+		NONE = 0,
+		FACEBOOK = 1,
+		UUID = 2
+	}
+	public class Conditions
+	{
+	}
+	public class AccessArchive
+	{
+	}
 }

@@ -77,7 +77,8 @@ public class Friend_Edit : MonoBehaviour
 	{
 		input_nickname.value = WWW.UnEscapeURL(Memory.Instance.user_nick);
 		input_comment.value = WWW.UnEscapeURL(Memory.Instance.user_comment);
-		originalNickname = input_nickname.value; originalComment = input_comment.value;
+		originalNickname = input_nickname.value;
+		originalComment = input_comment.value;
 
 		default_nickname.Text = WWW.UnEscapeURL(Memory.Instance.user_nick);
 		default_comment.Text = WWW.UnEscapeURL(Memory.Instance.user_comment);

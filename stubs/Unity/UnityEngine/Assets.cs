@@ -1,5 +1,5 @@
 // Stand-in for Unity assets: TextAsset, Texture/Texture2D/RenderTexture (size only; a PNG header gives it), Material,
-// AudioClip, AssetBundle (a zip of named assets, CONTRACTS.md) and Resources (files under Engine.ResourcesPath).
+// AudioClip, AssetBundle (a zip of named assets) and Resources (files under Engine.ResourcesPath).
 // An asset that is absent (missing art) is a blank placeholder of the asked type.
 using System;
 using System.Collections.Generic;

@@ -39,7 +39,8 @@ public class Garden_Pot : MonoBehaviour {
 	{
 		get
 		{
-			for (int i = 1; i <= 4; i++) {
+			for (int i = 1; i <= 4; i++)
+			{
 				Transform flower = transform.FindChild("Flower" + i);
 				if (flower != null && flower.gameObject.activeSelf && !GetComponent<Garden_Harvest_All>().harvest_check[i - 1])
 					return false;
