@@ -110,7 +110,7 @@ public class ExploreTests : GameFixture
 		Host.Click("confirm(Clone)", "Confirm");
 
 		Assert.True(account.Treasure[0].Complete);
-		var walk = (List<Dictionary<string, string>>)typeof(Tamhum_goguma_result).GetField("MoveList", BindingFlags.NonPublic | BindingFlags.Instance)
+		List<Dictionary<string, string>> walk = (List<Dictionary<string, string>>)typeof(Tamhum_goguma_result).GetField("MoveList", BindingFlags.NonPublic | BindingFlags.Instance)
 			.GetValue(GameObject.Find("Tamhum_Goguma_result(Clone)").GetComponent<Tamhum_goguma_result>());	// the steps, and the boxes on them
 		int payout = walk.Count * msystem.SettingLoad("treasure_move_get_coin").ToInt() + walk.Where(m => m["box"] != "0" && m["item_type"] == "1" && m["item_id"] == "1").Sum(m => m["item_cnt"].ToInt());
 		Assert.True(payout > 0);
