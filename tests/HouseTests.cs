@@ -83,4 +83,27 @@ public class HouseTests : GameFixture
 		Assert.Null(GameObject.Find("House_EditPanel(Clone)"));
 		Assert.Equal(string.Format(msystem.TextLoad(499), 5), GameObject.Find("House_Panel(Clone)").GetComponent<House_Panel>().lbl_set_house_count.Text);
 	}
+
+	// a full list: a seed touched after a house leaves no house selected, so the house's Out, Up and Down go with it
+	[Fact]
+	public void SeedTouchedOnAFullListDropsTheHouseButtons()
+	{
+		OpenTown(0, a => {
+			foreach (int mandrake in new[] { 1, 4 }.Concat(Enumerable.Range(5, 18))) a.Add(a.BookNormal, mandrake, 1, 100 + mandrake);
+		});
+		Host.Click("House_Panel(Clone)/build/EditMenu", "TouchedHouseEdit");
+		Host.Wait(0.1f);
+		foreach (int group in Enumerable.Range(1, 20)) {
+			Host.Click("House_EditPanel(Clone)", "SeedListTouch", "SeedListGrid/" + group + "/seed_icon");
+			Host.Click("House_EditPanel(Clone)", "HouseIn");
+		}
+		Host.Click("House_EditPanel(Clone)", "HouseListTouch", "GridSetHouse/2/ngui");
+		Host.Click("House_EditPanel(Clone)", "SeedListTouch", "SeedListGrid/5/seed_icon");
+
+		House_EditPanel edit = GameObject.Find("House_EditPanel(Clone)").GetComponent<House_EditPanel>();
+		Assert.False(edit.Button_House_In.activeSelf);		// no room for the seed
+		Assert.False(edit.Button_House_Out.activeSelf);
+		Assert.False(edit.Button_House_Up.activeSelf);
+		Assert.False(edit.Button_House_Down.activeSelf);
+	}
 }

@@ -150,11 +150,11 @@ public class House_EditPanel : MonoBehaviour {
 		
 		if (load_house_count < GridSetHouseChildCount) {
 			Button_House_In.SetActive(true);
-			
-			Button_House_Out.SetActive(false);
-			Button_House_Up.SetActive(false);
-			Button_House_Down.SetActive(false);
 		}
+		
+		Button_House_Out.SetActive(false);
+		Button_House_Up.SetActive(false);
+		Button_House_Down.SetActive(false);
 	}
 	
 	public void HouseListTouch_v2 () {
