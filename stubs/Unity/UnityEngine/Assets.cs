@@ -29,7 +29,12 @@ namespace UnityEngine
 		Texture2D() : this(8, 8) { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		// as Unity: the screen (no active RenderTexture) is read only in a drawn frame (a WaitForEndOfFrame coroutine)
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			if (RenderTexture.active == null && !Engine.drawn)
+				Engine.Write("ERROR: ReadPixels was called to read pixels from system frame buffer, while not inside drawing frame.");
+		}
 		public void Apply() { }
 
 		// a blank (black) RGB PNG of the texture's size

@@ -39,6 +39,7 @@ namespace UnityStub
 		internal static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
 		internal static int building, frameCount, httpInFlight;
+		internal static bool drawn;		// the frame is drawn: its WaitForEndOfFrame coroutines run, the screen can be read
 		internal static double now, realtime;
 		internal static float deltaTime, timeScale = 1f;
 		internal static string loadedLevel = "";
@@ -88,6 +89,10 @@ namespace UnityStub
 				if (b.started && !b.m_destroyed && b.isActiveAndEnabled) Callback(b, "Update");
 			foreach (var co in coroutines.ToArray())
 				if (!co.done && co.Ready) co.Step();
+			drawn = true;
+			foreach (var co in coroutines.ToArray())
+				if (!co.done && co.wait is WaitForEndOfFrame) co.Step();
+			drawn = false;
 			EndOfFrame();
 		}
 

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, YieldInstruction, WaitForSeconds, AsyncOperation):
-// a coroutine runs to its first yield at once, then resumes on the frame loop (null: next frame; WaitForSeconds: simulated
-// clock; WWW / AsyncOperation: when done; Coroutine: when it has finished). It dies with its behaviour or object.
+// Stand-in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
+// AsyncOperation): a coroutine runs to its first yield at once, then resumes on the frame loop (null: next frame;
+// WaitForSeconds: simulated clock; WaitForEndOfFrame: at the frame's end, once it is drawn; WWW / AsyncOperation: when done;
+// Coroutine: when it has finished). It dies with its behaviour or object.
 using System.Collections;
 using System.Linq;
 using UnityStub;
@@ -53,6 +54,8 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
@@ -77,6 +80,7 @@ namespace UnityEngine
 				switch (wait)
 				{
 					case WaitForSeconds _: return Engine.now + 1e-5 >= resumeAt;
+					case WaitForEndOfFrame _: return Engine.drawn;
 					case WWW w: return w.isDone;
 					case Coroutine c: return c.done;
 					case AsyncOperation op: return op.isDone;
