@@ -89,6 +89,7 @@ public class MailTests : GameFixture
 			Host.Click("confirm(Clone)", "Confirm");
 			Host.Wait(5);
 
+			Assert.DoesNotContain(Log, line => line.StartsWith("ERROR: ReadPixels"));		// the picture shared is read from a drawn frame
 			Assert.Equal(1, account.Mails.Count);
 			Assert.Equal(2, account.Mails[0].Id);		// stars
 			Host.Click("confirm(Clone)", "Confirm");

@@ -79,6 +79,7 @@ public class TwitterImageCommitter : MonoBehaviour
     {
         
         yield return new WaitForSeconds(1.0f);
+        yield return new WaitForEndOfFrame();
 
         this.Commit();
 
