@@ -19,7 +19,7 @@ public class daily_reward_main : MonoBehaviour {
 		DRewardList = getList;
 		
 		msg.GetComponent<SysFontText>().Text = msystem.TextLoad(84).Replace("/d", Memory.Instance.DDayCount.ToString());
-		GameObject obj = new GameObject();
+		GameObject obj = null;
 		for(int i = 0 ; i < grid.transform.childCount ; i++)
 		{
 			obj = grid.transform.GetChild(i).gameObject;
