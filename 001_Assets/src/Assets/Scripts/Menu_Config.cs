@@ -194,7 +194,7 @@ public class Menu_Config : MonoBehaviour {
 			string appVer = string.Format("{0} [{1}]", msystem.SettingDevLoad("Version_client"), msystem.SettingLoad("Version_contents"));
 			script_bridge_DeviceInfo.DeviceInfo deviceInfo = script_bridge_DeviceInfo.GetDeviceInfo();
 			string deviceVer = string.Empty;
-			string URL = string.Empty;
+			string URL = questionURL;
 			if(deviceInfo != null) {
 				deviceVer = string.Format("{0} {2} / {1}", deviceInfo.m_OS, deviceInfo.m_Model, deviceInfo.m_Version);
 				URL = string.Format("{0}?user_num={1}&device_ver={2}&app_ver={3}", questionURL, WWW.EscapeURL(Memory.Instance.svkey), WWW.EscapeURL(deviceVer), WWW.EscapeURL(appVer));
