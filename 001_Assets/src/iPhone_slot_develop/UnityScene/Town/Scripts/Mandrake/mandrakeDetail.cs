@@ -481,6 +481,9 @@ public class mandrakeDetail : MonoBehaviour {
 				m_UI_PostToTwitterButtonGroup.Enabled = true;
 			}
 		}
+		else if( !ServerClock.GetInstance().IsSynced ) {
+			Main_Control.GetInstance().MsgBox( msystem.TextLoad(458) , msystem.TextLoad(3), 0, string.Empty);
+		}
 		else {
 			double left = needs - past;
 			Debug.Log(string.Format("OnTouchPostTwitter : not yet = {0} min left.", left));
