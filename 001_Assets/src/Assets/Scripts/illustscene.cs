@@ -188,8 +188,8 @@ public class illustscene : MonoBehaviour
 	{
 		yield return new WaitForSeconds(3);
 		
-		AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject m_obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using(AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using(AndroidJavaObject m_obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 		using(AndroidJavaObject jo = new AndroidJavaObject("veltalor.util.Screenshot"))
 		{
 			jo.Call("CopyFileToCamera",m_obj_Activity,Application.persistentDataPath, m_str_FileName);
