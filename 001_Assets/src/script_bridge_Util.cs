@@ -11,7 +11,10 @@ public static class script_bridge_Util
     // iOS 는 scheme 으로 본다 (이 빌드는 Android)
     public static bool IsAppInstalled(string androidPackage, string iosScheme)
     {
-        return Activity().Call<bool>("IsAppInstalled", androidPackage);
+        using (AndroidJavaObject activity = Activity())
+        {
+            return activity.Call<bool>("IsAppInstalled", androidPackage);
+        }
     }
 
     public static void SetClipboard(string text)
@@ -38,12 +41,17 @@ public static class script_bridge_Util
 
     public static void CallActivity(string method, params object[] args)
     {
-        Activity().Call(method, args);
+        using (AndroidJavaObject activity = Activity())
+        {
+            activity.Call(method, args);
+        }
     }
 
     static AndroidJavaObject Activity()
     {
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        {
+            return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        }
     }
 }
