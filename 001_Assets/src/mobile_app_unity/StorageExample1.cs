@@ -21,7 +21,7 @@ public class StorageExample1 : MonoBehaviour {
 		
 		// "key" 值是用来加载 。
 		ExampleSettingData1 load = Storage.Load("data1", null) as ExampleSettingData1;
-		Debug.Log( string.Format("name:{0}, score:{1}, volumn:{2}", load.Name , load.Score , data.Volume) );
+		Debug.Log( string.Format("name:{0}, score:{1}, volumn:{2}", load.Name , load.Score , load.Volume) );
 		
 		// 将储存的对象类型在类 "ExampleStorage1 "中指定。
 		ExampleStorage1 data2 = new ExampleStorage1();
