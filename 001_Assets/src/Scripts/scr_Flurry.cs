@@ -6,8 +6,10 @@ public class scr_Flurry : MonoBehaviour {
 	public static void WriteLogEvent(string arg_Log){
 		using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer") )
 		{
-			AndroidJavaObject act = player.GetStatic<AndroidJavaObject>("currentActivity");
-			act.Call("Flurry_WriteLogEvent",arg_Log);
+			using (AndroidJavaObject act = player.GetStatic<AndroidJavaObject>("currentActivity") )
+			{
+				act.Call("Flurry_WriteLogEvent",arg_Log);
+			}
 		}
 	}
 }
