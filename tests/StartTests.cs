@@ -50,4 +50,31 @@ public class StartTests : GameFixture
 			Server.Version = "1.0.0";
 		}
 	}
+
+	// the app's version file missing: the start stops at the server state notice, as for the server's "0"
+	[Fact]
+	public void MissingAppVersionShowsTheServerState()
+	{
+		Server.Version = null;
+		try {
+			ReachTitle();
+			Assert.Equal("1_update", Host.Scene);
+			Assert.Equal("show_win", GameObject.Find("serverstate(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);
+		} finally {
+			Server.Version = "1.0.0";
+		}
+	}
+
+	// the content version file missing: the consent is asked and the data downloaded up to the title
+	[Fact]
+	public void MissingContentVersionStillReachesTheTitle()
+	{
+		Server.ContentVersion = null;
+		try {
+			ReachTitle();
+			Assert.Equal("2_title", Host.Scene);
+		} finally {
+			Server.ContentVersion = "1";
+		}
+	}
 }

@@ -28,8 +28,8 @@ namespace GameServerStub
 		public readonly string ProjectRoot;
 		public readonly string GameUrl;
 		public readonly string ResourceUrl;
-		public string ContentVersion { get; set; } = "1";	// Con_Version.cfg
-		public string Version { get; set; }				// {Version_folder}/Version.cfg; "0" / "1" = maintenance
+		public string ContentVersion { get; set; } = "1";	// Con_Version.cfg; null: the file is missing
+		public string Version { get; set; }				// {Version_folder}/Version.cfg; "0" / "1" = maintenance; null: the file is missing
 		public Action<string> Log;				// one line per request
 		public string StateFile;				// the file that keeps the accounts between runs; null: in memory only
 		public static readonly string DefaultStateFile = Path.Combine(Path.GetTempPath(), "MandrakeKingdom-server.json");
@@ -195,8 +195,8 @@ namespace GameServerStub
 				return reply;
 			}
 			string android = new Uri(ResourceUrl).AbsolutePath.TrimEnd('/') + "/" + settings["AssetBundlesFolder"] + "/Android/";
-			if (path == android + "Con_Version.cfg") return Encoding.UTF8.GetBytes(VersionXml(ContentVersion));
-			if (path == android + settings["Version_folder"] + "/Version.cfg") return Encoding.UTF8.GetBytes(VersionXml(Version));
+			if (path == android + "Con_Version.cfg") return ContentVersion == null ? null : Encoding.UTF8.GetBytes(VersionXml(ContentVersion));
+			if (path == android + settings["Version_folder"] + "/Version.cfg") return Version == null ? null : Encoding.UTF8.GetBytes(VersionXml(Version));
 			if (path.StartsWith(new Uri(ResourceUrl).AbsolutePath) && path.EndsWith(".png")) {
 				type = "image/png";
 				return BlankPng;

@@ -17,6 +17,10 @@ public class VersionChecker : MonoBehaviour
 	{
 		WWW www_PatchList = new WWW(arg_IP + "Version.cfg" + "?key=" + UnityEngine.Random.Range(0,10000));
 		yield return www_PatchList;	
+		if(!string.IsNullOrEmpty(www_PatchList.error)){		// 버전 파일을 받지 못하면 서버의 "0" 과 같이 처리
+			arg_del_Result(2);
+			yield break;
+		}
 		
 		XmlDocument xmldoc_Server = new XmlDocument();
 		xmldoc_Server.XmlResolver = null;
@@ -51,6 +55,10 @@ public class VersionChecker : MonoBehaviour
 	{
 		WWW www_PatchList = new WWW(arg_IP + "Con_Version.cfg" + "?key=" + UnityEngine.Random.Range(0,1000000000));
 		yield return www_PatchList;	
+		if(!string.IsNullOrEmpty(www_PatchList.error)){		// 버전 파일을 받지 못하면 서버의 "0" 과 같이 처리, 동의한 버전은 그대로
+			arg_del_Result(-1, arg_CurrentVersion);
+			yield break;
+		}
 		
 		XmlDocument xmldoc_Server = new XmlDocument();
 		xmldoc_Server.XmlResolver = null;
