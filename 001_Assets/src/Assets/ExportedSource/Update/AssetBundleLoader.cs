@@ -30,10 +30,11 @@ public class AssetBundleLoader : MonoBehaviour {
 		StartLoading();
 	}
 	
-	// 강제 로딩 : 캐시와 상관없이 목록의 번들을 모두 받는다.
+	// 강제 로딩 : 캐시와 상관없이 목록의 번들을 모두 받는다. 이미 목록을 골라 받는 중이면 처음부터 다시 받는다.
 	public void ForceLoadAssetBundles () {
 		this.force = true;
-		if (!this.loading) {
+		if (!this.loading || this.totalNumber >= 0) {
+			StopCoroutine("LoadUpdateList");
 			StartLoading();
 		}
 	}
@@ -72,7 +73,7 @@ public class AssetBundleLoader : MonoBehaviour {
 		this.loading = true;
 		this.loadedNumber = 0;
 		this.totalNumber = -1;
-		StartCoroutine(LoadUpdateList());
+		StartCoroutine("LoadUpdateList");
 	}
 	
 	private IEnumerator LoadUpdateList () {
