@@ -314,8 +314,8 @@ public class Update_GameStart : MonoBehaviour {
 				}
 				
 				if (AB_loader_voice.GetLoadedFileNumber () == AB_loader_voice.GetTotalFileNumberToLoad () && !this.voice_check) {
-					Update_Complete ();
 					Storage.Save("VOICE_PLAY_STATE", true);
+					Update_Complete ();
 					this.voice_check = true;
 				}
 			}
