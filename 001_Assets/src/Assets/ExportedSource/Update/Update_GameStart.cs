@@ -27,14 +27,15 @@ public class Update_GameStart : MonoBehaviour {
 	
 	private ConnectInfo connectInfo;
 	
-	void GCMInit(string result)
+	static void GCMInit(string result)
 	{
 		Debug.Log("--- GCMInit ---  / result == " + result);
 	}
 	
 	// 최초 시작 시 실행
 	void Awake () {
-		// Push Event Handler 등록
+		// Push Event Handler 등록 (씬을 다시 읽어도 한 번만)
+		script_bridge_Push.m_eventhandler_Initialized -= GCMInit;
 		script_bridge_Push.m_eventhandler_Initialized += GCMInit;
 
 		connectInfo = gameObject.GetComponent<ConnectInfo>();
@@ -46,6 +47,7 @@ public class Update_GameStart : MonoBehaviour {
 		IgaworksUnityPluginAOS.InitPlugin();
 		DontDestroyOnLoad(GameObject.Find("IgaworksUnityPluginAOS"));
 		IgaworksUnityPluginAOS.Common.startApplication();
+		IgaworksUnityPluginAOS.OnClosedOfferwallPage -= OnOfferwallClosed;
 		IgaworksUnityPluginAOS.OnClosedOfferwallPage += OnOfferwallClosed;
 		IgaworksUnityPluginAOS.Adpopcorn.setAdpopcornOfferwallEventListener();
 
@@ -358,7 +360,7 @@ public class Update_GameStart : MonoBehaviour {
 	}
 	
 	/*	Offerwall이 닫힐 때 불리는 함수	*/
-	void OnOfferwallClosed()
+	static void OnOfferwallClosed()
 	{
 		UnityEngine.Debug.Log("OfferTrace - OnOfferwallClosed");
 
