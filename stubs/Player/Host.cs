@@ -264,8 +264,8 @@ public static class Host
 	public static void Click(string name, string method, string arg = null)
 	{
 		GameObject obj = Find(name) ?? throw new ArgumentException("no active object " + name);
-		ParameterInfo parameter = Components(obj).Select(c => c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-			.Where(m => m != null && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).FirstOrDefault();
+		ParameterInfo parameter = Components(obj).SelectMany(c => c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+			.Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).FirstOrDefault();	// overloads: the one-argument one
 		if (arg == null) obj.SendMessage(method);
 		else if (parameter != null && parameter.ParameterType == typeof(GameObject))	// a button of the window, or of a placeholder's absent prefab
 			obj.SendMessage(method, Find(arg, obj) ?? Find(arg) ?? obj.transform.FindChild(arg)?.gameObject ?? throw new ArgumentException("no active object " + arg));
