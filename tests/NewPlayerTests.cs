@@ -154,6 +154,19 @@ public class NewPlayerTests : GameFixture
 		Assert.Equal(msystem.TextLoad(336), AlertText());
 	}
 
+	// the nickname window's cancel button closes it and hides the title's version labels
+	[Fact]
+	public void NicknameCancelHidesTheVersionLabels()
+	{
+		ReachTitle();
+		Host.Click("TitlePanel", "Click_GameStart");
+		Host.Click("nicknamePanel(Clone)", "CloseWin", "Button_Cancel");
+
+		title_main title = GameObject.Find("TitlePanel").GetComponent<title_main>();
+		Assert.Null(GameObject.Find("nicknamePanel(Clone)"));
+		Assert.False(title.ClientVersionObj.gameObject.activeSelf || title.ClientVersionObj_Shadow.gameObject.activeSelf);
+	}
+
 	// the ID form's checks, in its order; nothing reaches the server
 	[Theory]
 	[InlineData("", "pass1234", "pass1234", "Q", "A", "A", 193)]

@@ -36,7 +36,7 @@ public class titl_nickname : MonoBehaviour {
 	public void CloseWin(GameObject btn)
 	{
 		GameObject titlObject = GameObject.Find("TitlePanel");
-		if (string.Compare(btn.name, "Button_Cancel") == 1)
+		if (string.Compare(btn.name, "Button_Cancel") == 0)
 		{
 			if (titlObject != null && 
 			    titlObject.GetComponent<title_main>().ClientVersionObj.gameObject.activeSelf == true)
