@@ -124,6 +124,25 @@ public class AccountTests : GameFixture
 		if (type == 2 && !idTaken) Assert.Equal(scr_PasswordEnc.GetEncPassword("mandy123"), account.Password);
 	}
 
+	// the link's reply closes the loading panel and the menu's mail count opens it again in the same frame: it stays up
+	// while the count loads
+	[Fact]
+	public void LoadingStaysUpFromTheLinkToTheMailCount()
+	{
+		StartExisting();
+		OpenMenuAccount();
+		Host.Click("RegistAccount(Clone)", "Login_Facebook");
+		Host.Click("confirm(Clone)", "Confirm");
+		GameObject.Find("script_bridge_Facebook").SendMessage("ResultFacebook", "7?" + NewNick() + "@example.com?token3");
+		for (int frame = 0; Memory.Instance.Account != 1 && frame < 5000; frame++) {	// the frames one by one, up to the link's reply
+			UnityStub.Engine.Frame(0.02f);
+			System.Threading.Thread.Sleep(1);
+		}
+
+		Assert.Equal(1, Memory.Instance.Account);
+		Assert.NotNull(GameObject.Find("loading(Clone)"));
+	}
+
 	// Job 7: the password changes only once the answer is verified
 	[Fact]
 	public void IdAccountChangesItsPasswordFromTheMenu()

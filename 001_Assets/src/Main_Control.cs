@@ -112,6 +112,7 @@ public class Main_Control : MonoBehaviour {
 			if( set_loading != null )
 			{
 				Destroy( set_loading );
+				set_loading = null;
 			}
 		}
 
