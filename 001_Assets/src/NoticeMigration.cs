@@ -77,6 +77,8 @@ public class NoticeMigration : MonoBehaviour
 				, (string arg_error) =>
 				{
 					Debug.LogError( arg_error );
+					m_UI.m_btn_Close.SetActive( true );
+					m_UI.m_pnl_Loading.SetActive( false );
 				}
 			);
 		}
@@ -138,9 +140,9 @@ public class NoticeMigration : MonoBehaviour
 		//メッセージが届くとこの関数を読んで表示するかどうか選択できます
 		public void OnMessageShow( object args )
 		{
-			Show();
-
 			m_WindowEventSender = ((MessageInfo)args).m_Sender;
+
+			Show();
 		}
 
 		public void OnMessageHide(object args)
