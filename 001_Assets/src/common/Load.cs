@@ -19,7 +19,7 @@ public static class Load {
 		if( !PlayerPrefs.HasKey(key) ){
 			return null;
 		}
-		return PlayerPrefs.GetString(key).Split('|');
+		return PlayerPrefs.GetString(key).Length == 0 ? new string[0] : PlayerPrefs.GetString(key).Split('|');
 	}
 
 	public static bool[] LoadBoolArray(string key){
