@@ -24,6 +24,7 @@ IEnumerator cor_Request_Form( string arg_URL, Dictionary<string, string> arg_For
 	if( !string.IsNullOrEmpty( www.error ) )
 	{
 		arg_Error();
+		www.Dispose();
 		yield break;
 	}
 
@@ -35,9 +36,11 @@ IEnumerator cor_Request_Form( string arg_URL, Dictionary<string, string> arg_For
 	catch( XmlException )
 	{
 		arg_Error();
+		www.Dispose();
 		yield break;
 	}
 	arg_RecProc( xmldoc );
+	www.Dispose();
 }
 
 /// <summary>

@@ -41,6 +41,7 @@ IEnumerator cor_Request_For_Structured<T>( string arg_URL, Dictionary<string, st
 	if( !string.IsNullOrEmpty( www.error ) )
 	{
 		arg_Error( (int)GlobalConsts.ErrorNumber.UnkownFailed, www.error );
+		www.Dispose();
 		yield break;
 	}
 
@@ -52,13 +53,16 @@ IEnumerator cor_Request_For_Structured<T>( string arg_URL, Dictionary<string, st
 	catch( InvalidOperationException e )
 	{
 		arg_Error( (int)GlobalConsts.ErrorNumber.UnkownFailed, e.Message );
+		www.Dispose();
 		yield break;
 	}
 	if( result == null )		// 다른 루트 요소 (오류 응답)
 	{
 		arg_Error( (int)GlobalConsts.ErrorNumber.UnkownFailed, www.text );
+		www.Dispose();
 		yield break;
 	}
 	arg_Success( (T)result );
+	www.Dispose();
 }
 }
