@@ -28,11 +28,13 @@ public class WebImageDownLoader : MonoBehaviour {
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error)) {
 			fail(www.error);
+			www.Dispose();
 			yield break;
 		}
 		if (savePath != null) {
 			File.WriteAllBytes(savePath.Replace("file://", string.Empty), www.bytes);
 		}
 		recProc(www.texture);
+		www.Dispose();
 	}
 }
