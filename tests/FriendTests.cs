@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
@@ -161,5 +162,24 @@ public class FriendTests : GameFixture
 		Assert.Equal(other.PublicSerial, account.InvitedBy);
 		Assert.Equal(1, other.Invited);
 		Assert.Equal(new[] { 100, 100 }, new[] { account.Mails[0].Count, other.Mails[0].Count });		// each rewarded by mail
+	}
+
+	// the invitation's rewards are laid out as the table writes them on a device in Moroccan Arabic (a comma for
+	// decimals, its own minus sign)
+	[Fact]
+	public void InvitationRewardsAreLaidOutInAnyLocale()
+	{
+		OpenFriends(Server.AddAccount(NewNick()), false);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ar-MA");
+		try {
+			Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_3");
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		GameObject item = GameObject.Find("FriendInvitePanel(Clone)").GetComponent<Friend_Invite>().Item[0];
+		Assert.Equal(new Vector3(-225, 0, 0), item.GetComponentInChildren<tk2dSprite>().transform.localPosition);
+		Assert.Equal("+100", item.GetComponentInChildren<SysFontText>().Text);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml.Serialization;
 
@@ -73,8 +74,8 @@ public class Friend_Invite : MonoBehaviour {
             temp_MandInfo[i] = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_friend_invite", "id", (i + 1).ToString())[0];
             temp_icon_sprite = Item[i].GetComponentInChildren<tk2dSprite>();
             temp_icon_sprite.SetSprite(temp_MandInfo[i]["icon"]);
-            temp_icon_sprite.transform.localPosition = new Vector3(float.Parse(temp_MandInfo[i]["pos_x"]), float.Parse(temp_MandInfo[i]["pos_y"]), 0);
-            temp_icon_sprite.scale = new Vector3(float.Parse(temp_MandInfo[i]["scale_x"]), float.Parse(temp_MandInfo[i]["scale_y"]), 1);
+            temp_icon_sprite.transform.localPosition = new Vector3(float.Parse(temp_MandInfo[i]["pos_x"], CultureInfo.InvariantCulture), float.Parse(temp_MandInfo[i]["pos_y"], CultureInfo.InvariantCulture), 0);
+            temp_icon_sprite.scale = new Vector3(float.Parse(temp_MandInfo[i]["scale_x"], CultureInfo.InvariantCulture), float.Parse(temp_MandInfo[i]["scale_y"], CultureInfo.InvariantCulture), 1);
             Item[i].GetComponentInChildren<SysFontText>().Text = "+" + temp_MandInfo[i]["value"];
         }
     }
@@ -82,7 +83,7 @@ public class Friend_Invite : MonoBehaviour {
     public void OnInputPublicSerialClicked() {
         Debug.Log("OnInputPublicSerialClicked");
         Main_Control.GetInstance().ShowLoading();
-        registerRecommendTarget(Memory.Instance.userkey, Memory.Instance.uuid, UI.FriendPublicSerialInput.value.ToUpper());
+        registerRecommendTarget(Memory.Instance.userkey, Memory.Instance.uuid, UI.FriendPublicSerialInput.value.ToUpperInvariant());
     }
 
     public void OnCopyToClipboardClicked() {
