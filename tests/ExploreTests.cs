@@ -116,4 +116,23 @@ public class ExploreTests : GameFixture
 		Assert.True(payout > 0);
 		Assert.Equal(coins + payout, account.Currencies[1]);
 	}
+
+	// the treasure hunt opens without its banner when the banner can't be had
+	[Fact]
+	public void TreasureHuntOpensWithoutItsBanner()
+	{
+		Account account = StartExisting();
+		Host.Click("sceneControl", "Open_Tamhum_Main");
+		Server.Failing.Add("treasure_banner_1.png");
+		try {
+			Host.Click("Tamhum_Main(Clone)", "TouchedGogumaOpen");
+		} finally {
+			Server.Failing.Remove("treasure_banner_1.png");
+		}
+
+		Assert.True(account.Treasure.All(t => t.Expire > DateTime.Now));
+		Tamhum_goguma_main hunt = GameObject.Find("Tamhum_Goguma(Clone)").GetComponent<Tamhum_goguma_main>();
+		Assert.Equal("show_win", hunt.GetComponent<PlayMakerFSM>().Fsm.LastEvent);
+		Assert.False(hunt.EventBanner.gameObject.activeSelf);
+	}
 }

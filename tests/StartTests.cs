@@ -55,13 +55,13 @@ public class StartTests : GameFixture
 	[Fact]
 	public void MissingAppVersionShowsTheServerState()
 	{
-		Server.Version = null;
+		Server.Failing.Add("Version.cfg");
 		try {
 			ReachTitle();
 			Assert.Equal("1_update", Host.Scene);
 			Assert.Equal("show_win", GameObject.Find("serverstate(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);
 		} finally {
-			Server.Version = "1.0.0";
+			Server.Failing.Remove("Version.cfg");
 		}
 	}
 
@@ -69,12 +69,12 @@ public class StartTests : GameFixture
 	[Fact]
 	public void MissingContentVersionStillReachesTheTitle()
 	{
-		Server.ContentVersion = null;
+		Server.Failing.Add("Con_Version.cfg");
 		try {
 			ReachTitle();
 			Assert.Equal("2_title", Host.Scene);
 		} finally {
-			Server.ContentVersion = "1";
+			Server.Failing.Remove("Con_Version.cfg");
 		}
 	}
 }

@@ -28,9 +28,10 @@ namespace GameServerStub
 		public readonly string ProjectRoot;
 		public readonly string GameUrl;
 		public readonly string ResourceUrl;
-		public string ContentVersion { get; set; } = "1";	// Con_Version.cfg; null: the file is missing
-		public string Version { get; set; }				// {Version_folder}/Version.cfg; "0" / "1" = maintenance; null: the file is missing
+		public string ContentVersion { get; set; } = "1";	// Con_Version.cfg
+		public string Version { get; set; }				// {Version_folder}/Version.cfg; "0" / "1" = maintenance
 		public Action<string> Log;				// one line per request
+		public readonly HashSet<string> Failing = new HashSet<string>();	// pages (by name) and resource files (by file name) that answer 404
 		public string StateFile;				// the file that keeps the accounts between runs; null: in memory only
 		public static readonly string DefaultStateFile = Path.Combine(Path.GetTempPath(), "MandrakeKingdom-server.json");
 
@@ -189,14 +190,15 @@ namespace GameServerStub
 			if (path.StartsWith(game) && path.EndsWith(".aspx")) {
 				Func<Dictionary<string, string>, string> page;
 				string name = path.Substring(game.Length, path.Length - game.Length - ".aspx".Length);
-				if (!pages.TryGetValue(name, out page)) return null;
+				if (!pages.TryGetValue(name, out page) || Failing.Contains(name)) return null;
 				byte[] reply = Encoding.UTF8.GetBytes(page(form));
 				SaveState();
 				return reply;
 			}
 			string android = new Uri(ResourceUrl).AbsolutePath.TrimEnd('/') + "/" + settings["AssetBundlesFolder"] + "/Android/";
-			if (path == android + "Con_Version.cfg") return ContentVersion == null ? null : Encoding.UTF8.GetBytes(VersionXml(ContentVersion));
-			if (path == android + settings["Version_folder"] + "/Version.cfg") return Version == null ? null : Encoding.UTF8.GetBytes(VersionXml(Version));
+			if (Failing.Contains(Path.GetFileName(path))) return null;
+			if (path == android + "Con_Version.cfg") return Encoding.UTF8.GetBytes(VersionXml(ContentVersion));
+			if (path == android + settings["Version_folder"] + "/Version.cfg") return Encoding.UTF8.GetBytes(VersionXml(Version));
 			if (path.StartsWith(new Uri(ResourceUrl).AbsolutePath) && path.EndsWith(".png")) {
 				type = "image/png";
 				return BlankPng;

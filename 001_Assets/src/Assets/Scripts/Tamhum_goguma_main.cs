@@ -64,6 +64,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 	
 	void dlg_Fail ( string arg_error ){
 		EventBanner.gameObject.SetActive ( false ) ;
+		ViewListWindow();
 	}
 	
 	void Fail_Connect ( int result, string error )
