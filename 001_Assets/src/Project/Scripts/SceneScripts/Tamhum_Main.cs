@@ -26,10 +26,12 @@ public class Tamhum_Main : MonoBehaviour
         if (ScrollBar.value < 0.01)
         {
             Object_Arrow_Left.SetActive(false);
+            Object_Arrow_Right.SetActive(true);
         }
         else if (ScrollBar.value > 0.99)
         {
             Object_Arrow_Right.SetActive(false);
+            Object_Arrow_Left.SetActive(true);
         }
         else
         {
