@@ -115,6 +115,37 @@ public class FriendTests : GameFixture
 		Assert.Equal(5, account.Inventory[140].Count);
 	}
 
+	// delete mode turned on and off redraws the list, which counts the waiting present once: all are taken
+	[Fact]
+	public void PresentsAreTakenAfterDeleteMode()
+	{
+		Account other = Server.AddAccount(NewNick());
+		Account account = OpenFriends(other, true, a => a.PresentsFrom.Add(other.Uuid));
+		Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_2");
+		Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_2");
+		Host.Click("Friend_List(Clone)", "TouchMenuBtn", "Button_5");
+
+		Assert.Empty(account.PresentsFrom);
+		Assert.Equal(4, account.Inventory[140].Count);
+	}
+
+	// the reward for a friend's exploration can't be had and its retry is declined: the list shows all the same
+	[Fact]
+	public void ListShowsWhenTheHelpRewardIsGivenUp()
+	{
+		Account other = Server.AddAccount(NewNick());
+		Server.Failing.Add("RecvHelpExploreReward");
+		try {
+			OpenFriends(other, true, a => a.HelpedBy.Add(other.Uuid));
+		} finally {
+			Server.Failing.Remove("RecvHelpExploreReward");
+		}
+		Host.Click("confirm(Clone)", "CloseWin");
+
+		Assert.Equal("show_win", GameObject.Find("Friend_List(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);
+		Assert.Null(GameObject.Find("loading(Clone)"));
+	}
+
 	// Job 33: the nickname changed for stars (a taken one refused, a banned one put back); the comment saved
 	[Theory]
 	[InlineData(null, 171)]

@@ -224,6 +224,8 @@ public class Friend_GetList : MonoBehaviour {
 
     void ViewFriendList () {
         XmlNodeList friendNode = loadXmlData.SelectNodes ("//friend");
+        Memory.Instance.WaterGetCount = 0;
+        SetTamhumPresent.Clear ();
 
         // 유저 정보 등록
         ListSlot (Object_Friend_Grid.transform.FindChild ("0_user").gameObject,
@@ -454,7 +456,8 @@ public class Friend_GetList : MonoBehaviour {
     }
 
     void ConfirmCancel () {
-
+        GameObject.Find ("mainControl").GetComponent<Main_Control> ().CloseLoading ();
+        this.GetComponent<PlayMakerFSM> ().Fsm.Event ("show_win");
     }
 
     void TamhumPresentGetComplete (RecvHelpExploreRewardResult result) {
