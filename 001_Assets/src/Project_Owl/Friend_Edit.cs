@@ -205,7 +205,7 @@ public class Friend_Edit : MonoBehaviour
 		SendDatas.Add("uuid", Memory.Instance.uuid);
 		SendDatas.Add("user_key", Memory.Instance.userkey);
 
-		if (!string.IsNullOrEmpty(get_comment))
+		if (!string.IsNullOrEmpty(get_comment) && !bannedWordFilter.IsContains(get_comment))
 		{
 			SendDatas.Add("Comment", WWW.EscapeURL(get_comment, System.Text.Encoding.UTF8));
 		}
