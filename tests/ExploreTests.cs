@@ -135,4 +135,23 @@ public class ExploreTests : GameFixture
 		Assert.Equal("show_win", hunt.GetComponent<PlayMakerFSM>().Fsm.LastEvent);
 		Assert.False(hunt.EventBanner.gameObject.activeSelf);
 	}
+
+	// a hunt whose result the server doesn't take closes the window and its loading screen
+	[Fact]
+	public void FailedHuntLeavesNoLoadingScreen()
+	{
+		StartExisting();
+		Host.Click("sceneControl", "Open_Tamhum_Main");
+		Host.Click("Tamhum_Main(Clone)", "TouchedGogumaOpen");
+		Host.Click("Tamhum_Goguma(Clone)", "TouchStartSelect", "MandrakeGrid/0/button_use/b");
+		Server.Failing.Add("CompleteTreasureHunt");
+		try {
+			Host.Click("confirm(Clone)", "Confirm");
+		} finally {
+			Server.Failing.Remove("CompleteTreasureHunt");
+		}
+
+		Assert.Null(GameObject.Find("Tamhum_Goguma(Clone)"));
+		Assert.Null(GameObject.Find("loading(Clone)"));
+	}
 }

@@ -70,6 +70,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 	void Fail_Connect ( int result, string error )
 	{
 		Debug.Log ( string.Format ( "error {0}" , result ) );
+		GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().CloseLoading ();
 		CloseWin();
 	}
 	
