@@ -22,6 +22,23 @@ public class ShopTests : GameFixture
 		Assert.False(shop.ItemListGrid.transform.GetChild(2).gameObject.activeSelf);
 	}
 
+	// the list that doesn't come offers to ask again, instead of asking the server without end behind the loading screen
+	[Fact]
+	public void ShopListFailureOffersARetry()
+	{
+		StartExisting();
+		Server.Stop();
+		try {
+			Host.Click("sceneControl", "Open_Shop_Store", "0");
+		} finally {
+			Server.Start();
+		}
+		Assert.Null(GameObject.Find("loading(Clone)"));
+		Assert.Equal(msystem.TextLoad(278), GameObject.Find("confirm(Clone)").GetComponent<System_Confirm>().Label_Content.GetComponent<SysFontText>().Text);
+		Host.Click("confirm(Clone)", "Confirm");
+		Assert.Equal("10 stars", GameObject.Find("Shop_Store(Clone)").GetComponent<Shop_Store_Main>().ItemListGrid.transform.GetChild(0).FindChild("item_text").GetComponent<SysFontText>().Text);
+	}
+
 	// Job 40: a purchase goes to the store; the store's answer is a receipt that the server refuses unless it was paid
 	[Theory]
 	[InlineData(false, 10)]

@@ -156,7 +156,8 @@ public class Shop_Store_Main : MonoBehaviour {
 
     void Fail_GetShopInfo(int result, string msg)
     {
-        ConnectDB();
+        GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
+        GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(278), msystem.TextLoad(279), gameObject, "ConnectDB", "CloseWin");
     }
 
     void GetShopInfo(ShopList_v2 result) {
