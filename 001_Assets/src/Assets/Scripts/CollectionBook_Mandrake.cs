@@ -98,7 +98,7 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 					Dictionary<string, string> getDB_avata_list = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", getDB[i][string.Format("a_id_{0}", j)])[0];
 					int mand_count = msystem.GetMandCount(getDB_avata_list["m_type"].ToInt(), getDB_avata_list["m_id"].ToInt());
 					
-					if(mand_count > 0)
+					if(mand_count > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 					{	
 						if(getDB_avata_list["m_type"] == "2")
 						{
