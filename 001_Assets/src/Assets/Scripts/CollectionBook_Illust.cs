@@ -98,7 +98,10 @@ public class CollectionBook_Illust : MonoBehaviour {
 				setListCount++;
 			}
 		}
-		setList.Add(setListCount, setListObj);
+		if (setListObj.Count > 0)
+		{
+			setList.Add(setListCount, setListObj);
+		}
 
 		ListController.Capacity = setList.Count;
 		ListController.RefreshListItems();
