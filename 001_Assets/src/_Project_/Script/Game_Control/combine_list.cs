@@ -72,7 +72,10 @@ public class combine_list : MonoBehaviour
 				++count;
 			}
 		}
-		setList.Add(count, tmpList);
+		if(tmpList.Count > 0)
+		{
+			setList.Add(count, tmpList);
+		}
 		
 		ListController.Capacity = setList.Count;
 		
