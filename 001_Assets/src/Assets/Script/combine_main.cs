@@ -128,7 +128,7 @@ public class combine_main : MonoBehaviour {
 	
 	void Fail_CooltimeData()
     {
-        CheckCoolTime();
+        Fail_Connect(0, string.Empty);
     }
     
     void LoadCooltimeData(XmlDocument xmldata)
