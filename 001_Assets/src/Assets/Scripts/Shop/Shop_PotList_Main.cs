@@ -59,8 +59,10 @@ public class Shop_PotList_Main : MonoBehaviour {
 	public void OnScroll() {
 		if( ScrollBar.value < 0.01 )  {
 			Object_Arrow_Left.SetActive(false);			
+			Object_Arrow_Right.SetActive(true);
 		}
 		else if( ScrollBar.value > 0.99 ) {
+			Object_Arrow_Left.SetActive(true);
 			Object_Arrow_Right.SetActive(false);		
 		}
 		else {
