@@ -169,6 +169,12 @@ public class NewFind_Mandrake : MonoBehaviour
                 twitterImageCommitSettings.BackgroundImageName = "sns_temp_04";
             }
         }
+        else
+        {
+            twitterImageCommitSettings = null;
+            TwitterCommitButton.SetActive(false);
+            TwitterCommitButtonText.SetActive(false);
+        }
     }
 
     public void ShowMandrakeMail(string item_type, string item_id, string mand_type)
