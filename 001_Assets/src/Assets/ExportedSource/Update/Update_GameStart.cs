@@ -489,7 +489,7 @@ public class Update_GameStart : MonoBehaviour {
 	}
 	
 	void Fail_Connect (int result, string message) {
-		CheckUserAccount();
+		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(278), msystem.TextLoad(279), this.gameObject, "CheckUserAccount", "QuitGame", true, 0, null);
 	}
 	
 	void CheckedAccount(AccountInfo_v2 playerType) {
