@@ -69,6 +69,28 @@ public class GardenTests : GameFixture
 		}
 	}
 
+	// the event seed's planting that never reaches the server: the loading closes, a message says so, the list closes
+	[Fact]
+	public void EventSeedWithoutTheServerSaysSo()
+	{
+		Account account = StartInGarden();
+		Host.Click("Pot2", "TouchedPot");
+		Host.Click("Shop_PotList(Clone)/Object_Grid/1", "TouchedItem");
+		Host.Wait(1);
+		Host.Click("Object_Detail_view", "BuyItem");
+		Server.Stop();
+		try {
+			Host.Click("confirm_2btn(Clone)", "Confirm2");
+		} finally {
+			Server.Start();
+		}
+
+		Assert.Equal(msystem.TextLoad(38), AlertText());
+		Assert.Null(GameObject.Find("loading(Clone)"));
+		Assert.Null(GameObject.Find("Shop_PotList(Clone)"));
+		Assert.Equal(1001, account.Cooltimes[6].ItemId);
+	}
+
 	[Fact]
 	public void TooFewCoinsForASeedOpenTheShopPrompt()
 	{

@@ -136,5 +136,7 @@ public class EventSeed : Seed
     private void fail_ChangeCoolTimeForEvent(int arg_Result, string arg_Msg)
     {
         Veltalor.DebuggingUtility.Log("fail_ChangeCoolTimeForEvent", arg_Result.ToString(), arg_Msg);
+        Fail_Connect(0, "error");
+        m_DetailView.Parent_panel.GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
     }
 }
