@@ -87,6 +87,7 @@ public class Garden_Pot_info : MonoBehaviour {
 			var tmp_child = Object_Mand_Grid.transform.GetChild(i).gameObject;
 			if(i < tmp.Count)
 			{
+				tmp_child.SetActive(true);
 				var tmp_sprite = tmp_child.GetComponent<tk2dBaseSprite>();
 				var tmp_count = msystem.GetMandCount(tmp[i]["type"].ToInt(),tmp[i]["id"].ToInt());
 				if(tmp_count > 0)
@@ -101,6 +102,7 @@ public class Garden_Pot_info : MonoBehaviour {
 				}
 				else
 				{
+					tmp_child.GetComponent<CollectionBook_Icon>().touched = false;
 					if(tmp[i]["type"] == "0")
 					{
 						tmp_sprite.SetSprite((Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData),"mandrake_n_empty");
@@ -146,6 +148,8 @@ public class Garden_Pot_info : MonoBehaviour {
 		}
 		else
 		{
+			Object_timebar.SetActive(true);
+			Object_timeTxt.SetActive(true);
 			if (cTime.Days != 0) {
 				// DAY HH:MM:SS
 				this._timeTxt.Text = string.Format("{0}Day {1:D2}:{2:D2}:{3:D2}", new object[] { cTime.Days, cTime.Hours, cTime.Minutes, cTime.Seconds });
