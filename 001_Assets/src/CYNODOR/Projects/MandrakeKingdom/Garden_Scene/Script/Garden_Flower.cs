@@ -150,7 +150,7 @@ public class Garden_Flower : MonoBehaviour {
 	
     void Update()
     {
-		if (!growComplete) {
+		if (!growComplete && loadFtime != null) {
 			nTime = System.DateTime.Now;
 			rTime = dTime - nTime;
     	
