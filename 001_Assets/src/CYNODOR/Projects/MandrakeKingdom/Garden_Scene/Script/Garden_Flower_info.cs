@@ -98,6 +98,7 @@ public class Garden_Flower_info : MonoBehaviour {
 	/////닫기
 	public void CloseWin()
 	{
+		showWin = false;
 		GameObject.Find ("mainControl").GetComponent<Main_Control>().CloseEventFocus();
 		
 		GameObject.Find ("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
@@ -115,8 +116,6 @@ public class Garden_Flower_info : MonoBehaviour {
 				prevTime = "";
 				
 				showWin = false;
-				
-				GameObject.Find ("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
 				
 				CloseWin();
 				
