@@ -348,7 +348,7 @@ public class RandomSeed : Seed
 			else
 			{
 				m_DetailView.random_seeding_btn.SetActive(false);
-				_discript2.Text = string.Format(load_show_str, cTime.Hours, cTime.Minutes, cTime.Seconds);
+				_discript2.Text = string.Format(load_show_str, (int)cTime.TotalHours, cTime.Minutes, cTime.Seconds);
 			}
 		}
 		else

@@ -77,7 +77,7 @@ public class Seed
 				_discript2.Text = msystem.TextLoad (35);
 				UpdateTime = false;
 			} else {
-				_discript2.Text = string.Format (load_show_str, cTime.Hours, cTime.Minutes, cTime.Seconds);
+				_discript2.Text = string.Format (load_show_str, (int)cTime.TotalHours, cTime.Minutes, cTime.Seconds);
 			}
 		}
 	}
