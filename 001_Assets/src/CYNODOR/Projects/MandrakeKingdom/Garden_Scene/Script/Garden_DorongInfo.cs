@@ -65,6 +65,7 @@ public class Garden_DorongInfo : MonoBehaviour {
 				
 				if(UnityAds_CoolTime_Left < 0)
 				{
+					m_lbl_Timer.gameObject.SetActive(false);
 					UpdateInfoWindow();
 					m_showTimer = false;
 				}
