@@ -78,11 +78,11 @@ public class GardenTests : GameFixture
 		Host.Click("Shop_PotList(Clone)/Object_Grid/1", "TouchedItem");
 		Host.Wait(1);
 		Host.Click("Object_Detail_view", "BuyItem");
-		Server.Stop();
+		Server.Failing.Add("ChangeCoolTimeForEvent");
 		try {
 			Host.Click("confirm_2btn(Clone)", "Confirm2");
 		} finally {
-			Server.Start();
+			Server.Failing.Remove("ChangeCoolTimeForEvent");
 		}
 
 		Assert.Equal(msystem.TextLoad(38), AlertText());

@@ -117,6 +117,8 @@ public class Garden_Flower_info : MonoBehaviour {
 				
 				showWin = false;
 				
+				GameObject.Find ("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+				
 				CloseWin();
 				
 			} ////시간계산
