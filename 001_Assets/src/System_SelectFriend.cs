@@ -24,6 +24,7 @@ public class System_SelectFriend : MonoBehaviour {
 		set_select_count	= select_count;
 		set_osusume_count	= osusume_count;
 		set_send_msg		= send_msg;
+		select_list.Clear();
 
 		Dictionary<string, string> FormData = new Dictionary<string, string>();
 		FormData.Add("uuid", Memory.Instance.uuid);

@@ -96,6 +96,7 @@ public class Friend_AvataInfo : MonoBehaviour
 			if (a_info1 == null) {
 				Lbl_Info1.gameObject.SetActive(false);
 			} else {
+				Lbl_Info1.gameObject.SetActive(true);
 				Lbl_Info1.Text = a_info1;
 			}
 		}

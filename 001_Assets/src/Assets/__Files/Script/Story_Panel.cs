@@ -64,6 +64,7 @@ public class Story_Panel : MonoBehaviour {
 		get_after_illust_id = after_illust_id;
 
 		Story_Page = 0;
+		story_end = false;
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound> ().SetVolume (Memory.Instance.MainBGM_Chanel, 0.0001f, 0f);
 
 		GameObject.Find ("soundControl").gameObject.GetComponent<System_Sound> ().PlaySE_ID (11);
