@@ -126,7 +126,7 @@ public class GardenTests : GameFixture
 	public void GrownMandrakeIsHarvestedAndItsPopupRains()
 	{
 		Account account = StartInGarden(a => {
-			a.Cooltimes[6].End = DateTime.Now.AddHours(1);		// the carrot seed still fresh: no weeds come
+			a.Cooltimes[6].End = DateTime.Now.AddHours(1);		// the carrot seed still fresh: weeds only by its 5 % chance
 			a.Flowers[9].BloomSeconds = 3000;
 		}, 1, 0);
 		Host.Click("Pot2/Flower1", "TouchedFlower");
@@ -135,7 +135,7 @@ public class GardenTests : GameFixture
 		Assert.Equal(510, msystem.LoadUserData()[1]);
 		Assert.Equal(1, account.BookNormal[1].Count);
 		Flower next = account.Flowers[5];
-		Assert.Contains(next.MandrakeId, new[] { 1, 2, 3 });		// the carrot seed's mandrakes
+		Assert.Contains(next.MandrakeId, new[] { 0, 1, 2, 3 });		// the carrot seed's mandrakes, or a weed
 		Assert.Equal(next.MandrakeId.ToString(), msystem.LoadFlowerTime("5")[3]);
 		NewFind_Mandrake popup = GameObject.Find("NewFindMandPanel(Clone)").GetComponent<NewFind_Mandrake>();
 		Assert.Equal("Carrot", popup.Object_info_name.GetComponent<SysFontText>().Text);
