@@ -123,12 +123,7 @@ public class ExploreTests : GameFixture
 	{
 		Account account = StartExisting();
 		Host.Click("sceneControl", "Open_Tamhum_Main");
-		Server.Failing.Add("treasure_banner_1.png");
-		try {
-			Host.Click("Tamhum_Main(Clone)", "TouchedGogumaOpen");
-		} finally {
-			Server.Failing.Remove("treasure_banner_1.png");
-		}
+		WhileFailing("treasure_banner_1.png", () => Host.Click("Tamhum_Main(Clone)", "TouchedGogumaOpen"));
 
 		Assert.True(account.Treasure.All(t => t.Expire > DateTime.Now));
 		Tamhum_goguma_main hunt = GameObject.Find("Tamhum_Goguma(Clone)").GetComponent<Tamhum_goguma_main>();
@@ -144,12 +139,7 @@ public class ExploreTests : GameFixture
 		Host.Click("sceneControl", "Open_Tamhum_Main");
 		Host.Click("Tamhum_Main(Clone)", "TouchedGogumaOpen");
 		Host.Click("Tamhum_Goguma(Clone)", "TouchStartSelect", "MandrakeGrid/0/button_use/b");
-		Server.Failing.Add("CompleteTreasureHunt");
-		try {
-			Host.Click("confirm(Clone)", "Confirm");
-		} finally {
-			Server.Failing.Remove("CompleteTreasureHunt");
-		}
+		WhileFailing("CompleteTreasureHunt", () => Host.Click("confirm(Clone)", "Confirm"));
 
 		Assert.Null(GameObject.Find("Tamhum_Goguma(Clone)"));
 		Assert.Null(GameObject.Find("loading(Clone)"));

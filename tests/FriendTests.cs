@@ -134,12 +134,7 @@ public class FriendTests : GameFixture
 	public void ListShowsWhenTheHelpRewardIsGivenUp()
 	{
 		Account other = Server.AddAccount(NewNick());
-		Server.Failing.Add("RecvHelpExploreReward");
-		try {
-			OpenFriends(other, true, a => a.HelpedBy.Add(other.Uuid));
-		} finally {
-			Server.Failing.Remove("RecvHelpExploreReward");
-		}
+		WhileFailing("RecvHelpExploreReward", () => OpenFriends(other, true, a => a.HelpedBy.Add(other.Uuid)));
 		Host.Click("confirm(Clone)", "CloseWin");
 
 		Assert.Equal("show_win", GameObject.Find("Friend_List(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);

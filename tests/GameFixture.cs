@@ -87,6 +87,17 @@ public abstract class GameFixture : IDisposable
 		Host.Start(Device, Log.Add);
 	}
 
+	// a step played while the server fails the named page or resource file, as an unreachable server would
+	public static void WhileFailing(string name, Action step)
+	{
+		Server.Failing.Add(name);
+		try {
+			step();
+		} finally {
+			Server.Failing.Remove(name);
+		}
+	}
+
 	public static string AlertText()
 	{
 		return GameObject.Find("alert(Clone)").GetComponent<alertWin>().Label_Content.Text;

@@ -78,12 +78,7 @@ public class GardenTests : GameFixture
 		Host.Click("Shop_PotList(Clone)/Object_Grid/1", "TouchedItem");
 		Host.Wait(1);
 		Host.Click("Object_Detail_view", "BuyItem");
-		Server.Failing.Add("ChangeCoolTimeForEvent");
-		try {
-			Host.Click("confirm_2btn(Clone)", "Confirm2");
-		} finally {
-			Server.Failing.Remove("ChangeCoolTimeForEvent");
-		}
+		WhileFailing("ChangeCoolTimeForEvent", () => Host.Click("confirm_2btn(Clone)", "Confirm2"));
 
 		Assert.Equal(msystem.TextLoad(38), AlertText());
 		Assert.Null(GameObject.Find("loading(Clone)"));

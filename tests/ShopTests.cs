@@ -27,12 +27,7 @@ public class ShopTests : GameFixture
 	public void ShopListFailureOffersARetry()
 	{
 		StartExisting();
-		Server.Stop();
-		try {
-			Host.Click("sceneControl", "Open_Shop_Store", "0");
-		} finally {
-			Server.Start();
-		}
+		WhileFailing("GetShopInfo_v2", () => Host.Click("sceneControl", "Open_Shop_Store", "0"));
 		Assert.Null(GameObject.Find("loading(Clone)"));
 		Assert.Equal(msystem.TextLoad(278), GameObject.Find("confirm(Clone)").GetComponent<System_Confirm>().Label_Content.GetComponent<SysFontText>().Text);
 		Host.Click("confirm(Clone)", "Confirm");

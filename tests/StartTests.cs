@@ -55,26 +55,16 @@ public class StartTests : GameFixture
 	[Fact]
 	public void MissingAppVersionShowsTheServerState()
 	{
-		Server.Failing.Add("Version.cfg");
-		try {
-			ReachTitle();
-			Assert.Equal("1_update", Host.Scene);
-			Assert.Equal("show_win", GameObject.Find("serverstate(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);
-		} finally {
-			Server.Failing.Remove("Version.cfg");
-		}
+		WhileFailing("Version.cfg", ReachTitle);
+		Assert.Equal("1_update", Host.Scene);
+		Assert.Equal("show_win", GameObject.Find("serverstate(Clone)").GetComponent<PlayMakerFSM>().Fsm.LastEvent);
 	}
 
 	// the content version file missing: the consent is asked and the data downloaded up to the title
 	[Fact]
 	public void MissingContentVersionStillReachesTheTitle()
 	{
-		Server.Failing.Add("Con_Version.cfg");
-		try {
-			ReachTitle();
-			Assert.Equal("2_title", Host.Scene);
-		} finally {
-			Server.Failing.Remove("Con_Version.cfg");
-		}
+		WhileFailing("Con_Version.cfg", ReachTitle);
+		Assert.Equal("2_title", Host.Scene);
 	}
 }
