@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.Far.AD4Smart;
 
 public class Account_StartGame : MonoBehaviour {
 	GameObject get_target_obj;

@@ -7,7 +7,6 @@ using OwlAsset;
 using OwlDataAssetComponent;
 using Definitions;
 using SmartLocalization;
-using ImbaPReST;
 using Syderex.OwlNGUIExtensions;
 using Syderex.CodeExtensions;
 

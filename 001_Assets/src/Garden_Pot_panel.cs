@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using UnityEngine;
 using Syderex;
 using Syderex.CodeExtensions;
-using HuSmartFramework.Network.Http;
 using OwlDataAssetComponent;
 
 public class Garden_Pot_panel : MonoBehaviour {

@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using UnityEngine;
 using Syderex;
 using Syderex.CodeExtensions;
-using HuSmartFramework.Network.Http;
 using OwlDataAssetComponent;
 public class Garden_UseWater : MonoBehaviour {
 	
