@@ -63,7 +63,7 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 		int data_count = 0;
 		for(int i = 0 ; i < Check_DB.Count; i++)
 		{
-			int data01 = 0;
+			int show_count = 0;
 			for(int j = 1; j <= 6; j++)
 			{
 				if(Check_DB[i][string.Format("a_id_{0}", j)] != "-")
@@ -73,16 +73,16 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 
 					if(Check_DB[i][string.Format("s_type_{0}", j)] == "-")
 					{
-						data01++;
+						show_count++;
 					}
 					else if(Check_DB[i][string.Format("s_type_{0}", j)] == "1" && mand_count > 0)
 					{
-						data01++;
+						show_count++;
 					}
 				}
 			}
 			
-			if(data01 > 0)
+			if(show_count > 0)
 			{
 				getDB.Add(data_count, Check_DB[i]);
 				data_count++;
