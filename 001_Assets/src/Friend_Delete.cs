@@ -11,12 +11,12 @@ public class Friend_Delete : MonoBehaviour
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
 
-		string url2 = Memory.Instance.serverUrl + "/ajax_RemoveFriend.aspx";
-		Dictionary<string, string> SendDatas2 = new Dictionary<string, string>();
-		SendDatas2.Add("user_key", Memory.Instance.userkey);
-		SendDatas2.Add("UUID_Player", Memory.Instance.uuid);
-		SendDatas2.Add("UUID_Friend", fuuid);
-		gameObject.GetComponent<HttpRequester>().Request_Form(url2, SendDatas2, DelFriendData, Fail_RemoveFriend);
+		string url = Memory.Instance.serverUrl + "/ajax_RemoveFriend.aspx";
+		Dictionary<string, string> SendDatas = new Dictionary<string, string>();
+		SendDatas.Add("user_key", Memory.Instance.userkey);
+		SendDatas.Add("UUID_Player", Memory.Instance.uuid);
+		SendDatas.Add("UUID_Friend", fuuid);
+		gameObject.GetComponent<HttpRequester>().Request_Form(url, SendDatas, DelFriendData, Fail_RemoveFriend);
 	}
 
 	private void Fail_RemoveFriend()
