@@ -383,9 +383,9 @@ public class Friend_Find : MonoBehaviour {
 	
 	void FriendKudasaiCalled(XmlDocument xmlData)
 	{
-		string RG = xmlData.SelectNodes("//error").Item(0).Attributes.GetNamedItem("code").Value;
+		string code = xmlData.SelectNodes("//error").Item(0).Attributes.GetNamedItem("code").Value;
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
-		switch(RG)
+		switch(code)
 		{
 		case "0":
 			//실패
