@@ -59,13 +59,13 @@ public class Friend_GetList : MonoBehaviour {
             break;
             // 친구삭제모드
         case "Button_2":
-            tk2dBaseSprite set = a_btn.GetComponent<tk2dBaseSprite> ();
+            tk2dBaseSprite btn_sprite = a_btn.GetComponent<tk2dBaseSprite> ();
             if (!Mode_delete) {
                 Mode_delete = true;
-                set.SetSprite ("UI_Btn_Menu_del_on");
+                btn_sprite.SetSprite ("UI_Btn_Menu_del_on");
             } else {
                 Mode_delete = false;
-                set.SetSprite ("UI_Btn_Menu_del_off");
+                btn_sprite.SetSprite ("UI_Btn_Menu_del_off");
             }
             CreateFriendList ();
             break;
@@ -347,16 +347,16 @@ public class Friend_GetList : MonoBehaviour {
 
         if (lastLogin != "null") {
             // 접속 정보 계산
-            int monutLogin = 0;
-            float sec = Convert.ToSingle(lastLogin);
+            int loginDays = 0;
+            float minutes = Convert.ToSingle(lastLogin);
             string timeText = string.Empty;
 
-            monutLogin = Mathf.FloorToInt (sec / 60 / 24);
+            loginDays = Mathf.FloorToInt (minutes / 60 / 24);
 
-            if (monutLogin < 1) {
+            if (loginDays < 1) {
                 timeText = msystem.TextLoad (116);
-            } else if (monutLogin >= 1 && monutLogin < 8) {
-                timeText = string.Format (msystem.TextLoad (117), monutLogin);
+            } else if (loginDays >= 1 && loginDays < 8) {
+                timeText = string.Format (msystem.TextLoad (117), loginDays);
             } else {
                 timeText = string.Format (msystem.TextLoad (117), "7");
             }
