@@ -35,13 +35,13 @@ public class Friend_Illust : MonoBehaviour {
     }
 
     void dlg_ReloadTexture (Texture2D arg_Texture) {
-        this.GetComponent<PlayMakerFSM> ().Fsm.Variables.GetFsmTexture ("texture").Value = (Texture)arg_Texture;
+        this.GetComponent<PlayMakerFSM> ().Fsm.Variables.GetFsmTexture ("texture").Value = arg_Texture;
         this.GetComponent<PlayMakerFSM> ().Fsm.Event ("set_illust");
     }
 
     void dlg_ReloadTexture_NewDownload (Texture2D arg_Texture) {
         Save.SaveString ("DOWNLOADILLUSTFRIENDVER" + set_illust_id, illust_ver);
-        this.GetComponent<PlayMakerFSM> ().Fsm.Variables.GetFsmTexture ("texture").Value = (Texture)arg_Texture;
+        this.GetComponent<PlayMakerFSM> ().Fsm.Variables.GetFsmTexture ("texture").Value = arg_Texture;
         this.GetComponent<PlayMakerFSM> ().Fsm.Event ("set_illust");
     }
 }
