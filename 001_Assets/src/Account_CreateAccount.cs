@@ -179,7 +179,7 @@ public class Account_CreateAccount : MonoBehaviour {
 	void CreateAccount(int result, string message){
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		
-		if(result == 0){
+		if(result == (int)GlobalConsts.ErrorNumber.Success){
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(212), msystem.TextLoad(3), 0, string.Empty);
 			Memory.Instance.userid = get_userid;
 			Memory.Instance.Account = 2;

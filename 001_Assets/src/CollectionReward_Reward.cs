@@ -91,7 +91,7 @@ public class CollectionReward_Reward : MonoBehaviour {
 	
 	void GetCollectionRewardResult(RequestCompleteCollectQuestResponse result)
 	{
-		if(result.result ==0)
+		if(result.result ==(int)GlobalConsts.ErrorNumber.Success)
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			switch(result.rewardItemType)

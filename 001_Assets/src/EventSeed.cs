@@ -104,7 +104,7 @@ public class EventSeed : Seed
     {
         Veltalor.DebuggingUtility.Log("complete_ChangeCoolTimeForEvent");
 
-        if (arg_Result.result == 0)
+        if (arg_Result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             msystem.SaveCoolTimeFromServer(arg_Result.cooltime_id, arg_Result.cooltime_interval.ToString(), arg_Result.cooltime_interval.ToString(), arg_Result.cooltime_item_id.ToString());
             msystem.ChangeUserData(1, arg_Result.use_money, false);

@@ -463,7 +463,7 @@ public class Friend_GetList : MonoBehaviour {
     void TamhumPresentGetComplete (RecvHelpExploreRewardResult result) {
         GameObject.Find ("mainControl").GetComponent<Main_Control> ().CloseLoading ();
         this.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
-        if (result.result == 0) {
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
             // 정상
             msystem.ChangeUserData (1, result.reward_money, true);
             GameObject.Find ("main_top").GetComponent<Menu_Top>().ShowUserInfo (false);

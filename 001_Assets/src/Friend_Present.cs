@@ -51,7 +51,7 @@ public class Friend_Present : MonoBehaviour
 	
     private void PresentTakeConfirm(RecvPresentFromFriendResult result)
     {		
-		if (result.result == 0) {
+		if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			msystem.ChangeItemCount (result.item_id, true, 1);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(139), msystem.TextLoad(3), 0, string.Empty);
 			GetComponent<Friend_GetList>().ShowFriendList();
@@ -106,7 +106,7 @@ public class Friend_Present : MonoBehaviour
 	}
 	
 	private void PresentTakeAllResult(RecvPresentFromFriendAllResult result){
-		if (result.result == 0) {
+		if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			if(result.item_count>0){
 				msystem.ChangeItemCount (result.item_id, true, result.item_count);
 				GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(string.Format(msystem.TextLoad(143),result.item_count),msystem.TextLoad(3),0,string.Empty);
