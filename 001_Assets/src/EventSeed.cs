@@ -94,8 +94,8 @@ public class EventSeed : Seed
             "cooltime_interval", msystem.SettingLoad("event_cooltime"),
             "use_money", "0",
             "use_star", "0",
-            "current_money", msystem.LoadUserData()[1].ToString(),
-            "current_star", msystem.LoadUserData()[2].ToString());
+            "current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString(),
+            "current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
 
         ShowLoading(true);
     }
@@ -107,8 +107,8 @@ public class EventSeed : Seed
         if (arg_Result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             msystem.SaveCoolTimeFromServer(arg_Result.cooltime_id, arg_Result.cooltime_interval.ToString(), arg_Result.cooltime_interval.ToString(), arg_Result.cooltime_item_id.ToString());
-            msystem.ChangeUserData(1, arg_Result.use_money, false);
-            msystem.ChangeUserData(2, arg_Result.use_star, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, arg_Result.use_money, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, arg_Result.use_star, false);
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
             GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

@@ -114,7 +114,7 @@ public class Friend_Edit : MonoBehaviour
 
 			if(!bannedWordFilter.IsContains(get_nickname))
 			{
-				if (msystem.LoadUserData()[2] >= msystem.SettingLoad("friend_nick_change_price").ToInt())
+				if (msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star] >= msystem.SettingLoad("friend_nick_change_price").ToInt())
 				{
 					GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(313), msystem.TextLoad(3), gameObject, "ConfirmNickNameYes", "ConfirmNickNameNo", true, 0f, null);
 				}
@@ -169,7 +169,7 @@ public class Friend_Edit : MonoBehaviour
 		if (result.result == Types.ChangeNick.Success)
 		{
 			Memory.Instance.user_nick = result.nick;
-			msystem.ChangeUserData(2, result.use_star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.use_star, false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

@@ -465,7 +465,7 @@ public class Friend_GetList : MonoBehaviour {
         this.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
         if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
             // 정상
-            msystem.ChangeUserData (1, result.reward_money, true);
+            msystem.ChangeUserData ((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.reward_money, true);
             GameObject.Find ("main_top").GetComponent<Menu_Top>().ShowUserInfo (false);
 
             var text = string.Format (msystem.TextLoad (238), result.recv_reward_count, result.reward_money);
