@@ -97,53 +97,53 @@ public class CollectionReward_Reward : MonoBehaviour {
 			switch(result.rewardItemType)
 			{
 				// 획득한 아이템이 없음
-			case 0:
+			case (int)GlobalConsts.ItemType.None:
 				GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(397), msystem.TextLoad(3), 0);
 				break;
 				// 재화
-			case 1:
+			case (int)GlobalConsts.ItemType.UserData:
 				msystem.ChangeUserData(result.rewardItemID, result.rewardItemCount, true);
 				GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("1", result.rewardItemID.ToString(),result.rewardItemCount.ToString());
 				break;
 				// 아이템
-			case 2:
+			case (int)GlobalConsts.ItemType.Inventory:
 				msystem.ChangeItemCount(result.rewardItemID, true, result.rewardItemCount);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("2", result.rewardItemID.ToString(),result.rewardItemCount.ToString());
 				break;
 				// 멘드라고라
-			case 3:
+			case (int)GlobalConsts.ItemType.Mandrake_Normal:
 				msystem.SaveMandrakeCount(0, result.rewardItemID, result.rewardItemCount);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.rewardItemID.ToString(), "0");
 				break;
-			case 4:
+			case (int)GlobalConsts.ItemType.Mandrake_Rare:
 				msystem.SaveMandrakeCount(1, result.rewardItemID, result.rewardItemCount);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.rewardItemID.ToString(), "1");
 				break;
-			case 5:
+			case (int)GlobalConsts.ItemType.Mandrake_Composite:
 				msystem.SaveMandrakeCount(2, result.rewardItemID, result.rewardItemCount);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.rewardItemID.ToString(), "2");
 				break;
 				// 재료
-			case 6:
+			case (int)GlobalConsts.ItemType.Material:
 				Memory.Instance.MaterialData.Inc(result.rewardItemID, result.rewardItemCount);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("material", result.rewardItemID.ToString(), result.rewardItemCount.ToString());
 				break;
 
 				// 테마
-			case 7:
+			case (int)GlobalConsts.ItemType.Explore:
 				msystem.SaveTamhumData(result.rewardItemID);
 				GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(106), msystem.TextLoad(3), 0);
 				break;
 				
 				// 뱃지
-			case 8:
+			case (int)GlobalConsts.ItemType.BADGE:
 				Memory.Instance.user_badge_id = result.rewardItemID.ToString();
 				GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(106), msystem.TextLoad(3), 0);
 				break;
 				
 				// 상점 구매권
-			case 9:
+			case (int)GlobalConsts.ItemType.Illust:
 				msystem.SaveSeedShopData(result.rewardItemID);
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("9", result.rewardItemID.ToString(), result.rewardItemCount.ToString());
 				break;
