@@ -79,14 +79,14 @@ public class Account_Main : MonoBehaviour {
 		this.GetComponent<PlayMakerFSM>().Fsm.Event("hide_win");
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
 		
-		int tempInt = 0;
+		int text_id = 0;
 		if(get_type == "title"){
-			tempInt = 180;
+			text_id = 180;
 		}else if(get_type == "menu"){
-			tempInt = 206;
+			text_id = 206;
 		}
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(
-			msystem.TextLoad(tempInt) ,
+			msystem.TextLoad(text_id) ,
 			msystem.TextLoad(3), gameObject, 
 			"ConfirmLoginFB" , "CancelLogin",
 			true, 0, null);
@@ -106,14 +106,14 @@ public class Account_Main : MonoBehaviour {
 	void Login_Syderex(){
 		this.GetComponent<PlayMakerFSM>().Fsm.Event("hide_win");
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
-		int tempInt = 0;
+		int text_id = 0;
 		if(get_type == "title"){
-			tempInt = 179;
+			text_id = 179;
 		}else if(get_type == "menu"){
-			tempInt = 205;
+			text_id = 205;
 		}
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(
-			msystem.TextLoad(tempInt) ,
+			msystem.TextLoad(text_id) ,
 			msystem.TextLoad(3), gameObject, 
 			"ConfirmLoginOWL" , "CancelLogin",
 			true, 0, null);
