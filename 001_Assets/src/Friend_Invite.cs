@@ -113,10 +113,10 @@ public class Friend_Invite : MonoBehaviour {
         Debug.Log("OnLinePostClicked");
         string temp_LinkTitle = string.Empty;
         temp_LinkTitle = msystem.TextLoad(441);
-        string temp_TweetMessage = WWW.EscapeURL(string.Format(msystem.TextLoad(419),
+        string temp_LineMessage = WWW.EscapeURL(string.Format(msystem.TextLoad(419),
                                                                myPublicSerialText,
                                                                temp_LinkTitle), Encoding.UTF8);
-        SNS.PostToLine(temp_TweetMessage);
+        SNS.PostToLine(temp_LineMessage);
     }
 
     public void OnTwitterPostClicked() {
