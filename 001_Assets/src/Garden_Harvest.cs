@@ -11,7 +11,7 @@ public class Garden_Harvest : MonoBehaviour
         this._sceneControl = GameObject.Find("sceneControl").GetComponent<sceneControl>();
         this._mainControl = GameObject.Find("mainControl").GetComponent<Main_Control>();
         this._soundControl = GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>();
-        this.waitFX = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this._sceneControl.obj_FlowerWaitFx, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        this.waitFX = (GameObject) UnityEngine.Object.Instantiate(this._sceneControl.obj_FlowerWaitFx, new Vector3(0f, 0f, 0f), Quaternion.identity);
         this.waitFX.transform.parent = base.transform;
         this.waitFX.transform.localPosition = new Vector3(0f, 100f, -6f);
         this.waitFX.SetActive(false);
@@ -208,7 +208,7 @@ public class Garden_Harvest : MonoBehaviour
                 this.waitFxPos = base.transform.position;
                 this.waitFxPos.y += 100f;
                 this.waitFxPos.z -= 5f;
-                UnityEngine.Object.Instantiate((UnityEngine.Object) this._sceneControl.obj_FlowerJabchoFx, this.waitFxPos, Quaternion.identity);
+                UnityEngine.Object.Instantiate(this._sceneControl.obj_FlowerJabchoFx, this.waitFxPos, Quaternion.identity);
             }
             base.GetComponent<Garden_Flower>().TouchedEnable = true;
             base.GetComponent<Garden_Flower>().LoadFlower();
