@@ -116,7 +116,7 @@ public class Garden_Harvest : MonoBehaviour
         if (msystem.GetMandMasterCheck(nextMandrakeID))
         {
             int num5 = (int) (OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString()).ToSingle() * 100f);
-            if (UnityEngine.Random.Range(1, 0x2711) <= num5)
+            if (UnityEngine.Random.Range(1, 10001) <= num5)
             {
                 int num6 = this.GetRareMandrakeID(nextMandrakeID);
                 if (num6 > 0)
@@ -144,13 +144,13 @@ public class Garden_Harvest : MonoBehaviour
         int a = UnityEngine.Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), dictionary[0]["time"].ToInt() * 60 + 1);
         if (((DateTime.Parse(this.PotItemID[2]) - DateTime.Now).TotalSeconds <= 0.0) && (this.PotItemID[4] == "1"))
         {
-            if (UnityEngine.Random.Range(0, 0x2710) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100))
+            if (UnityEngine.Random.Range(0, 10000) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100))
             {
                 dictionary[0]["id"] = "0";
                 a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
             }
         }
-        else if (UnityEngine.Random.Range(0, 0x2710) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_2").ToInt() * 100))
+        else if (UnityEngine.Random.Range(0, 10000) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_2").ToInt() * 100))
         {
             dictionary[0]["id"] = "0";
             a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
@@ -164,7 +164,7 @@ public class Garden_Harvest : MonoBehaviour
     private void Fail_Connect(int result, string msg)
     {
         UnityEngine.Debug.Log("Fail_Connect");
-        this._mainControl.Alert(msystem.TextLoad(0x26), msystem.TextLoad(3), 0, string.Empty);
+        this._mainControl.Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
         base.GetComponent<Garden_Flower>().TouchedEnable = true;
         base.GetComponent<Garden_Flower>().LoadFlower();
         this.waitFX.SetActive(false);
@@ -243,7 +243,7 @@ public class Garden_Harvest : MonoBehaviour
         DateTime now = DateTime.Now;
         now = now.AddSeconds((double) (resttime * -1));
         msystem.ChangeFlowerTime(pod_key, podId, now.ToString(), num5, mandrakeid, rare, seedType, remaintime);
-        GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(0x69), msystem.TextLoad(3), 0, string.Empty);
+        GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0, string.Empty);
         base.GetComponent<Garden_Flower>().TouchedEnable = true;
         base.GetComponent<Garden_Flower>().LoadFlower();
         this.waitFX.SetActive(false);
