@@ -40,8 +40,8 @@ public class Garden_Harvest : MonoBehaviour
         int[] numArray3 = new int[3];
         for (int i = 0; i < 3; i++)
         {
-            items[i] = dictionary[0][$"mid_{i + 1}"];
-            numArray3[i] = dictionary[0][$"mid_prob_{i + 1}"].ToInt();
+            items[i] = dictionary[0][string.Format("mid_{0}", i + 1)];
+            numArray3[i] = dictionary[0][string.Format("mid_prob_{0}", i + 1)].ToInt();
         }
         return new ProbCalc2(items, numArray3).GetNext().ToInt();
     }
