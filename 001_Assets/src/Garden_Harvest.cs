@@ -177,7 +177,7 @@ public class Garden_Harvest : MonoBehaviour
         {
             if (flowerData.harvest_id > 0)
             {
-                msystem.ChangeUserData(1, flowerData.inc_money, true);
+                msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, flowerData.inc_money, true);
                 msystem.SaveMandrakeCount(flowerData.harvest_rare, flowerData.harvest_id, 1);
                 GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(true);
                 if (Memory.Instance.SetMenu == "menu1")

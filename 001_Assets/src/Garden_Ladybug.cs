@@ -142,7 +142,7 @@ public class Garden_Ladybug : MonoBehaviour
     {
         if (result.result == 0)
         {
-            msystem.ChangeUserData(1, result.gain_money, true);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
             GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(0x10);
             GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(base.transform.position.x, base.transform.position.y, 95f), 0);
@@ -174,8 +174,8 @@ public class Garden_Ladybug : MonoBehaviour
     {
         if (result.result == 0)
         {
-            msystem.ChangeUserData(1, result.gain_money, true);
-            msystem.ChangeUserData(2, result.gain_star, true);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.gain_star, true);
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
             GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(0x10);
             GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(base.transform.position.x, base.transform.position.y, 95f), this.get_coin_type);
