@@ -140,7 +140,7 @@ public class Garden_Ladybug : MonoBehaviour
 
     private void SaveCoinCompleteCoin(GainMoneyForCoolTimeResult result)
     {
-        if (result.result == 0)
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
@@ -149,17 +149,17 @@ public class Garden_Ladybug : MonoBehaviour
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
             this.HideSpider();
         }
-        else if (result.result == 0x219)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_COOLTIME)
         {
             UnityEngine.Debug.Log("Coin NEED_SYNC_COOLTIME");
             this.Fail_SaveCoin(0, "error");
         }
-        else if (result.result == 0x1f6)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID)
         {
             UnityEngine.Debug.Log("Coin NotExistAccountFromUUID");
             this.Fail_SaveCoin(0, "error");
         }
-        else if (result.result == 2)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.UnkownFailed)
         {
             UnityEngine.Debug.Log("Coin UnkownFailed");
             this.Fail_SaveCoin(0, "error");
@@ -172,7 +172,7 @@ public class Garden_Ladybug : MonoBehaviour
 
     private void SaveCoinCompleteStar(GainStarForCoolTimeResult result)
     {
-        if (result.result == 0)
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.gain_star, true);
@@ -182,17 +182,17 @@ public class Garden_Ladybug : MonoBehaviour
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
             this.HideSpider();
         }
-        else if (result.result == 0x219)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_COOLTIME)
         {
             UnityEngine.Debug.Log("Star NEED_SYNC_COOLTIME");
             this.Fail_SaveCoin(0, "error");
         }
-        else if (result.result == 0x1f6)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID)
         {
             UnityEngine.Debug.Log("Star NotExistAccountFromUUID");
             this.Fail_SaveCoin(0, "error");
         }
-        else if (result.result == 2)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.UnkownFailed)
         {
             UnityEngine.Debug.Log("Star UnkownFailed");
             this.Fail_SaveCoin(0, "error");
