@@ -45,7 +45,7 @@ public class Garden_Ladybug : MonoBehaviour
         {
             if (this.BugType == 1)
             {
-                if (UnityEngine.Random.Range(1, 0x2710) < (msystem.SettingLoad("ladybug_big_view_prob").ToInt() * 100))
+                if (UnityEngine.Random.Range(1, 10000) < (msystem.SettingLoad("ladybug_big_view_prob").ToInt() * 100))
                 {
                     this.bug_active = true;
                     this.GetPos();
@@ -56,7 +56,7 @@ public class Garden_Ladybug : MonoBehaviour
             }
             else if (this.BugType == 0)
             {
-                if (UnityEngine.Random.Range(1, 0x2710) < (msystem.SettingLoad("ladybug_small_view_prob").ToInt() * 100))
+                if (UnityEngine.Random.Range(1, 10000) < (msystem.SettingLoad("ladybug_small_view_prob").ToInt() * 100))
                 {
                     this.bug_active = true;
                     this.GetPos();
@@ -112,14 +112,14 @@ public class Garden_Ladybug : MonoBehaviour
         if (this.bug_active)
         {
             this.bug_active = false;
-            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(0x11 + this.BugType);
+            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(17 + this.BugType);
             this.Fx_Kill.particleEmitter.Emit();
             base.GetComponent<PlayMakerFSM>().Fsm.Event("kill");
             if (this.BugType == 0)
             {
                 NetworksUtility.QueryToServer<GainMoneyForCoolTimeResult>("ajax_GainMoneyForCoolTime.aspx", new HttpRequester_ForStructure.Response_Success_Function<GainMoneyForCoolTimeResult>(this.SaveCoinCompleteCoin), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_SaveCoin), new string[] { "user_key", Memory.Instance.userkey, "uuid", Memory.Instance.uuid, "id", "10", "item_id", "1", "gain_money", msystem.SettingLoad("ladybug_small_get_coin"), "endtime", "30" });
             }
-            else if (UnityEngine.Random.Range(1, 0x2710) < (msystem.SettingLoad("ladybug_big_get_star_prob").ToInt() * 100))
+            else if (UnityEngine.Random.Range(1, 10000) < (msystem.SettingLoad("ladybug_big_get_star_prob").ToInt() * 100))
             {
                 this.get_coin_type = 1;
                 NetworksUtility.QueryToServer<GainStarForCoolTimeResult>("ajax_GainStarForCoolTime.aspx", new HttpRequester_ForStructure.Response_Success_Function<GainStarForCoolTimeResult>(this.SaveCoinCompleteStar), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_SaveCoin), new string[] { "user_key", Memory.Instance.userkey, "uuid", Memory.Instance.uuid, "id", "11", "item_id", "1", "gain_money", "0", "gain_star", msystem.SettingLoad("ladybug_big_get_star"), "endtime", "300" });
@@ -134,7 +134,7 @@ public class Garden_Ladybug : MonoBehaviour
 
     private void Fail_SaveCoin(int result, string msg)
     {
-        GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(0x26), msystem.TextLoad(3), 0, string.Empty);
+        GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
         base.transform.localScale = new Vector3(0f, 0f, 0f);
     }
 
@@ -144,7 +144,7 @@ public class Garden_Ladybug : MonoBehaviour
         {
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
-            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(0x10);
+            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(16);
             GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(base.transform.position.x, base.transform.position.y, 95f), 0);
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
             this.HideSpider();
@@ -177,7 +177,7 @@ public class Garden_Ladybug : MonoBehaviour
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
             msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.gain_star, true);
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
-            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(0x10);
+            GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(16);
             GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(base.transform.position.x, base.transform.position.y, 95f), this.get_coin_type);
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
             this.HideSpider();
