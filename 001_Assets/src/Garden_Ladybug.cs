@@ -23,7 +23,7 @@ public class Garden_Ladybug : MonoBehaviour
 
     private double CheckCoolTime()
     {
-        string[] array = msystem.LoadCoolTime(this.BugType + 10);
+        string[] array = msystem.LoadCoolTime(this.BugType + (int)GlobalConsts.CoolDownType.GainMoney);
         this.finishTime = DateTime.Parse(array[2]);
         this.cTime = this.finishTime - DateTime.Now;
         return this.cTime.TotalSeconds;
