@@ -23,8 +23,8 @@ public class Garden_Ladybug : MonoBehaviour
 
     private double CheckCoolTime()
     {
-        string[] array = msystem.LoadCoolTime(this.BugType + (int)GlobalConsts.CoolDownType.GainMoney);
-        this.finishTime = DateTime.Parse(array[2]);
+        string[] cooltime = msystem.LoadCoolTime(this.BugType + (int)GlobalConsts.CoolDownType.GainMoney);
+        this.finishTime = DateTime.Parse(cooltime[2]);
         this.cTime = this.finishTime - DateTime.Now;
         return this.cTime.TotalSeconds;
     }
