@@ -35,41 +35,41 @@ public class Garden_Harvest : MonoBehaviour
 
     private int GetNextMandrakeID()
     {
-        Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", this.PotItemID[3]);
+        Dictionary<int, Dictionary<string, string>> seedDB = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", this.PotItemID[3]);
         string[] items = new string[3];
-        int[] numArray3 = new int[3];
+        int[] probs = new int[3];
         for (int i = 0; i < 3; i++)
         {
-            items[i] = dictionary[0][string.Format("mid_{0}", i + 1)];
-            numArray3[i] = dictionary[0][string.Format("mid_prob_{0}", i + 1)].ToInt();
+            items[i] = seedDB[0][string.Format("mid_{0}", i + 1)];
+            probs[i] = seedDB[0][string.Format("mid_prob_{0}", i + 1)].ToInt();
         }
-        return new ProbCalc2(items, numArray3).GetNext().ToInt();
+        return new ProbCalc2(items, probs).GetNext().ToInt();
     }
 
     private int GetRareMandrakeID(int a_normal_ID)
     {
         Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
         string[] items = new string[dictionary.Count];
-        int[] numArray2 = new int[dictionary.Count];
-        int num = 0;
+        int[] probs = new int[dictionary.Count];
+        int count = 0;
         for (int i = 0; i < dictionary.Count; i++)
         {
             if (dictionary[i]["check_rare_id"] == "0")
             {
                 items[i] = dictionary[i]["id"];
-                numArray2[i] = dictionary[i]["prob"].ToInt();
-                num++;
+                probs[i] = dictionary[i]["prob"].ToInt();
+                count++;
             }
             else if (msystem.GetMandCount(1, dictionary[i]["check_rare_id"].ToInt()) > 0)
             {
                 items[i] = dictionary[i]["id"];
-                numArray2[i] = dictionary[i]["prob"].ToInt();
-                num++;
+                probs[i] = dictionary[i]["prob"].ToInt();
+                count++;
             }
         }
-        if (num > 0)
+        if (count > 0)
         {
-            return new ProbCalc2(items, numArray2).GetNext().ToInt();
+            return new ProbCalc2(items, probs).GetNext().ToInt();
         }
         return 0;
     }
@@ -78,15 +78,15 @@ public class Garden_Harvest : MonoBehaviour
     {
         string[] flowerTime = msystem.LoadFlowerTime(this.FlowerID.ToString());
         string url = Memory.Instance.serverUrl + "/ajax_Harvest_v3.aspx";
-        Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-        dictionary2.Add("uuid", Memory.Instance.uuid);
-        dictionary2.Add("user_key", Memory.Instance.userkey);
-        dictionary2.Add("pod_key", flowerTime[0]);
-        dictionary2.Add("pod_id", this.FlowerID.ToString());
-        dictionary2.Add("harvest_id", flowerTime[3]);
-        dictionary2.Add("harvest_rare", flowerTime[4]);
-        dictionary2.Add("harvest_total_count", "1");
-        dictionary2.Add("mandrake_table_type", flowerTime[4]);
+        Dictionary<string, string> param = new Dictionary<string, string>();
+        param.Add("uuid", Memory.Instance.uuid);
+        param.Add("user_key", Memory.Instance.userkey);
+        param.Add("pod_key", flowerTime[0]);
+        param.Add("pod_id", this.FlowerID.ToString());
+        param.Add("harvest_id", flowerTime[3]);
+        param.Add("harvest_rare", flowerTime[4]);
+        param.Add("harvest_total_count", "1");
+        param.Add("mandrake_table_type", flowerTime[4]);
         if (flowerTime[3] == "0")
         {
             this.HarvestMandrakeVoice = "null";
@@ -101,64 +101,64 @@ public class Garden_Harvest : MonoBehaviour
         }
         if (flowerTime[3] == "0")
         {
-            dictionary2.Add("mandrake_table_key", "0");
-            dictionary2.Add("inc_money", "0");
+            param.Add("mandrake_table_key", "0");
+            param.Add("inc_money", "0");
         }
         else
         {
-            dictionary2.Add("mandrake_table_key", msystem.GetMandrakeTableKey(flowerTime[4].ToInt(), flowerTime[3].ToInt()));
-            dictionary2.Add("inc_money", msystem.GetMandrakeData(flowerTime[4], flowerTime[3])["coin"]);
+            param.Add("mandrake_table_key", msystem.GetMandrakeTableKey(flowerTime[4].ToInt(), flowerTime[3].ToInt()));
+            param.Add("inc_money", msystem.GetMandrakeData(flowerTime[4], flowerTime[3])["coin"]);
         }
-        dictionary2.Add("inc_heart_exp", "0");
-        dictionary2.Add("max_heart_exp", "100");
+        param.Add("inc_heart_exp", "0");
+        param.Add("max_heart_exp", "100");
         int nextMandrakeID = this.GetNextMandrakeID();
-        Dictionary<int, Dictionary<string, string>> dictionary = new Dictionary<int, Dictionary<string, string>>();
+        Dictionary<int, Dictionary<string, string>> nextMandDB = new Dictionary<int, Dictionary<string, string>>();
         if (msystem.GetMandMasterCheck(nextMandrakeID))
         {
-            int num5 = (int) (OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString()).ToSingle() * 100f);
-            if (UnityEngine.Random.Range(1, 10001) <= num5)
+            int rareChance = (int) (OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString()).ToSingle() * 100f);
+            if (UnityEngine.Random.Range(1, 10001) <= rareChance)
             {
-                int num6 = this.GetRareMandrakeID(nextMandrakeID);
-                if (num6 > 0)
+                int rareID = this.GetRareMandrakeID(nextMandrakeID);
+                if (rareID > 0)
                 {
-                    dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "id", num6.ToString());
-                    dictionary2.Add("next_rare", "1");
+                    nextMandDB = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "id", rareID.ToString());
+                    param.Add("next_rare", "1");
                 }
                 else
                 {
-                    dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
-                    dictionary2.Add("next_rare", "0");
+                    nextMandDB = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+                    param.Add("next_rare", "0");
                 }
             }
             else
             {
-                dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
-                dictionary2.Add("next_rare", "0");
+                nextMandDB = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+                param.Add("next_rare", "0");
             }
         }
         else
         {
-            dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
-            dictionary2.Add("next_rare", "0");
+            nextMandDB = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "id", nextMandrakeID.ToString());
+            param.Add("next_rare", "0");
         }
-        int a = UnityEngine.Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), dictionary[0]["time"].ToInt() * 60 + 1);
+        int growTime = UnityEngine.Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), nextMandDB[0]["time"].ToInt() * 60 + 1);
         if (((DateTime.Parse(this.PotItemID[2]) - DateTime.Now).TotalSeconds <= 0.0) && (this.PotItemID[4] == "1"))
         {
             if (UnityEngine.Random.Range(0, 10000) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100))
             {
-                dictionary[0]["id"] = "0";
-                a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
+                nextMandDB[0]["id"] = "0";
+                growTime = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
             }
         }
         else if (UnityEngine.Random.Range(0, 10000) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_2").ToInt() * 100))
         {
-            dictionary[0]["id"] = "0";
-            a = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
+            nextMandDB[0]["id"] = "0";
+            growTime = UnityEngine.Random.Range(msystem.SettingLoad("pot_jabcho_grow_time_min").ToInt(), msystem.SettingLoad("pot_jabcho_grow_time_max").ToInt() + 1);
         }
-        dictionary2.Add("next_id", dictionary[0]["id"]);
-        dictionary2.Add("next_endTime_scalar", a.ToString());
-        dictionary2.Add("next_seed_type", "0");
-        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<HarvestResult_v2>(url, dictionary2, new HttpRequester_ForStructure.Response_Success_Function<HarvestResult_v2>(this.SaveServerComplete), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect));
+        param.Add("next_id", nextMandDB[0]["id"]);
+        param.Add("next_endTime_scalar", growTime.ToString());
+        param.Add("next_seed_type", "0");
+        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<HarvestResult_v2>(url, param, new HttpRequester_ForStructure.Response_Success_Function<HarvestResult_v2>(this.SaveServerComplete), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect));
     }
 
     private void Fail_Connect(int result, string msg)
@@ -187,19 +187,19 @@ public class Garden_Harvest : MonoBehaviour
                     GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Mandrake(base.gameObject.transform, mandrakeData["group"], mandrakeData["sprite"]);
                     if ((flowerData.harvest_rare == 0) && (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == msystem.GetMandrakeData("0", flowerData.harvest_id.ToString())["master_count"].ToInt()))
                     {
-                        Dictionary<string, int> item = new Dictionary<string, int>();
-                        item.Add("mand_type", flowerData.harvest_rare);
-                        item.Add("mand_id", flowerData.harvest_id);
-                        item.Add("info_type", 1);
-                        this._mainControl.CheckNewFind.Push(item);
+                        Dictionary<string, int> masterInfo = new Dictionary<string, int>();
+                        masterInfo.Add("mand_type", flowerData.harvest_rare);
+                        masterInfo.Add("mand_id", flowerData.harvest_id);
+                        masterInfo.Add("info_type", 1);
+                        this._mainControl.CheckNewFind.Push(masterInfo);
                     }
                     if (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == 1)
                     {
-                        Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
-                        dictionary2.Add("mand_type", flowerData.harvest_rare);
-                        dictionary2.Add("mand_id", flowerData.harvest_id);
-                        dictionary2.Add("info_type", 0);
-                        this._mainControl.CheckNewFind.Push(dictionary2);
+                        Dictionary<string, int> newInfo = new Dictionary<string, int>();
+                        newInfo.Add("mand_type", flowerData.harvest_rare);
+                        newInfo.Add("mand_id", flowerData.harvest_id);
+                        newInfo.Add("info_type", 0);
+                        this._mainControl.CheckNewFind.Push(newInfo);
                     }
                 }
             }
@@ -223,11 +223,11 @@ public class Garden_Harvest : MonoBehaviour
     private void SyncFlower()
     {
         string url = Memory.Instance.serverUrl + "/ajax_GetFlowerValue.aspx";
-        Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-        dictionary2.Add("user_key", Memory.Instance.userkey);
-        dictionary2.Add("uuid", Memory.Instance.uuid);
-        dictionary2.Add("pod_key", msystem.LoadFlowerTime(this.FlowerID.ToString())[0]);
-        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetFlowersResult>(url, dictionary2, new HttpRequester_ForStructure.Response_Success_Function<GetFlowersResult>(this.SyncSuccesFlower), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect_Sync));
+        Dictionary<string, string> param = new Dictionary<string, string>();
+        param.Add("user_key", Memory.Instance.userkey);
+        param.Add("uuid", Memory.Instance.uuid);
+        param.Add("pod_key", msystem.LoadFlowerTime(this.FlowerID.ToString())[0]);
+        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetFlowersResult>(url, param, new HttpRequester_ForStructure.Response_Success_Function<GetFlowersResult>(this.SyncSuccesFlower), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect_Sync));
     }
 
     private void SyncSuccesFlower(GetFlowersResult result)
@@ -237,12 +237,12 @@ public class Garden_Harvest : MonoBehaviour
         int mandrakeid = result.flower.mandrakeid;
         int rare = result.flower.rare;
         int seedType = result.flower.seedtype;
-        int num5 = result.flower.endtime_scalar;
+        int endtime = result.flower.endtime_scalar;
         string remaintime = result.flower.endtime_scalar_origin.ToString();
         int resttime = result.flower.resttime;
         DateTime now = DateTime.Now;
         now = now.AddSeconds((double) (resttime * -1));
-        msystem.ChangeFlowerTime(pod_key, podId, now.ToString(), num5, mandrakeid, rare, seedType, remaintime);
+        msystem.ChangeFlowerTime(pod_key, podId, now.ToString(), endtime, mandrakeid, rare, seedType, remaintime);
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0, string.Empty);
         base.GetComponent<Garden_Flower>().TouchedEnable = true;
         base.GetComponent<Garden_Flower>().LoadFlower();
