@@ -22,7 +22,7 @@ public class Garden_Harvest : MonoBehaviour
         if (!this.waitFX.activeSelf)
         {
             this.FlowerID = Flower_id;
-            this.PotItemID = msystem.LoadCoolTime(Memory.Instance.pot_id[base.transform.parent.GetComponent<Garden_Pot>().Pot_id]);
+            this.PotCoolTime = msystem.LoadCoolTime(Memory.Instance.pot_id[base.transform.parent.GetComponent<Garden_Pot>().Pot_id]);
             this._soundControl.PlaySE_ID(8);
             this.waitFxPos = base.transform.position;
             this.waitFxPos.y += 100f;
@@ -35,7 +35,7 @@ public class Garden_Harvest : MonoBehaviour
 
     private int GetNextMandrakeID()
     {
-        Dictionary<int, Dictionary<string, string>> seedDB = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", this.PotItemID[3]);
+        Dictionary<int, Dictionary<string, string>> seedDB = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", this.PotCoolTime[3]);
         string[] items = new string[3];
         int[] probs = new int[3];
         for (int i = 0; i < 3; i++)
@@ -142,7 +142,7 @@ public class Garden_Harvest : MonoBehaviour
             param.Add("next_rare", "0");
         }
         int growTime = UnityEngine.Random.Range(msystem.SettingLoad("garden_flower_growtime_min").ToInt(), nextMandDB[0]["time"].ToInt() * 60 + 1);
-        if (((DateTime.Parse(this.PotItemID[2]) - DateTime.Now).TotalSeconds <= 0.0) && (this.PotItemID[4] == "1"))
+        if (((DateTime.Parse(this.PotCoolTime[2]) - DateTime.Now).TotalSeconds <= 0.0) && (this.PotCoolTime[4] == "1"))
         {
             if (UnityEngine.Random.Range(0, 10000) < (msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100))
             {
@@ -254,7 +254,7 @@ public class Garden_Harvest : MonoBehaviour
     }
 
     private int FlowerID;
-    private string[] PotItemID;
+    private string[] PotCoolTime;
     private GameObject waitFX;
     private Vector3 waitFxPos;
     private string HarvestMandrakeVoice;
