@@ -44,8 +44,8 @@ public class Garden_Harvest_All : MonoBehaviour
     {
         if (this.harvest_check[sel_index - 1])
         {
-            GameObject gameObject = base.transform.FindChild(string.Format("Flower{0}", sel_index)).gameObject;
-            gameObject.GetComponent<Garden_Harvest>().GetMandrake(gameObject.GetComponent<Garden_Flower>().Flower_id);
+            GameObject flower = base.transform.FindChild(string.Format("Flower{0}", sel_index)).gameObject;
+            flower.GetComponent<Garden_Harvest>().GetMandrake(flower.GetComponent<Garden_Flower>().Flower_id);
             base.GetComponent<PlayMakerFSM>().Fsm.Event("next_wait");
         }
         else
