@@ -120,9 +120,9 @@ public class Friend_Request : MonoBehaviour
 	void LoadFriendsIcon(AssetBundle tmp_AssetBundle) {
 		Object obj = null;
 		if( load_group_list[load_group_index] != "mix" ){
-			obj = tmp_AssetBundle.Load(string.Format("atlas_icon_mand_group{0}",load_group_list[load_group_index]),typeof(tk2dSpriteCollectionData)) as Object;
+			obj = tmp_AssetBundle.Load(string.Format("atlas_icon_mand_group{0}",load_group_list[load_group_index]),typeof(tk2dSpriteCollectionData));
 		}else{
-			obj = tmp_AssetBundle.Load("atlas_icon_mix",typeof(tk2dSpriteCollectionData)) as Object;
+			obj = tmp_AssetBundle.Load("atlas_icon_mix",typeof(tk2dSpriteCollectionData));
 		}
 		tk2dSpriteCollectionData col = obj as tk2dSpriteCollectionData;
 		load_icon_col.Add( load_group_list[load_group_index], col );
