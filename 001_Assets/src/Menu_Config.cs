@@ -241,7 +241,7 @@ public class Menu_Config : MonoBehaviour {
 		Memory.Instance.userid = null;
 		Memory.Instance.userkey = null;
 		Memory.Instance.user_nick = null;
-		Memory.Instance.Account = 0;
+		Memory.Instance.Account = (int)MainMenu.Login.NONE;
 		
 		Application.LoadLevelAsync("1_update");
 	}
@@ -302,14 +302,14 @@ public class Menu_Config : MonoBehaviour {
 	}
 	
 	void DeleteUserAccount( DeleteAccountResult result ){
-		if(result.result == 0){
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success){
 			//	reset data
 			Save.DeleteAll();
 			
 			Memory.Instance.userid = null;
 			Memory.Instance.userkey = null;
 			Memory.Instance.user_nick = null;
-			Memory.Instance.Account = 0;
+			Memory.Instance.Account = (int)MainMenu.Login.NONE;
 			//	illust data?
 			Save.SaveInt("TITLEILLUST", 0);
 			
