@@ -48,12 +48,12 @@ public class House_Panel_Mix : MonoBehaviour
 	private void GetAssetBundleIconMix(AssetBundle tmp_AssetBundle)
 	{
 		Memory.Instance.Asset_icon_mix_asset_col = tmp_AssetBundle.Load("atlas_icon_mix", typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData tmp_res_1 = Memory.Instance.Asset_icon_mix_asset_col as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmp_col = Memory.Instance.Asset_icon_mix_asset_col as tk2dSpriteCollectionData;
 
 		Memory.Instance.Asset_icon_mix_asset_atlas = new System.Collections.Generic.List<object>();
 		Memory.Instance.Asset_icon_mix_asset_mat = new System.Collections.Generic.List<object>();
 
-		for(int i = 0 ; i < tmp_res_1.textures.Length ; ++i)
+		for(int i = 0 ; i < tmp_col.textures.Length ; ++i)
 		{
 			Memory.Instance.Asset_icon_mix_asset_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
 			Memory.Instance.Asset_icon_mix_asset_mat.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
@@ -67,11 +67,11 @@ public class House_Panel_Mix : MonoBehaviour
 	private void LoadHouseObject(AssetBundle tmp_AssetBundle)
 	{
 		load_object_col = tmp_AssetBundle.Load("atlas_house_object", typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData tmp_res_1 = load_object_col as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmp_col = load_object_col as tk2dSpriteCollectionData;
 
 		System.Collections.Generic.List<object> tmp_house_asset_atlas = new System.Collections.Generic.List<object>();
 		System.Collections.Generic.List<object> tmp_house_asset_mat = new System.Collections.Generic.List<object>();
-		for(int i = 0 ; i < tmp_res_1.textures.Length ; ++i)
+		for(int i = 0 ; i < tmp_col.textures.Length ; ++i)
 		{
 			tmp_house_asset_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
 			tmp_house_asset_mat.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
@@ -84,11 +84,11 @@ public class House_Panel_Mix : MonoBehaviour
 	private void LoadHouseBlocks(AssetBundle tmp_AssetBundle)
 	{
 		load_block_col = tmp_AssetBundle.Load("atlas_house_block", typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData tmp_res_1 = load_block_col as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmp_col = load_block_col as tk2dSpriteCollectionData;
 
 		System.Collections.Generic.List<object> tmp_house_asset_atlas = new System.Collections.Generic.List<object>();
 		System.Collections.Generic.List<object> tmp_house_asset_mat = new System.Collections.Generic.List<object>();
-		for(int i = 0 ; i < tmp_res_1.textures.Length ; ++i)
+		for(int i = 0 ; i < tmp_col.textures.Length ; ++i)
 		{
 			tmp_house_asset_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
 			tmp_house_asset_mat.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
@@ -123,10 +123,10 @@ public class House_Panel_Mix : MonoBehaviour
 		{
 			while(setShowGroupList.Count < limit_load_group)
 			{
-				string tmp_val_1 = getGroupList[UnityEngine.Random.Range(0, getGroupList.Count)];
+				string tmp_group = getGroupList[UnityEngine.Random.Range(0, getGroupList.Count)];
 				
-				if(!setShowGroupList.Contains(tmp_val_1))
-					setShowGroupList.Add(tmp_val_1);
+				if(!setShowGroupList.Contains(tmp_group))
+					setShowGroupList.Add(tmp_group);
 			}
 		}
 		Asset_ani_group_col = new object[setShowGroupList.Count];
@@ -157,11 +157,11 @@ public class House_Panel_Mix : MonoBehaviour
 		Asset_ani_group_col[now_load_group] = tmp_AssetBundle.Load(string.Format("{0}", setShowGroupList[now_load_group]), typeof(tk2dSpriteCollectionData));
 		Asset_ani_group_clip.Add(setShowGroupList[now_load_group], tmp_AssetBundle.Load("clip", typeof(tk2dSpriteAnimation)));
 
-		tk2dSpriteCollectionData tmp_res_1 = Asset_ani_group_col[now_load_group] as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmp_col = Asset_ani_group_col[now_load_group] as tk2dSpriteCollectionData;
 		System.Collections.Generic.List<object> tmp_ani_group_asset_atlas = new System.Collections.Generic.List<object>();
 		System.Collections.Generic.List<object> tmp_ani_group_asset_mat = new System.Collections.Generic.List<object>();
 		
-		for(int i = 0 ; i < tmp_res_1.textures.Length ; ++i)
+		for(int i = 0 ; i < tmp_col.textures.Length ; ++i)
 		{
 			tmp_ani_group_asset_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
 			tmp_ani_group_asset_mat.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
@@ -224,13 +224,13 @@ public class House_Panel_Mix : MonoBehaviour
 	
 	private void LoadVoiceDot(AssetBundle tmp_AssetBundle)
 	{
-		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_res_1 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "voice_dot_asset", load_voice_dot_id[load_voice_dot_index]);
-		if(tmp_res_1 != null)
+		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_voice_query = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "voice_dot_asset", load_voice_dot_id[load_voice_dot_index]);
+		if(tmp_voice_query != null)
 		{	
-			for(int i = 0 ; i < tmp_res_1.Count ; ++i)
+			for(int i = 0 ; i < tmp_voice_query.Count ; ++i)
 			{
-				if(!Memory.Instance.VoiceDot.ContainsKey(tmp_res_1[i]["voice_dot"]))
-					Memory.Instance.VoiceDot.Add(tmp_res_1[i]["voice_dot"], tmp_AssetBundle.Load(tmp_res_1[i]["voice_dot"]) as AudioClip);
+				if(!Memory.Instance.VoiceDot.ContainsKey(tmp_voice_query[i]["voice_dot"]))
+					Memory.Instance.VoiceDot.Add(tmp_voice_query[i]["voice_dot"], tmp_AssetBundle.Load(tmp_voice_query[i]["voice_dot"]) as AudioClip);
 			}
 		}
 		tmp_AssetBundle.Unload(false);
@@ -258,23 +258,23 @@ public class House_Panel_Mix : MonoBehaviour
 		obj_map.dimensions = new Vector2(tmp_map_width_val / 2, 510);
 		
 		obj_drag_area.width = Mathf.RoundToInt(tmp_map_width_val);
-		BoxCollider col_1 = obj_drag_area.GetComponent<BoxCollider>();
-		col_1.center = new Vector3(tmp_map_width_val / 2, -576, 0);
-		col_1.size = new Vector3(tmp_map_width_val, 1152, 0);
+		BoxCollider tmp_map_box = obj_drag_area.GetComponent<BoxCollider>();
+		tmp_map_box.center = new Vector3(tmp_map_width_val / 2, -576, 0);
+		tmp_map_box.size = new Vector3(tmp_map_width_val, 1152, 0);
 		
 		System.Collections.Generic.List<int> tmp_mand_type_col = new System.Collections.Generic.List<int>();
 		System.Collections.Generic.List<string> tmp_mand_id_col = new System.Collections.Generic.List<string>();
 		System.Collections.Generic.List<string> tmp_mand_group_col = new System.Collections.Generic.List<string>();
 		for(int i = 0 ; i < setShowGroupList.Count ; ++i)
 		{
-			System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_res_1 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "anime_asset", setShowGroupList[i]);
+			System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_group_query = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "anime_asset", setShowGroupList[i]);
 			
-			for(int j = 0 ; j < tmp_res_1.Count ; ++j)
+			for(int j = 0 ; j < tmp_group_query.Count ; ++j)
 			{
-				if(msystem.GetMandCount(2, tmp_res_1[j]["id"].ToInt()) > 0 &&
-				   !tmp_mand_id_col.Contains(tmp_res_1[j]["id"]))
+				if(msystem.GetMandCount(2, tmp_group_query[j]["id"].ToInt()) > 0 &&
+				   !tmp_mand_id_col.Contains(tmp_group_query[j]["id"]))
 				{
-					tmp_mand_id_col.Add(tmp_res_1[j]["id"]);
+					tmp_mand_id_col.Add(tmp_group_query[j]["id"]);
 					tmp_mand_type_col.Add(2);
 					tmp_mand_group_col.Add(setShowGroupList[i]);
 				}
@@ -286,55 +286,55 @@ public class House_Panel_Mix : MonoBehaviour
 		
 		for(int i = 0 ; i < obj_chara.transform.childCount ; ++i)
 		{
-			GameObject tmp_obj_1 = obj_chara.transform.GetChild(i).gameObject;
+			GameObject tmp_chara = obj_chara.transform.GetChild(i).gameObject;
 			
 			if(i < tmp_mand_id_col.Count)
 			{
-				tmp_obj_1.transform.localPosition = new Vector3(tmp_setup_range *i + tmp_setup_value, tmp_obj_1.transform.localPosition.y, tmp_obj_1.transform.localPosition.z);
-				tmp_obj_1.GetComponent<House_Chara>().house_size = tmp_map_width_val-80;
+				tmp_chara.transform.localPosition = new Vector3(tmp_setup_range *i + tmp_setup_value, tmp_chara.transform.localPosition.y, tmp_chara.transform.localPosition.z);
+				tmp_chara.GetComponent<House_Chara>().house_size = tmp_map_width_val-80;
 				
-				tmp_obj_1.GetComponent<House_Chara>().mandrake_type = tmp_mand_type_col[i];
-				tmp_obj_1.GetComponent<House_Chara>().mandrake_id = tmp_mand_id_col[i];
+				tmp_chara.GetComponent<House_Chara>().mandrake_type = tmp_mand_type_col[i];
+				tmp_chara.GetComponent<House_Chara>().mandrake_id = tmp_mand_id_col[i];
 				
 				System.Collections.Generic.Dictionary<string, string> get_Mandrake = msystem.GetMandrakeData(tmp_mand_type_col[i].ToString(), tmp_mand_id_col[i]);
 				
-				tmp_obj_1.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[tmp_mand_group_col[i]] as tk2dSpriteAnimation;
-				tmp_obj_1.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", tmp_mand_group_col[i]);
+				tmp_chara.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[tmp_mand_group_col[i]] as tk2dSpriteAnimation;
+				tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", tmp_mand_group_col[i]);
 				
-				tmp_obj_1.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", get_Mandrake["anime_clip"]);
-				tmp_obj_1.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", get_Mandrake["anime_clip"]);
-				tmp_obj_1.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", get_Mandrake["anime_clip"]);
-				tmp_obj_1.GetComponent<House_Chara>().mandrake_voice = get_Mandrake["voice_dot"];
+				tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", get_Mandrake["anime_clip"]);
+				tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", get_Mandrake["anime_clip"]);
+				tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", get_Mandrake["anime_clip"]);
+				tmp_chara.GetComponent<House_Chara>().mandrake_voice = get_Mandrake["voice_dot"];
 				
-				tmp_obj_1.GetComponent<House_Chara>().PlayAction();
-				tmp_obj_1.name = string.Format("house_chara_{0}", get_Mandrake["anime_clip"]);
+				tmp_chara.GetComponent<House_Chara>().PlayAction();
+				tmp_chara.name = string.Format("house_chara_{0}", get_Mandrake["anime_clip"]);
 			}
 			else
 			{
-				tmp_obj_1.SetActive(false);
+				tmp_chara.SetActive(false);
 			}
 		}
 		
-		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_res_3 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_house_block", "get", "1");
+		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> tmp_block_query = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_house_block", "get", "1");
 		for(int j = 0 ; j < obj_map.transform.childCount ; ++j)
 		{
-			GameObject tmp_obj_1 = obj_map.transform.GetChild(j).gameObject;
-			var tmp_mix_block = tmp_obj_1.transform.FindChild("mix_block").GetComponent<tk2dBaseSprite>();
+			GameObject tmp_block = obj_map.transform.GetChild(j).gameObject;
+			var tmp_mix_block = tmp_block.transform.FindChild("mix_block").GetComponent<tk2dBaseSprite>();
 			
-			if(j < tmp_res_3.Count)
+			if(j < tmp_block_query.Count)
 			{
-				tmp_obj_1.GetComponent<House_Mix_Block>().block_id = tmp_res_3[j]["id"];
+				tmp_block.GetComponent<House_Mix_Block>().block_id = tmp_block_query[j]["id"];
 				
-				float tmp_set_pos_x = (tmp_res_3[j]["grid_x"].ToSingle() - 1) * 328 + 200;
-				float tmp_set_pos_y = (tmp_res_3[j]["layer"].ToSingle() -1) * 108 + 314;
-				float tmp_set_pos_z = tmp_res_3[j]["grid_x"].ToSingle() * -0.001f + (5 - tmp_res_3[j]["layer"].ToSingle()) * -0.001f;
+				float tmp_set_pos_x = (tmp_block_query[j]["grid_x"].ToSingle() - 1) * 328 + 200;
+				float tmp_set_pos_y = (tmp_block_query[j]["layer"].ToSingle() -1) * 108 + 314;
+				float tmp_set_pos_z = tmp_block_query[j]["grid_x"].ToSingle() * -0.001f + (5 - tmp_block_query[j]["layer"].ToSingle()) * -0.001f;
 				
-				tmp_obj_1.transform.localPosition = new Vector3(tmp_set_pos_x, tmp_set_pos_y, tmp_set_pos_z);
-				tmp_mix_block.SetSprite(load_block_col as tk2dSpriteCollectionData, tmp_res_3[j]["sprite_name"]);
+				tmp_block.transform.localPosition = new Vector3(tmp_set_pos_x, tmp_set_pos_y, tmp_set_pos_z);
+				tmp_mix_block.SetSprite(load_block_col as tk2dSpriteCollectionData, tmp_block_query[j]["sprite_name"]);
 				
 				for(int k = 0 ; k < tmp_mix_block.transform.childCount ; ++k)
 				{
-					string tmp_spcial_mab_id = tmp_res_3[j][string.Format("mix_id_{0}", k+1)];
+					string tmp_spcial_mab_id = tmp_block_query[j][string.Format("mix_id_{0}", k+1)];
 					
 					if(tmp_spcial_mab_id != "-")
 					{
@@ -356,7 +356,7 @@ public class House_Panel_Mix : MonoBehaviour
 			}
 			else
 			{
-				tmp_obj_1.SetActive(false);
+				tmp_block.SetActive(false);
 			}
 			
 		}
