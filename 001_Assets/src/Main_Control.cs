@@ -425,13 +425,13 @@ public class Main_Control : MonoBehaviour {
 			{
 				if( string.IsNullOrEmpty(eventBannerGameObjectName) == true )
 				{
-					GameObject gameObject = Instantiate( event_banner ) as GameObject;
-					eventBannerGameObjectName = gameObject.name;
+					GameObject bannerObj = Instantiate( event_banner ) as GameObject;
+					eventBannerGameObjectName = bannerObj.name;
 				}
 				else if (GameObject.Find(eventBannerGameObjectName) == null)
 				{
-					GameObject gameObject = Instantiate( event_banner ) as GameObject;
-					eventBannerGameObjectName = gameObject.name;
+					GameObject bannerObj = Instantiate( event_banner ) as GameObject;
+					eventBannerGameObjectName = bannerObj.name;
 				}
 			}
 			else
@@ -454,13 +454,13 @@ public class Main_Control : MonoBehaviour {
             {
                 if (string.IsNullOrEmpty(snsScreenShotGameObjectName) == true)
                 {
-                    GameObject gameObject = Instantiate(sns_screenshot) as GameObject;
-                    snsScreenShotGameObjectName = gameObject.name;
+                    GameObject screenShotObj = Instantiate(sns_screenshot) as GameObject;
+                    snsScreenShotGameObjectName = screenShotObj.name;
                 }
                 else if (GameObject.Find(snsScreenShotGameObjectName) == null)
                 {
-                    GameObject gameObject = Instantiate(sns_screenshot) as GameObject;
-                    snsScreenShotGameObjectName = gameObject.name;
+                    GameObject screenShotObj = Instantiate(sns_screenshot) as GameObject;
+                    snsScreenShotGameObjectName = screenShotObj.name;
                 }
             }
             else
