@@ -19,8 +19,8 @@ public class House_Info_Mix : MonoBehaviour {
 
 		Dictionary<int, Dictionary<string, string>> _m = msystem.MandrakeListCreate( a_id );
 
-		int _c = 0;
-		int _cc = 0;
+		int _total = 0;
+		int _have = 0;
 		for( int i = 0; i < 4; i++ ){
 			GameObject _o = Object_Mand_Grid.transform.GetChild(i).gameObject;
 			string _cID = _mix[0]["mix_id_"+(i+1).ToString() ];
@@ -36,20 +36,20 @@ public class House_Info_Mix : MonoBehaviour {
 					_o.GetComponent<CollectionBook_Icon>().mandrake_type = 2;
 					_o.GetComponent<CollectionBook_Icon>().item_type = "mand";
 					_o.GetComponent<CollectionBook_Icon>().touched = true;
-					_cc++;
+					_have++;
 				}else{
 					_o.GetComponent<CollectionBook_Icon>().touched = false;
 					_icon.SetSprite( "mandrake_n_empty" );
 				}
-				_c++;
+				_total++;
 			}else{
 				_o.SetActive(false);
 			}
 		}
 		Object_Mand_Grid.GetComponent<UIGrid>().repositionNow = true;
-		Object_Mand_Grid.transform.localPosition = new Vector3( (_c-1)*-50 ,0,0 );
+		Object_Mand_Grid.transform.localPosition = new Vector3( (_total-1)*-50 ,0,0 );
 
-		Object_CountTxt.Text = string.Format( msystem.TextLoad(376), _cc, _c );
+		Object_CountTxt.Text = string.Format( msystem.TextLoad(376), _have, _total );
 
 		GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 	}
