@@ -179,7 +179,7 @@ public class Seed
 
     protected void SaveNewUserDataResult(BuyIllustResult result)
     {
-        if (result.result == 0) {
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			msystem.SaveSeedShopData(result.illust_id);
 			msystem.ChangeUserData(1, result.money, false);
 			msystem.ChangeUserData(2, result.star, false);
@@ -194,10 +194,10 @@ public class Seed
 			m_DetailView.Parent_panel.GetComponent<Shop_PotList_Main>().ShowWindow(this.pot_id, getDB["id"]);
 
 		}
-		else if( result.result == 511 ) {
+		else if( result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY ) {
 			SyncDataNow();
 		}
-		else if( result.result == 517 ) {
+		else if( result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST ) {
 			SyncIllustData();
 		}
 		else {
