@@ -19,9 +19,9 @@ public class Menu_Top : MonoBehaviour {
 	public void ShowUserInfo ( bool flag = false ) {
 		int[] user_data = msystem.LoadUserData();
 
-		label_have_coin.text	= user_data[1].ToString();
-		label_have_star.text	= user_data[2].ToString();
-		label_have_heart.text	= user_data[8].ToString();
+		label_have_coin.text	= user_data[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString();
+		label_have_star.text	= user_data[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString();
+		label_have_heart.text	= user_data[(int)GlobalConsts.ItemType_1_ItemNumber.Heart].ToString();
 
 		if ( flag ) {
 			GameObject.Find ("soundControl").GetComponent<System_Sound>().PlaySE_ID(4);

@@ -156,8 +156,8 @@ public class NormalSeed : Seed
 					                               , result_packet.cooltime_interval.ToString()
 					                               , result_packet.cooltime_item_id.ToString() );
 					
-					msystem.ChangeUserData(  1, result_packet.use_money, addingStatpoint: false );
-					msystem.ChangeUserData(  2, result_packet.use_star, addingStatpoint: false );
+					msystem.ChangeUserData(  (int)Key.KEY_CATEGORY_MONEY, result_packet.use_money, addingStatpoint: false );
+					msystem.ChangeUserData(  (int)Key.KEY_CATEGORY_STAR, result_packet.use_star, addingStatpoint: false );
 				
 					GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();
@@ -248,8 +248,8 @@ public class NormalSeed : Seed
 			
 			queryDic.Add("user_key", Memory.Instance.userkey);
 			queryDic.Add("uuid", Memory.Instance.uuid);
-			queryDic.Add("current_money", msystem.LoadUserData()[1].ToString());
-			queryDic.Add("current_star", msystem.LoadUserData()[2].ToString());
+			queryDic.Add("current_money", msystem.LoadUserData()[(int)Key.KEY_CATEGORY_MONEY].ToString());
+			queryDic.Add("current_star", msystem.LoadUserData()[(int)Key.KEY_CATEGORY_STAR].ToString());
 			queryDic.Add("illust_id", getDB["item_id"]);
 			
 			if(getDB["buy_type"] == "1")
@@ -276,8 +276,8 @@ public class NormalSeed : Seed
 		if(result.is_success){
 			msystem.SaveCoolTimeIdFromServer(result.id, result.item_id.ToString());
 			
-			msystem.ChangeUserData(  1, result.money, addingStatpoint: false );
-			msystem.ChangeUserData(  2, result.star, addingStatpoint: false );
+			msystem.ChangeUserData(  (int)Key.KEY_CATEGORY_MONEY, result.money, addingStatpoint: false );
+			msystem.ChangeUserData(  (int)Key.KEY_CATEGORY_STAR, result.star, addingStatpoint: false );
 
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();

@@ -139,8 +139,8 @@ public class RandomSeed : Seed
 		{
 			msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
 
-			msystem.ChangeUserData(  1, result.money, addingStatpoint: false );
-			msystem.ChangeUserData(  2, result.star, addingStatpoint: false );
+			msystem.ChangeUserData(  (int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, addingStatpoint: false );
+			msystem.ChangeUserData(  (int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, addingStatpoint: false );
 			
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();

@@ -181,8 +181,8 @@ public class Seed
     {
         if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			msystem.SaveSeedShopData(result.illust_id);
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 	        GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo ();	
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
@@ -227,9 +227,9 @@ public class Seed
 
 	protected void GetUserDataResult(GetCurrencyResult result){
 		int[] userdata = msystem.LoadUserData();
-		userdata [1] = result.money;
-		userdata [2] = result.star;
-		userdata [8] = result.heart;
+		userdata [(int)GlobalConsts.ItemType_1_ItemNumber.Money] = result.money;
+		userdata [(int)GlobalConsts.ItemType_1_ItemNumber.Star] = result.star;
+		userdata [(int)GlobalConsts.ItemType_1_ItemNumber.Heart] = result.heart;
 		msystem.SaveUserData (userdata);
 		GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
