@@ -212,14 +212,14 @@ public class Menu_Panel : MonoBehaviour {
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 
 		switch(result.result){
-		case 0:
+		case (int)GlobalConsts.ErrorNumber.Success:
 			GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().MsgBox(msystem.TextLoad(298), msystem.TextLoad(3), 0);
 			
 			break;
 		case 602:											//	the code could not be applied
 			GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().Alert(msystem.TextLoad(299), msystem.TextLoad(3), 0);
 			break;
-		case 601:											//	no rewards
+		case (int)GlobalConsts.ErrorNumber.COUPON_INVALID:											//	no rewards
 			GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().Alert(msystem.TextLoad(300), msystem.TextLoad(3), 0);
 			break;
 
@@ -227,7 +227,7 @@ public class Menu_Panel : MonoBehaviour {
 			GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().Alert(msystem.TextLoad(301), msystem.TextLoad(3), 0);
 			break;
 
-		case 605:											//	Already get
+		case (int)GlobalConsts.ErrorNumber.COUPON_ALREADY_USED:											//	Already get
 			GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().Alert(msystem.TextLoad(302), msystem.TextLoad(3), 0);
 			break;
 
@@ -277,7 +277,7 @@ public class Menu_Panel : MonoBehaviour {
 	void SetFacebookId (int result, string message){
 
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
-		if(result == 0){
+		if(result == (int)GlobalConsts.ErrorNumber.Success){
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(217), msystem.TextLoad(3), 0);
 			
 			//	fix to account
