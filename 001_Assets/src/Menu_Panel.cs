@@ -111,9 +111,9 @@ public class Menu_Panel : MonoBehaviour {
 			MainCamera.GetComponent<PlayMakerFSM>().Fsm.Event ("screen_out");
 			assetcontrol.SetAssetBundleFriendIllust();
 
-			GameObject Main_Control = GameObject.Find("mainControl").gameObject;
+			GameObject mainControl = GameObject.Find("mainControl").gameObject;
 			if((int)Storage.Load ("TUTO_ID_19", 0) == 0) {
-				Main_Control.GetComponent<Main_Control> ().Tutorial (19, Main_Control, "GetTutorialEnd", 30);	
+				mainControl.GetComponent<Main_Control> ().Tutorial (19, mainControl, "GetTutorialEnd", 30);	
 			}
 			//	---
 
