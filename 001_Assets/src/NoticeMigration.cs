@@ -111,8 +111,8 @@ public class NoticeMigration : MonoBehaviour
 
 		private void OnLoginAccountConfirmed()
 		{
-			var gameObject = (GameObject)Instantiate(m_LoginAccountPrefab);
-			gameObject.GetComponent<Account_Main>().ShowWindow("menu");
+			var loginAccount = (GameObject)Instantiate(m_LoginAccountPrefab);
+			loginAccount.GetComponent<Account_Main>().ShowWindow("menu");
 			Fold(true);
 		}
 
