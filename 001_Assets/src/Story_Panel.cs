@@ -361,8 +361,8 @@ public class Story_Panel : MonoBehaviour {
 			// 스토리 텍스트 출력
 
 			Object_Story_Name.Text = getDetailDB [Story_Page] ["name"].Replace ("[user]", System.Environment.NewLine);
-			string story_text2 = getDetailDB [Story_Page] ["text"].Replace ("/n", System.Environment.NewLine);
-			Object_Story_Talk.Text = story_text2.Replace ("[user]", System.Environment.NewLine);
+			string story_text = getDetailDB [Story_Page] ["text"].Replace ("/n", System.Environment.NewLine);
+			Object_Story_Talk.Text = story_text.Replace ("[user]", System.Environment.NewLine);
 			
 			if(now_story_id == 1 || Memory.Instance.VoicePlayState == true)
 			{
