@@ -93,8 +93,7 @@ public class NewFind_Mandrake : MonoBehaviour
 
     private void AssetLoadMandrake(AssetBundle tmp_AssetBundle)
     {
-        object tmp_Atlas_Col = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData));
-        tk2dSpriteCollectionData tmp_atlas_col = tmp_Atlas_Col as tk2dSpriteCollectionData;
+        tk2dSpriteCollectionData tmp_atlas_col = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 
         List<object> tmp_AtlasTexture_list = new List<object>();
         List<object> tmp_AtlasMat_list = new List<object>();
@@ -200,8 +199,7 @@ public class NewFind_Mandrake : MonoBehaviour
 
     private void AssetLoadMandrakeMix(AssetBundle tmp_AssetBundle)
     {
-        object tmp_Atlas_Col = tmp_AssetBundle.Load(string.Format("{0}", getDB["asset"]), typeof(tk2dSpriteCollectionData));
-        tk2dSpriteCollectionData tmp_atlas_col = tmp_Atlas_Col as tk2dSpriteCollectionData;
+        tk2dSpriteCollectionData tmp_atlas_col = tmp_AssetBundle.Load(string.Format("{0}", getDB["asset"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 
         List<object> tmp_AtlasTexture_list = new List<object>();
         List<object> tmp_AtlasMat_list = new List<object>();
