@@ -236,8 +236,7 @@ public class Story_Panel : MonoBehaviour {
 	}
 
 	void LoadBGAssetComplete(AssetBundle tmp_AssetBundle) {
-		object textureAtlasDefinition_object = tmp_AssetBundle.Load(string.Format("atlas_story_bg_{0}", getDB[0]["story_bg_no"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData textureAtlasDefinition = textureAtlasDefinition_object as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData textureAtlasDefinition = tmp_AssetBundle.Load(string.Format("atlas_story_bg_{0}", getDB[0]["story_bg_no"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		
 		var atlasTextures = new System.Collections.Generic.List<object>();
 		var atlasMaterial = new System.Collections.Generic.List<object>();
@@ -256,8 +255,7 @@ public class Story_Panel : MonoBehaviour {
 
 	void ShowMandrake(AssetBundle tmp_AssetBundle) {
 		
-		object textureAtlasDefinition_object = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB[0]["group"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData textureAtlasDefinition = textureAtlasDefinition_object as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData textureAtlasDefinition = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB[0]["group"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		var atlasTextures = new System.Collections.Generic.List<object>();
 		var atlasMaterial = new System.Collections.Generic.List<object>();
 		for (int i = 0; i < textureAtlasDefinition.textures.Length; i++)
