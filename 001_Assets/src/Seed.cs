@@ -163,8 +163,7 @@ public class Seed
 
 		ProbCalc2 tmp_prob = new ProbCalc2( getProbStr, getProbValue );
 
-        var rtnDic = tmpSeed[tmp_prob.GetNext().ToInt()];
-		return rtnDic;
+		return tmpSeed[tmp_prob.GetNext().ToInt()];
 	}
 
 
