@@ -106,12 +106,12 @@ public class Seed
 				_gameObject_of_child.SetActive(true);
 				
 				//default base icon 
-				tk2dBaseSprite	tmp_sprite2 =_gameObject_of_child.GetComponent<tk2dBaseSprite>();
+				tk2dBaseSprite	tmp_mand_sprite =_gameObject_of_child.GetComponent<tk2dBaseSprite>();
 				var have_mand_count = msystem.GetMandCount( rtnDic_group[i]["type"].ToInt(), rtnDic_group[i]["id"].ToInt() );
 
 				//change icon base have itme_id
 				if( have_mand_count > 0 ) {
-					tmp_sprite2.SetSprite( Memory.Instance.Asset_icon_mand_group_col as tk2dSpriteCollectionData, msystem.LoadMandrakeSpriteName( rtnDic_group[i]["type"].ToInt(), rtnDic_group[i]["id"].ToInt() ));
+					tmp_mand_sprite.SetSprite( Memory.Instance.Asset_icon_mand_group_col as tk2dSpriteCollectionData, msystem.LoadMandrakeSpriteName( rtnDic_group[i]["type"].ToInt(), rtnDic_group[i]["id"].ToInt() ));
 					_gameObject_of_child.GetComponent<CollectionBook_Icon>().item_id = rtnDic_group[i]["id"].ToInt();
 					_gameObject_of_child.GetComponent<CollectionBook_Icon>().mandrake_id = rtnDic_group[i]["id"].ToInt();
 					_gameObject_of_child.GetComponent<CollectionBook_Icon>().mandrake_type = rtnDic_group[i]["type"].ToInt();
@@ -121,10 +121,10 @@ public class Seed
 				else {
 					_gameObject_of_child.GetComponent<CollectionBook_Icon>().touched = false;
 					if( rtnDic_group[i]["type"] == "0" ) {
-						tmp_sprite2.SetSprite( Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, "mandrake_n_empty");
+						tmp_mand_sprite.SetSprite( Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, "mandrake_n_empty");
 					}
 					else {
-						tmp_sprite2.SetSprite( Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, "mandrake_r_empty");					
+						tmp_mand_sprite.SetSprite( Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, "mandrake_r_empty");					
 				 	}
 				}
 			}
