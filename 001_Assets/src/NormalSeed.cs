@@ -112,11 +112,11 @@ public class NormalSeed : Seed
 	public override void PlantSeed()
 	{
 		int buy_type = getDB["buy_type"].ToInt();
-		int owm = msystem.LoadUserData()[buy_type];
+		int have = msystem.LoadUserData()[buy_type];
 		
 		int cost = getDB["buy_price"].ToInt();
 		
-		if( (owm - cost) >= 0 )
+		if( (have - cost) >= 0 )
 		{
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(5);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
