@@ -150,9 +150,9 @@ public class Tamhum_Gogo : MonoBehaviour {
 				dictionary.Add("user_nick", Memory.Instance.user_nick);
 				if(getTamhumDB[0]["go_mand_id"] == "avata") {
 					dictionary.Add("user_avata", Memory.Instance.user_avataid);
-					Dictionary<string, string> dictionary2 = owlDataAssetManager.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
-					Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(dictionary2["m_type"], dictionary2["m_id"]);
-					if(dictionary2["type"] == "mix") {
+					Dictionary<string, string> avataData = owlDataAssetManager.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
+					Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(avataData["m_type"], avataData["m_id"]);
+					if(avataData["type"] == "mix") {
 						dictionary.Add("user_chara", mandrakeData["id"]);
 						dictionary.Add("user_avata_type", "mix");
 					}
@@ -162,11 +162,11 @@ public class Tamhum_Gogo : MonoBehaviour {
 					}
 				}
 				 else {
-					Dictionary<int, Dictionary<string, string>> dictionary2 = owlDataAssetManager.FindData("db_avata_icon_list", "m_id", getTamhumDB[0]["go_mand_id"]);
+					Dictionary<int, Dictionary<string, string>> avataList = owlDataAssetManager.FindData("db_avata_icon_list", "m_id", getTamhumDB[0]["go_mand_id"]);
 					string value = "1";
-					for(int j = 0; j < dictionary2.Count; j++) {
-						if(dictionary2[j]["type"] == "mand" && dictionary2[j]["m_type"] == "0") {
-							value = dictionary2[j]["id"];
+					for(int j = 0; j < avataList.Count; j++) {
+						if(avataList[j]["type"] == "mand" && avataList[j]["m_type"] == "0") {
+							value = avataList[j]["id"];
 						}
 					}
 					dictionary.Add("user_avata", value);
@@ -183,18 +183,18 @@ public class Tamhum_Gogo : MonoBehaviour {
 				dictionary.Add("user_key", result.helper_friend_list[i - 1].user_key.ToString());
 				dictionary.Add("user_nick", result.helper_friend_list[i - 1].nick);
 				dictionary.Add("user_avata", result.helper_friend_list[i - 1].avata.ToString());
-				int num = result.helper_friend_list[i - 1].avata;
-				if(num == 0) {
-					num = 1;
+				int avataId = result.helper_friend_list[i - 1].avata;
+				if(avataId == 0) {
+					avataId = 1;
 				}
-				Dictionary<string, string> dictionary2 = owlDataAssetManager.FindData("db_avata_icon_list", "id", num.ToString())[0];
-				Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(dictionary2["m_type"], dictionary2["m_id"]);
-				if(dictionary2["type"] == "mix") {
+				Dictionary<string, string> avataData = owlDataAssetManager.FindData("db_avata_icon_list", "id", avataId.ToString())[0];
+				Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(avataData["m_type"], avataData["m_id"]);
+				if(avataData["type"] == "mix") {
 					dictionary.Add("user_chara", mandrakeData["id"]);
 					dictionary.Add("user_avata_type", "mix");
 				}
 				 else {
-					dictionary.Add("user_chara", msystem.GetNormalMandIDfromAvata(num.ToString()));
+					dictionary.Add("user_chara", msystem.GetNormalMandIDfromAvata(avataId.ToString()));
 					dictionary.Add("user_avata_type", "normal");
 				}
 				dictionary.Add("user_mand_count", result.helper_friend_list[i - 1].cnt_mandrake.ToString());
