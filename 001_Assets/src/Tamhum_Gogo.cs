@@ -519,12 +519,12 @@ public class Tamhum_Gogo : MonoBehaviour {
 
 	private void TamhumNowComplete() {
 		Check_Time = Finish_Time - DateTime.Now;
-		float num = Convert.ToSingle(Check_Time.TotalSeconds);
-		int num2 = Mathf.CeilToInt(num / 60f / 30f) * OwlStringExtensions.ToInt(msystem.SettingLoad("tamhum_complete_price"));
-		List<string> list = new List<string>();
-		list.Add("2");
-		list.Add(num2.ToString());
-		GameObject.Find("mainControl").GetComponent<Main_Control>().ConfirmMoney(list, msystem.TextLoad(241), msystem.TextLoad(3), this.gameObject, "TamhumNowCompleteConfirm", "ConfirmCancel");
+		float restSeconds = Convert.ToSingle(Check_Time.TotalSeconds);
+		int price = Mathf.CeilToInt(restSeconds / 60f / 30f) * OwlStringExtensions.ToInt(msystem.SettingLoad("tamhum_complete_price"));
+		List<string> setPriceList = new List<string>();
+		setPriceList.Add("2");
+		setPriceList.Add(price.ToString());
+		GameObject.Find("mainControl").GetComponent<Main_Control>().ConfirmMoney(setPriceList, msystem.TextLoad(241), msystem.TextLoad(3), this.gameObject, "TamhumNowCompleteConfirm", "ConfirmCancel");
 	}
 
 	private void TamhumNowCompleteConfirm(List<string> setPriceList) {
