@@ -214,13 +214,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 			getTamhumDB[0]["tamhum_bg_no"]
 		}), typeof(tk2dSpriteCollectionData));
 		tk2dSpriteCollectionData tk2dSpriteCollectionData = @object as tk2dSpriteCollectionData;
-		List<UnityEngine.Object> list = new List<UnityEngine.Object>();
-		List<UnityEngine.Object> list2 = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_atlas = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_material = new List<UnityEngine.Object>();
 		for(int i = 0; i < tk2dSpriteCollectionData.textures.Length; i++) {
-			list.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
+			tmp_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
 				i
 			})));
-			list2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
+			tmp_material.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
 				i
 			})));
 		}
@@ -308,13 +308,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 		}), typeof(tk2dSpriteCollectionData)));
 		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load("clip", typeof(tk2dSpriteAnimation)));
 		tk2dSpriteCollectionData tk2dSpriteCollectionData = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
-		List<UnityEngine.Object> list = new List<UnityEngine.Object>();
-		List<UnityEngine.Object> list2 = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_atlas = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_material = new List<UnityEngine.Object>();
 		for(int i = 0; i < tk2dSpriteCollectionData.textures.Length; i++) {
-			list.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
+			tmp_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
 				i
 			})));
-			list2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
+			tmp_material.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
 				i
 			})));
 		}
@@ -328,13 +328,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 		}), typeof(tk2dSpriteCollectionData)));
 		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load("clip", typeof(tk2dSpriteAnimation)));
 		tk2dSpriteCollectionData tk2dSpriteCollectionData = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
-		List<UnityEngine.Object> list = new List<UnityEngine.Object>();
-		List<UnityEngine.Object> list2 = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_atlas = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_material = new List<UnityEngine.Object>();
 		for(int i = 0; i < tk2dSpriteCollectionData.textures.Length; i++) {
-			list.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
+			tmp_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
 				i
 			})));
-			list2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
+			tmp_material.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
 				i
 			})));
 		}
@@ -723,13 +723,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 			}), typeof(tk2dSpriteCollectionData));
 		}
 		tk2dSpriteCollectionData tk2dSpriteCollectionData = @object as tk2dSpriteCollectionData;
-		List<UnityEngine.Object> list = new List<UnityEngine.Object>();
-		List<UnityEngine.Object> list2 = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_atlas = new List<UnityEngine.Object>();
+		List<UnityEngine.Object> tmp_material = new List<UnityEngine.Object>();
 		for(int i = 0; i < tk2dSpriteCollectionData.textures.Length; i++) {
-			list.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
+			tmp_atlas.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", new object[] {
 				i
 			})));
-			list2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
+			tmp_material.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", new object[] {
 				i
 			})));
 		}
