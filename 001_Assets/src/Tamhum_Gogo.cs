@@ -670,15 +670,15 @@ public class Tamhum_Gogo : MonoBehaviour {
 		CharaFocusOff();
 		CharaFocus[OwlStringExtensions.ToInt(chara_obj.name) - 1].SetActive(true);
 		CharaList[OwlStringExtensions.ToInt(chara_obj.name) - 1].GetComponent<PlayMakerFSM>().Fsm.Event("touched_anime");
-		string text = setUserList[OwlStringExtensions.ToInt(chara_obj.name) - 1]["user_avata"];
-		if(text == "0") {
-			text = "1";
+		string avataId = setUserList[OwlStringExtensions.ToInt(chara_obj.name) - 1]["user_avata"];
+		if(avataId == "0") {
+			avataId = "1";
 		}
 		FriendInfo_MandCount.text = setUserList[OwlStringExtensions.ToInt(chara_obj.name) - 1]["user_mand_count"];
 		FriendInfo_IllustCount.text = setUserList[OwlStringExtensions.ToInt(chara_obj.name) - 1]["user_illust_count"];
 		FriendInfo_UserName.Text = WWW.UnEscapeURL(setUserList[OwlStringExtensions.ToInt(chara_obj.name) - 1]["user_nick"]);
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", text)[0];
-		Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"]);
+		Dictionary<string, string> avataData = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avataId)[0];
+		Dictionary<string, string> mandrakeData = msystem.GetMandrakeData(avataData["m_type"], avataData["m_id"]);
 		FriendInfo_UserComment.Text = mandrakeData["character_title"] + " " + mandrakeData["character_name"];
 		if(mandrakeData["voice_dot"] != "-") {
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_VoiceDot(mandrakeData["voice_dot"]);
@@ -698,14 +698,14 @@ public class Tamhum_Gogo : MonoBehaviour {
 			}
 		}
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
-		Dictionary<string, string> dictionary2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", text)[0];
-		load_mandrake_type = dictionary2["type"];
-		load_mandrake_icon = dictionary2["icon"];
-		load_mandrake_group = msystem.GetMandrakeData(dictionary2["m_type"], dictionary2["m_id"])["group"];
-		if(dictionary2["type"] == "mix") {
+		Dictionary<string, string> avataIcon = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avataId)[0];
+		load_mandrake_type = avataIcon["type"];
+		load_mandrake_icon = avataIcon["icon"];
+		load_mandrake_group = msystem.GetMandrakeData(avataIcon["m_type"], avataIcon["m_id"])["group"];
+		if(avataIcon["type"] == "mix") {
 			GetComponent<AssetBundleLoader>().GetSingleAssetBundle("icon_mix.unity3d", LoadMandrakeIcon);
 		}
-		 else if(dictionary2["type"] == "mand") {
+		 else if(avataIcon["type"] == "mand") {
 			GetComponent<AssetBundleLoader>().GetSingleAssetBundle(string.Format("icon_mand_group{0}.unity3d", new object[] {
 				load_mandrake_group
 			}), LoadMandrakeIcon);
