@@ -390,13 +390,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 	private void SetAniGroupAsset() {
 		CharaList[now_load_index].GetComponent<tk2dSpriteAnimator>().Library = (Asset_Tamhum_Group_clip[now_load_group] as tk2dSpriteAnimation);
 		Dictionary<string, string> mandrakeData = msystem.GetMandrakeData("0", setUserList[now_load_index]["user_chara"]);
-		PlayMakerFSM component = CharaList[now_load_index].GetComponent<PlayMakerFSM>();
-		component.Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("ani_group_{0}", new object[] {
+		PlayMakerFSM charaFsm = CharaList[now_load_index].GetComponent<PlayMakerFSM>();
+		charaFsm.Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("ani_group_{0}", new object[] {
 			now_load_group
 		});
-		component.Fsm.Variables.GetFsmString("ani_move").Value = mandrakeData["anime_clip"] + "_2";
-		component.Fsm.Variables.GetFsmString("ani_touch").Value = mandrakeData["anime_clip"] + "_3";
-		component.Fsm.Event("asset_load");
+		charaFsm.Fsm.Variables.GetFsmString("ani_move").Value = mandrakeData["anime_clip"] + "_2";
+		charaFsm.Fsm.Variables.GetFsmString("ani_touch").Value = mandrakeData["anime_clip"] + "_3";
+		charaFsm.Fsm.Event("asset_load");
 		now_load_index++;
 		LoadGroupAsset();
 	}
@@ -404,13 +404,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 	private void SetMixAniGroupAsset() {
 		CharaList[now_load_index].GetComponent<tk2dSpriteAnimator>().Library = (Asset_Tamhum_Group_clip[now_load_group] as tk2dSpriteAnimation);
 		Dictionary<string, string> mandrakeData = msystem.GetMandrakeData("2", setUserList[now_load_index]["user_chara"]);
-		PlayMakerFSM component = CharaList[now_load_index].GetComponent<PlayMakerFSM>();
-		component.Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", new object[] {
+		PlayMakerFSM charaFsm = CharaList[now_load_index].GetComponent<PlayMakerFSM>();
+		charaFsm.Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", new object[] {
 			now_load_group
 		});
-		component.Fsm.Variables.GetFsmString("ani_move").Value = mandrakeData["anime_clip"] + "_2";
-		component.Fsm.Variables.GetFsmString("ani_touch").Value = mandrakeData["anime_clip"] + "_3";
-		component.Fsm.Event("asset_load");
+		charaFsm.Fsm.Variables.GetFsmString("ani_move").Value = mandrakeData["anime_clip"] + "_2";
+		charaFsm.Fsm.Variables.GetFsmString("ani_touch").Value = mandrakeData["anime_clip"] + "_3";
+		charaFsm.Fsm.Event("asset_load");
 		now_load_index++;
 		LoadGroupAsset();
 	}
