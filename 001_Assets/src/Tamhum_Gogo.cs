@@ -500,7 +500,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 	}
 
 	private void TamhumCancelComplete(RequestCancelExploreResult result) {
-		if(result.result == 0) {
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			if(Memory.Instance.Push_ID > 0) {
 				EtceteraAndroid.cancelNotification(Memory.Instance.Push_ID);
 				Memory.Instance.Push_ID = 0;
@@ -559,7 +559,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 	}
 
 	private void GetRewardItem(RequestCompleteExploreResult result) {
-		if(result.result == 0) {
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			if(Memory.Instance.Push_ID > 0) {
 				EtceteraAndroid.cancelNotification(Memory.Instance.Push_ID);
 				Memory.Instance.Push_ID = 0;

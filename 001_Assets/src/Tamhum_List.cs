@@ -411,7 +411,7 @@ public class Tamhum_List : MonoBehaviour
     {
         ///이벤트가 있는 탐험지는 이벤트 리스트에서 제거할 수 있어야 한다.
         ///( 떠난 탐험지는 더 이상 안 떠올랐으면 해 )
-        if (result.result == 0)
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             //푸시처리
             if (Load.LoadBool("SET_PUSH") && push_time > 0)

@@ -45,11 +45,11 @@ public class Tamhum_Main : MonoBehaviour
 
     void complete_GetRunningExploreState(GetRunningExploreResult result)
     {
-        if (result.result == 0)
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_Tamhum_Gogo(result);
         }
-        else if (result.result == 548)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore)
         {
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
             ShowMap();

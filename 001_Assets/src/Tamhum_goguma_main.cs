@@ -99,7 +99,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 					
 					GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().CloseLoading (); 
 					
-					if ( result.result == 0 ){
+					if ( result.result == (int)GlobalConsts.ErrorNumber.Success ){
 						Memory.Instance.TreasureMandrakeList = mdlist;
 						Memory.Instance.ResetTreasureMandrake = false ;
 						Debug.Log ( Memory.Instance.TreasureMandrakeList[0] );
@@ -114,7 +114,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 	
 	void SetTreasureHuntResult ( ResetTreasureHuntResponse result ){
 		GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().CloseLoading (); 
-		if ( result.result == 0 ){
+		if ( result.result == (int)GlobalConsts.ErrorNumber.Success ){
 			Memory.Instance.ResetTreasureMandrake = false ;
 			ShowMandrakeIconLoad();
 		}else{
@@ -569,7 +569,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 	{
 		
 		GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().CloseLoading () ;
-		if ( result.result == 0 ){
+		if ( result.result == (int)GlobalConsts.ErrorNumber.Success ){
 			msystem.ChangeUserData( 2, result.use_star , false );
 			GameObject.Find ( "main_top" ).GetComponent < Menu_Top > ().ShowUserInfo( false );
 			

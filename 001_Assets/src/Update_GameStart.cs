@@ -499,7 +499,7 @@ public class Update_GameStart : MonoBehaviour {
 		DownLoad_PrograssCountText.Text = "4 / " + process_max_count;
 		DownLoad_PrograssBar.dimensions = new Vector2 (downloadBarWidth, 20);
 		
-		if (playerType.result == 0) {
+		if (playerType.result == (int)GlobalConsts.ErrorNumber.Success) {
 			if (playerType.accountType == (int)MainMenu.Login.FACEBOOK) {
 				Memory.Instance.userid = playerType.accountID;
 				Memory.Instance.Account = (int)MainMenu.Login.FACEBOOK;
@@ -512,7 +512,7 @@ public class Update_GameStart : MonoBehaviour {
 			}
 			
 			CheckDayNight ();
-		} else if (playerType.result == 502) {
+		} else if (playerType.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID) {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(268), msystem.TextLoad(320), this.gameObject, "NewStart", "QuitGame", true, 0, null);
 		} else {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(269), msystem.TextLoad(4), 4, "");
