@@ -275,7 +275,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 
 	void TouchStartSelect ( GameObject touch )
 	{
-		select_id = ((GameObject)touch.transform.parent.transform.parent.gameObject).name.ToInt () ;
+		select_id = touch.transform.parent.transform.parent.gameObject.name.ToInt () ;
 		
 		if ( select_id == 0 ){
 			GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().Confirm ( string.Format ( msystem.TextLoad(471), Memory.Instance.friendcount + 10 ) , 
@@ -297,7 +297,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 	
 	void TouchReStartSelect ( GameObject touch )
 	{
-		select_id = ((GameObject)touch.transform.parent.transform.parent.gameObject).name.ToInt () ;
+		select_id = touch.transform.parent.transform.parent.gameObject.name.ToInt () ;
 		List < string > needMoneyList = new List < string > (); 
 		needMoneyList.Add ( "2" );
 		needMoneyList.Add ( msystem.SettingLoad ( string.Format ( "treasure_try_again_cost_grade{0}", Memory.Instance.TreasureMandrakeList[select_id]["grade"] ) ) );

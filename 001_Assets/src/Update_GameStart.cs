@@ -139,7 +139,7 @@ public class Update_GameStart : MonoBehaviour {
 		Memory.Instance.VoiceHarvest.Clear();
 		Memory.Instance.VoiceDot.Clear();
 		
-		int tmp_release_state = (int)msystem.SettingDevLoad("release_state").ToInt();
+		int tmp_release_state = msystem.SettingDevLoad("release_state").ToInt();
 		if(tmp_release_state == 0) {
 			Memory.Instance.serverUrl = msystem.SettingDevLoad("GameServerUrl_t");
 			Memory.Instance.serverUrl_Resource = msystem.SettingDevLoad("ResourceServerUrl_t");
