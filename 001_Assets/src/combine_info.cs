@@ -217,7 +217,7 @@ public class combine_info : MonoBehaviour {
 	
 	void CombineMandrakeResult(CompositeMandrakeResult result) 
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			msystem.SaveMandrake3(result.mandrake_composite_id, 1);
 			

@@ -443,7 +443,7 @@ public class combine_main : MonoBehaviour {
 	
 	void ConfirmGachaFreeResult(GainMaterialForCoolTimeResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			//Successful response processing
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
@@ -465,7 +465,7 @@ public class combine_main : MonoBehaviour {
 	
 	void ConfirmGachaPaidResult(AcquireMaterialForCurrencyResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			//Successful response processing
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
@@ -487,7 +487,7 @@ public class combine_main : MonoBehaviour {
 
 	void ConfirmGachaItemResult(AcquireMaterialForItemResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			//Successful response processing
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));

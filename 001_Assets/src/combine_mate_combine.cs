@@ -148,7 +148,7 @@ public class combine_mate_combine : MonoBehaviour {
 	// 재료 조합 완료
 	void AcquireMaterialForMaterial_complete(AcquireMaterialForMaterialResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(5);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

@@ -93,7 +93,7 @@ public class combine_mate_sell : MonoBehaviour {
 	// 재료 판매 완료
 	void SellMaterialConnect_complete(SellMaterialResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(5);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

@@ -100,7 +100,7 @@ public class daily_reward_main : MonoBehaviour {
 	}
 	
 	void DailyResultComplete(LoginRewardAcquireResponse result){
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			string successMsg = msystem.TextLoad(85).Replace("/d", result.rewardLoginDay.ToString());		
 			string prize_text = string.Empty;

@@ -41,7 +41,7 @@ public class mail_list : MonoBehaviour
 	
 	void GetRewardMail(RecvMailResult result)
 	{
-		if (result.result == 0) {
+		if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
             long ItemType		=	result.reward_item_type;
             if( ItemType >= 0 && ItemType < 10 )
             {

@@ -30,14 +30,14 @@ public class main_tamhum_check: MonoBehaviour {
 	}
 	
 	void TamhumState(GetRunningExploreResult result){
-		if(result.result == 0){
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success){
 			Finish_Time = System.DateTime.Now.AddSeconds(result.left_complete_in_second);
 			
 			GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 			
 			ShowTamhumTime = true;
 		}
-		else if(result.result == 548)
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore)
 		{
 			GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 		}
