@@ -63,7 +63,7 @@ public class combine_main : MonoBehaviour {
 		
 		Memory.Instance.get_AssetBundle_MixIcon = tmp_AssetBundle;
 		
-		if(msystem.LoadCoolTime(4) == null)
+		if(msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.CompositeMeterial) == null)
 		{
 			if((int)Storage.Load("TUTO_ID_20",0) == 0)
 			{
@@ -174,7 +174,7 @@ public class combine_main : MonoBehaviour {
     
     private void ShowCombineCooltime()
 	{
-		string [] time = msystem.LoadCoolTime(4);
+		string [] time = msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.CompositeMeterial);
 		
 		if(time == null)
 		{
@@ -447,7 +447,7 @@ public class combine_main : MonoBehaviour {
 		{
 			//Successful response processing
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
-			msystem.SaveCoolTimeFromServer(4, result.endtime.ToString(), result.endtime.ToString(), "0");
+			msystem.SaveCoolTimeFromServer((int)GlobalConsts.CoolDownType.CompositeMeterial, result.endtime.ToString(), result.endtime.ToString(), "0");
 			List<string> args = new List<string>();
             args.Add(result.material_id.ToString());
             args.Add(result.material_count.ToString());
