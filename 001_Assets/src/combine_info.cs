@@ -189,8 +189,8 @@ public class combine_info : MonoBehaviour {
 			}
 		}			
 		
-		param.Add("current_star",msystem.LoadUserData()[2].ToString());
-		param.Add("current_money",msystem.LoadUserData()[1].ToString());
+		param.Add("current_star",msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
+		param.Add("current_money",msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
 		
 		if(getDB["price_type"] == "1")
 		{
@@ -221,8 +221,8 @@ public class combine_info : MonoBehaviour {
 		{
 			msystem.SaveMandrake3(result.mandrake_composite_id, 1);
 			
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			
 			if(result.use1_material_id >0)
 			{

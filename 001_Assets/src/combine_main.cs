@@ -396,8 +396,8 @@ public class combine_main : MonoBehaviour {
 		param.Add("user_key", Memory.Instance.userkey);
 		param.Add("uuid", Memory.Instance.uuid);
 	    
-	    param.Add("current_star", msystem.LoadUserData()[2].ToString());
-		param.Add("current_money", msystem.LoadUserData()[1].ToString());
+	    param.Add("current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
+		param.Add("current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
 	    if(setPriceList[0] == "1")
 	    {
 	    	param.Add("star", "0");
@@ -469,8 +469,8 @@ public class combine_main : MonoBehaviour {
 		{
 			//Successful response processing
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
-			msystem.ChangeUserData(1, result.money,false);
-			msystem.ChangeUserData(2, result.star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star,false);
 			
 			List<string> args = new List<string>();
             args.Add(result.material_id.ToString());

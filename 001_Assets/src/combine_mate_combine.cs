@@ -129,8 +129,8 @@ public class combine_mate_combine : MonoBehaviour {
 		data.Add("material_table_key", Memory.Instance.MaterialData.GetTableKey(setRewardMate[0].ToInt()).ToString());
 		data.Add("material_id", setRewardMate[0]);
 		data.Add("material_count", setRewardMate[1]);
-		data.Add("current_money", msystem.LoadUserData()[1].ToString());
-		data.Add("current_star", msystem.LoadUserData()[2].ToString());
+		data.Add("current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
+		data.Add("current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
 		
 		if(getDB["price_type"] == "1"){
 			data.Add("money", getDB["price_value"]);
@@ -156,8 +156,8 @@ public class combine_mate_combine : MonoBehaviour {
 			Memory.Instance.MaterialData.Inc(result.use_material_id, (result.use_material_count * -1));
 			Memory.Instance.MaterialData.Inc(result.material_id, result.material_count);			
 			
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("material", result.material_id.ToString(), result.material_count.ToString());	

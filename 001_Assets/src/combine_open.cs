@@ -76,8 +76,8 @@ public class combine_open : MonoBehaviour {
 		Debug.Log(string.Format("result:{0}",result.is_success));
 		if(result.is_success){
 			msystem.SaveCoolTimeFromServer(result.id, "0", "0", result.item_id.ToString());
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(5);
