@@ -47,48 +47,48 @@ public class mail_list : MonoBehaviour
             {
                 switch((int)ItemType)
 	            {
-	            case 0 :
+	            case (int)GlobalConsts.ItemType.None :
 	                GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(397), msystem.TextLoad(3), 0, string.Empty);
 	                break;
-                case 1 :// Zen
+                case (int)GlobalConsts.ItemType.UserData :// Zen
                     msystem.ChangeUserData( result.reward_item_id, result.reward_item_count, true );
                     GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
                     GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("1",result.reward_item_id.ToString(),result.reward_item_count.ToString() );
 
 	                break;
-	            case 2 :	// Seed
+	            case (int)GlobalConsts.ItemType.Inventory :	// Seed
 	                msystem.ChangeItemCount(result.reward_item_id, true, result.reward_item_count);
 	                GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("2",result.reward_item_id.ToString(),result.reward_item_count.ToString() );
 	                break;
-	            case 3 :	// Mandrake
+	            case (int)GlobalConsts.ItemType.Mandrake_Normal :	// Mandrake
 	                msystem.SaveMandrakeCount(0, result.reward_item_id,result.reward_item_count);
         
                 GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake",result.reward_item_id.ToString(),"0" );
                 break;
-	            case 4 :	// Mandrake
+	            case (int)GlobalConsts.ItemType.Mandrake_Rare :	// Mandrake
 	                msystem.SaveMandrakeCount(1, result.reward_item_id, result.reward_item_count);
 
                 GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake",result.reward_item_id.ToString(),"1" );
 	                break;
-	            case 5 :	// Mandrake
+	            case (int)GlobalConsts.ItemType.Mandrake_Composite :	// Mandrake
 	                msystem.SaveMandrakeCount(2, result.reward_item_id, result.reward_item_count);
 
                 GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake",result.reward_item_id.ToString(),"2" );
 	                break;
-	            case 6 :	// 재료수급
+	            case (int)GlobalConsts.ItemType.Material :	// 재료수급
 	                Memory.Instance.MaterialData.Inc(result.reward_item_id,result.reward_item_count);
                     GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("material",result.reward_item_id.ToString(),result.reward_item_count.ToString() );
 
 	                break;
-	            case 7 :	// 탐험아이템
+	            case (int)GlobalConsts.ItemType.Explore :	// 탐험아이템
 					msystem.SaveTamhumData(result.reward_item_id);
 	                GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(106), msystem.TextLoad(3), 0, string.Empty);
 	                break;
-	            case 8 :	// 뱃지
+	            case (int)GlobalConsts.ItemType.BADGE :	// 뱃지
 					Memory.Instance.user_badge_id = result.reward_item_id.ToString();
 		            GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(106), msystem.TextLoad(3), 0, string.Empty);
 	                break;
-	            case 9 :	// 전용효과
+	            case (int)GlobalConsts.ItemType.Illust :	// 전용효과
 	                msystem.SaveSeedShopData(result.reward_item_id);
             
                     GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("9",result.reward_item_id.ToString(),result.reward_item_count.ToString() );
