@@ -123,18 +123,18 @@ public class daily_reward_main : MonoBehaviour {
 					break;
 				case "3":
 					msystem.SaveMandrakeCount( 0 , result.rewardItemID, result.rewardItemCount );
-					Dictionary<string,string> rewardData = msystem.GetMandrakeData( "0" , result.rewardItemID.ToString() );					
-					prize_text = rewardData["character_title"] + " " + rewardData["character_name"];
+					Dictionary<string,string> normalMand = msystem.GetMandrakeData( "0" , result.rewardItemID.ToString() );					
+					prize_text = normalMand["character_title"] + " " + normalMand["character_name"];
 					break;
 				case "4":
 					msystem.SaveMandrakeCount( 1 , result.rewardItemID, result.rewardItemCount );
-					Dictionary<string,string> rewardData2 = msystem.GetMandrakeData( "1" , result.rewardItemID.ToString() );					
-					prize_text = rewardData2["character_title"] + " " + rewardData2["character_name"];
+					Dictionary<string,string> rareMand = msystem.GetMandrakeData( "1" , result.rewardItemID.ToString() );					
+					prize_text = rareMand["character_title"] + " " + rareMand["character_name"];
 					break;
 				case "5":
 					msystem.SaveMandrakeCount( 2 , result.rewardItemID, result.rewardItemCount );					
-					Dictionary<string,string> rewardData3 = msystem.GetMandrakeData( "2" , result.rewardItemID.ToString() );					
-					prize_text = rewardData3["character_title"] + " " + rewardData3["character_name"];
+					Dictionary<string,string> mixMand = msystem.GetMandrakeData( "2" , result.rewardItemID.ToString() );					
+					prize_text = mixMand["character_title"] + " " + mixMand["character_name"];
 					break;
 				case "6":
 					Memory.Instance.MaterialData.Inc(result.rewardItemID, result.rewardItemCount);
