@@ -52,11 +52,11 @@ public class assetbundleControl: MonoBehaviour {
 		Object fx_atlas = tmp_AssetBundle.Load("atlas_mand_fx_"+load_fx_group[load_fx_index],typeof(tk2dSpriteCollectionData));
         tk2dSpriteCollectionData spcol = fx_atlas as tk2dSpriteCollectionData;
         Memory.Instance.Asset_mand_fx_col.Add(load_fx_group[load_fx_index],spcol);
-		List<Object> tmp_0 = new List<Object>();
-        List<Object> tmp_1 = new List<Object>();
+		List<Object> tmp_atlas = new List<Object>();
+        List<Object> tmp_mat = new List<Object>();
         for(int j = 0; j < spcol.textures.Length; j++){
-	            tmp_0.Add(tmp_AssetBundle.Load("atlas"+j));
-                tmp_1.Add(tmp_AssetBundle.Load("atlas"+j+" material"));
+	            tmp_atlas.Add(tmp_AssetBundle.Load("atlas"+j));
+                tmp_mat.Add(tmp_AssetBundle.Load("atlas"+j+" material"));
         }
 		tmp_AssetBundle.Unload(false);
 		load_fx_index++;
