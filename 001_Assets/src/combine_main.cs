@@ -344,8 +344,7 @@ public class combine_main : MonoBehaviour {
         
         
         ProbCalc2 prob = new ProbCalc2(ids, probs);
-        string result = prob.GetNext();
-        return result;
+        return prob.GetNext();
     }
    
     private void PPOPKI_Material(string a_type)
