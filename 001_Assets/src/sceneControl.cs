@@ -458,30 +458,30 @@ public class sceneControl : MonoBehaviour
   {
     for (int index = 1; index <= 5; ++index)
     {
-      GameObject gameObject1 = GameObject.Find(string.Format("Pot{0}", (object) index)).gameObject;
-      GameObject gameObject2 = GameObject.Find(string.Format("Pot{0}_buy", (object) index)).gameObject;
+      GameObject pot = GameObject.Find(string.Format("Pot{0}", (object) index)).gameObject;
+      GameObject potBuy = GameObject.Find(string.Format("Pot{0}_buy", (object) index)).gameObject;
       if (msystem.SettingLoad(string.Format("pot{0}_system_open", (object) index)) == "1")
       {
         if (msystem.LoadCoolTime(Memory.Instance.pot_id[index]) != null)
         {
-          gameObject1.GetComponent<Garden_Pot>().StartCheck();
-          gameObject1.transform.localScale = new Vector3(1f, 1f, 1f);
-          gameObject2.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+          pot.GetComponent<Garden_Pot>().StartCheck();
+          pot.transform.localScale = new Vector3(1f, 1f, 1f);
+          potBuy.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
         }
         else
         {
-          gameObject1.GetComponent<Garden_Pot>().StartCheck();
+          pot.GetComponent<Garden_Pot>().StartCheck();
           ((Component) GameObject.Find(string.Format("Pot{0}_buy", (object) index)).gameObject.transform.FindChild("PotBuy_Text")).GetComponent<SysFontText>().Text = string.Format(msystem.TextLoad(48), (object) index);
-          gameObject1.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-          gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
+          pot.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+          potBuy.transform.localScale = new Vector3(1f, 1f, 1f);
         }
-        for (int index1 = 1; index1 <= 4; ++index1)
-          this.get_flower_list.Add(((Component) gameObject1.transform.FindChild(string.Format("Flower{0}", (object) index1))).gameObject);
+        for (int flowerIndex = 1; flowerIndex <= 4; ++flowerIndex)
+          this.get_flower_list.Add(((Component) pot.transform.FindChild(string.Format("Flower{0}", (object) flowerIndex))).gameObject);
       }
       else
       {
-        gameObject1.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-        gameObject2.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+        pot.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
+        potBuy.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
       }
     }
     GameObject.Find("Garden_Pot").gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
