@@ -298,11 +298,11 @@ public class sceneControl : MonoBehaviour
     XmlNodeList xmlNodeList = xmldata.SelectNodes("//row");
     for (int index = 0; index < xmlNodeList.Count; ++index)
     {
-      string str1 = xmlNodeList.Item(index).Attributes.GetNamedItem("id").Value;
-      string str2 = xmlNodeList.Item(index).Attributes.GetNamedItem("endtime_scalar_origin").Value;
-      string str3 = xmlNodeList.Item(index).Attributes.GetNamedItem("resttime_scalar").Value;
-      string str4 = xmlNodeList.Item(index).Attributes.GetNamedItem("item_id").Value;
-      msystem.SaveCoolTimeFromServer(str1.ToInt(), str3, str2, str4);
+      string cooltimeId = xmlNodeList.Item(index).Attributes.GetNamedItem("id").Value;
+      string endtimeScalarOrigin = xmlNodeList.Item(index).Attributes.GetNamedItem("endtime_scalar_origin").Value;
+      string resttimeScalar = xmlNodeList.Item(index).Attributes.GetNamedItem("resttime_scalar").Value;
+      string itemId = xmlNodeList.Item(index).Attributes.GetNamedItem("item_id").Value;
+      msystem.SaveCoolTimeFromServer(cooltimeId.ToInt(), resttimeScalar, endtimeScalarOrigin, itemId);
     }
     GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
     GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0, string.Empty);
