@@ -768,10 +768,10 @@ public class sceneControl : MonoBehaviour
   public void Open_SendEmail()
   {
     string svkey = Memory.Instance.svkey;
-    string str1 = msystem.SettingLoad("question_send_email");
-    string str2 = this.MyEscapeURL(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "72"));
-    string str3 = this.MyEscapeURL(string.Format(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), (object) svkey, (object) "\r\n"));
-    Application.OpenURL("mailto:" + str1 + "?subject=" + str2 + "&body=" + str3);
+    string address = msystem.SettingLoad("question_send_email");
+    string subject = this.MyEscapeURL(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "72"));
+    string body = this.MyEscapeURL(string.Format(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), (object) svkey, (object) "\r\n"));
+    Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
   }
 
   private string MyEscapeURL(string url)
