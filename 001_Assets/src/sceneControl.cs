@@ -689,20 +689,20 @@ public class sceneControl : MonoBehaviour
 
   public void Open_NewFindItem(string item_type, string item_id, string get_count = "1")
   {
-    GameObject gameObject = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    GameObject newFind = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     if (item_type == "mail_mandrake")
-      gameObject.GetComponent<NewFind_Mandrake>().ShowMandrakeMail(item_type, item_id, get_count);
+      newFind.GetComponent<NewFind_Mandrake>().ShowMandrakeMail(item_type, item_id, get_count);
     else
-      gameObject.GetComponent<NewFind_Mandrake>().ShowGetItem(item_type, item_id, get_count);
+      newFind.GetComponent<NewFind_Mandrake>().ShowGetItem(item_type, item_id, get_count);
   }
 
   public void Open_NewFind(int item_type, int item_id, int type)
   {
-    GameObject gameObject = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    GameObject newFind = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     if (item_type == 2)
-      gameObject.GetComponent<NewFind_Mandrake>().ShowMandrakeMix(item_type, item_id, type);
+      newFind.GetComponent<NewFind_Mandrake>().ShowMandrakeMix(item_type, item_id, type);
     else
-      gameObject.GetComponent<NewFind_Mandrake>().ShowMandrake(item_type, item_id, type);
+      newFind.GetComponent<NewFind_Mandrake>().ShowMandrake(item_type, item_id, type);
   }
 
   public void Open_Shop_PotList(int pot_id)
