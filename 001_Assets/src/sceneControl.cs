@@ -355,7 +355,7 @@ public class sceneControl : MonoBehaviour
 
   private void ResultDailyLoginEventState(LoginRewardState result)
   {
-    if (result.result == 0)
+    if (result.result == (int) GlobalConsts.ErrorNumber.Success)
     {
       if (result.leftNextLoginRewardSecond > 0)
         Memory.Instance.DRewardRecv = 1;
@@ -375,7 +375,7 @@ public class sceneControl : MonoBehaviour
 
   private void ResultGetDailyRewardList(LoginRewardInfoList result)
   {
-    if (result.result == 0)
+    if (result.result == (int) GlobalConsts.ErrorNumber.Success)
     {
       Memory.Instance.DailyRewardResult = new Dictionary<int, Dictionary<string, string>>();
       for (int index = 0; index < result.loginRewardList.Count; ++index)
@@ -418,7 +418,7 @@ public class sceneControl : MonoBehaviour
 
   private void LoadDailyRewardListResult(DailyRewardList result)
   {
-    if (result.result == 0)
+    if (result.result == (int) GlobalConsts.ErrorNumber.Success)
     {
       Memory.Instance.DailyRewardResult = new Dictionary<int, Dictionary<string, string>>();
       for (int index = 0; index < result.rewardList.Count; ++index)
