@@ -258,10 +258,10 @@ public class sceneControl : MonoBehaviour
   {
     GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
     string uri = Memory.Instance.serverUrl + "/ajax_GetFlowerList.aspx";
-    Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    dictionary.Add("user_key", Memory.Instance.userkey);
-    dictionary.Add("uuid", Memory.Instance.uuid);
-    UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<FlowerDataList2>(uri, dictionary, new HttpRequester_ForStructure.Response_Success_Function<FlowerDataList2>(this.SettingFlowerData), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_ReStart));
+    Dictionary<string, string> inParam = new Dictionary<string, string>();
+    inParam.Add("user_key", Memory.Instance.userkey);
+    inParam.Add("uuid", Memory.Instance.uuid);
+    UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<FlowerDataList2>(uri, inParam, new HttpRequester_ForStructure.Response_Success_Function<FlowerDataList2>(this.SettingFlowerData), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_ReStart));
   }
 
   private void SettingFlowerData(FlowerDataList2 flowerData)
@@ -312,8 +312,8 @@ public class sceneControl : MonoBehaviour
   {
     GameObject.Find("Garden_Dorongi").GetComponent<Garden_Dorong>().ShowDorong();
     string uri = Memory.Instance.serverUrl + "/ajax_GetServerTime.aspx";
-    Dictionary<string, string> dictionary = new Dictionary<string, string>();
-    UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetServerTimeResult>(uri, dictionary, new HttpRequester_ForStructure.Response_Success_Function<GetServerTimeResult>(this.SetDayNight), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect));
+    Dictionary<string, string> inParam = new Dictionary<string, string>();
+    UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetServerTimeResult>(uri, inParam, new HttpRequester_ForStructure.Response_Success_Function<GetServerTimeResult>(this.SetDayNight), new HttpRequester_ForStructure.Response_Error_Function(this.Fail_Connect));
   }
 
   private void SetDayNight(GetServerTimeResult result)
