@@ -38,7 +38,7 @@ public class title_main : MonoBehaviour
 
         base.GetComponent<PlayMakerFSM>().Fsm.Event("ShowLoginBtn");
         bool flag = (bool)Storage.Load("VOICE_PLAY_STATE_INIT_NEW2", false);
-        Debug.Log($"VOICE_PLAY_STATE_INIT_NEW2={flag}");
+        Debug.Log(string.Format("VOICE_PLAY_STATE_INIT_NEW2={0}", flag));
         if (!flag)
         {
             Storage.Save("VOICE_PLAY_STATE_INIT_NEW2", true);
@@ -57,10 +57,10 @@ public class title_main : MonoBehaviour
         int releaseState = msystem.SettingDevLoad("release_state").ToInt();
         string versionClient = msystem.SettingDevLoad("Version_client");
         string buildIdentifier = msystem.SettingDevLoad("Build_identifier");
-        string versionText = $"{versionClient} ({buildIdentifier})";
+        string versionText = string.Format("{0} ({1})", versionClient, buildIdentifier);
         string clientVersionText = String.Format(msystem.TextLoad(20), versionText);
-        ClientVersionObj.Text = $"{clientVersionText} {releaseStateFlag[releaseState]}";
-        ClientVersionObj_Shadow.Text = $"{clientVersionText} {releaseStateFlag[releaseState]}";
+        ClientVersionObj.Text = string.Format("{0} {1}", clientVersionText, releaseStateFlag[releaseState]);
+        ClientVersionObj_Shadow.Text = string.Format("{0} {1}", clientVersionText, releaseStateFlag[releaseState]);
 
         //ContentVersion
         ContentVersionObj.Text = String.Format(msystem.TextLoad(243), msystem.SettingLoad("Version_contents"));
