@@ -37,9 +37,9 @@ public class title_main : MonoBehaviour
         }
 
         base.GetComponent<PlayMakerFSM>().Fsm.Event("ShowLoginBtn");
-        bool flag = (bool)Storage.Load("VOICE_PLAY_STATE_INIT_NEW2", false);
-        Debug.Log(string.Format("VOICE_PLAY_STATE_INIT_NEW2={0}", flag));
-        if (!flag)
+        bool voiceStateInit = (bool)Storage.Load("VOICE_PLAY_STATE_INIT_NEW2", false);
+        Debug.Log(string.Format("VOICE_PLAY_STATE_INIT_NEW2={0}", voiceStateInit));
+        if (!voiceStateInit)
         {
             Storage.Save("VOICE_PLAY_STATE_INIT_NEW2", true);
             Storage.Save("VOICE_PLAY_STATE", true);
@@ -81,7 +81,7 @@ public class title_main : MonoBehaviour
         GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
 
         //공지
-        GameObject gameObject = null;
+        GameObject notice = null;
         if (!String.IsNullOrEmpty(Load.LoadString("todaynotice")))
         {
             Debug.Log("todaynotice=false");
@@ -89,8 +89,8 @@ public class title_main : MonoBehaviour
             todaynotice = Load.LoadString("todaynotice");
             if (todaynotice != strInBox)
             {
-                gameObject = (UnityEngine.Object.Instantiate(NoticePanel, new Vector3(0f, 0f, 10f), Quaternion.identity) as GameObject);
-                gameObject.GetComponent<title_notice>().ViewStart(0);
+                notice = (UnityEngine.Object.Instantiate(NoticePanel, new Vector3(0f, 0f, 10f), Quaternion.identity) as GameObject);
+                notice.GetComponent<title_notice>().ViewStart(0);
             }
         }
         else
@@ -102,8 +102,8 @@ public class title_main : MonoBehaviour
             else
             {
                 Debug.Log("todaynotice=true");
-                gameObject = (UnityEngine.Object.Instantiate(NoticePanel, new Vector3(0f, 0f, 10f), Quaternion.identity) as GameObject);
-                gameObject.GetComponent<title_notice>().ViewStart(0);
+                notice = (UnityEngine.Object.Instantiate(NoticePanel, new Vector3(0f, 0f, 10f), Quaternion.identity) as GameObject);
+                notice.GetComponent<title_notice>().ViewStart(0);
             }
         }
 
@@ -169,8 +169,8 @@ public class title_main : MonoBehaviour
 
     private void Open_Account_Panel()
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate(Obj_Account_Login, new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
-        gameObject.GetComponent<Account_Main>().ShowWindow("title");
+        GameObject accountPanel = UnityEngine.Object.Instantiate(Obj_Account_Login, new Vector3(0f, 0f, 100f), Quaternion.identity) as GameObject;
+        accountPanel.GetComponent<Account_Main>().ShowWindow("title");
     }
 
     private void ContectUS()
