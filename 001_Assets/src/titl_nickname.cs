@@ -133,14 +133,14 @@ public class titl_nickname : MonoBehaviour {
 	{
 		checkedNickname = string.Empty;
 		
-		if(result.result == 0) // 닉네임 입력 가능
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success) // 닉네임 입력 가능
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			check_nick_result = 1;
 			Icon_CheckNick.SetSprite("UI_check_nick_1");
 			checkedNickname = inputnickname;
 			this.Start_Guest();
-		}else if(result.result == 545) // 닉네임 이미 존재
+		}else if(result.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name) // 닉네임 이미 존재
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			check_nick_result = 2;
