@@ -81,7 +81,7 @@ public class title_gamestart : MonoBehaviour {
 	//data receive NEW UUID 
 	void SaveNewUUID(CreateAccountResult getuuid)
 	{
-		if (getuuid.result == 0) //정상적으로 UUID 발급 완료
+		if (getuuid.result == (int)GlobalConsts.ErrorNumber.Success) //정상적으로 UUID 발급 완료
 		{
 			Memory.Instance.uuid = getuuid.uuid;
 			Memory.Instance.userkey = getuuid.key.ToString();
@@ -96,7 +96,7 @@ public class title_gamestart : MonoBehaviour {
 			creatuser = true;
 			CheckBlockUser();
 		}
-		else if (getuuid.result == 545)
+		else if (getuuid.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name)
 		{
 			Memory.Instance.userid = null;
 			gameObject.GetComponent<PlayMakerFSM>().Fsm.Event("CancelGameStart");
@@ -151,7 +151,7 @@ public class title_gamestart : MonoBehaviour {
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		//data receive UUID
-		if (getuuid.result == 0) //정상적으로 UUID 발급 완료
+		if (getuuid.result == (int)GlobalConsts.ErrorNumber.Success) //정상적으로 UUID 발급 완료
 		{
 			Memory.Instance.Account = 1;
 			
@@ -181,7 +181,7 @@ public class title_gamestart : MonoBehaviour {
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		//data receive UUID
-		if (getuuid.result == 0) //정상적으로 UUID 발급 완료
+		if (getuuid.result == (int)GlobalConsts.ErrorNumber.Success) //정상적으로 UUID 발급 완료
 		{
 			Memory.Instance.Account = 2;
 			
@@ -193,7 +193,7 @@ public class title_gamestart : MonoBehaviour {
 			
 			CheckBlockUser();			
 		}
-		else if(getuuid.result == 500){
+		else if(getuuid.result == (int)GlobalConsts.ErrorNumber.NotExistAccountFromID){
 			Memory.Instance.userid = string.Empty;
 			gameObject.GetComponent<PlayMakerFSM>().Fsm.Event("CancelGameStart");
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(24), msystem.TextLoad(3), 0, string.Empty);
@@ -389,7 +389,7 @@ public class title_gamestart : MonoBehaviour {
 	void GetTreasureHuntListResult(GetTreasureHuntStateListResponse result){
 		Memory.Instance.TreasuerEventBanner = null;
 		Memory.Instance.TreasureMandrakeList = new List<Dictionary<string, string>>();
-		if (result.result == 0) {
+		if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			for(int i = 0; i < result.stete_list.Count ; i++){
 				Dictionary<string, string> dic = msystem.GetMandrakeData((result.stete_list[i].mandrake_type - 3).ToString(), result.stete_list[i].mandrake_id.ToString());
 				dic.Add("is_complete", result.stete_list[i].is_complete.ToString());
