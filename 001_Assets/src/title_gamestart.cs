@@ -458,12 +458,12 @@ public class title_gamestart : MonoBehaviour {
 	}
 	//	Check Cooltime
 	void CheckCooltimeID() {
-		if(msystem.LoadCoolTime(10) == null) {
+		if(msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.GainMoney) == null) {
 			t_main.ShowDownloadData(1, 2, 27);
-			SetCoolTime(10);
-		}else if(msystem.LoadCoolTime(11) == null) {
+			SetCoolTime((int)GlobalConsts.CoolDownType.GainMoney);
+		}else if(msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.GainStar) == null) {
 			t_main.ShowDownloadData(2, 2, 27);
-			SetCoolTime(11);
+			SetCoolTime((int)GlobalConsts.CoolDownType.GainStar);
 		}else {
 			if(msystem.LoadCoolTime(Memory.Instance.pot_id[1]) == null){
 				firsttuto = true;
