@@ -45,14 +45,14 @@ public class title_gamestart : MonoBehaviour {
 			case 0: //Guest login
 				sendParams.Add("type", "0"); break;
 			case 1: //Facebook login
-				Memory.Instance.Account = 1;
+				Memory.Instance.Account = (int)MainMenu.Login.FACEBOOK;
 				sendParams.Add("type", "1");
 				sendParams.Add("id", a_dic["fb_email"]);
 				sendParams.Add("token", a_dic["fb_token"]);
 				break;
 			
 			case 2:	//Account login
-				Memory.Instance.Account = 2;
+				Memory.Instance.Account = (int)MainMenu.Login.UUID;
 				sendParams.Add("type", "2");
 				sendParams.Add("id", a_dic["id"]);						
 				sendParams.Add("Password", a_dic["Password"]);
@@ -153,7 +153,7 @@ public class title_gamestart : MonoBehaviour {
 		//data receive UUID
 		if (getuuid.result == (int)GlobalConsts.ErrorNumber.Success) //정상적으로 UUID 발급 완료
 		{
-			Memory.Instance.Account = 1;
+			Memory.Instance.Account = (int)MainMenu.Login.FACEBOOK;
 			
 			Memory.Instance.uuid = getuuid.uuid;
 			Memory.Instance.userkey = getuuid.key.ToString();
@@ -183,7 +183,7 @@ public class title_gamestart : MonoBehaviour {
 		//data receive UUID
 		if (getuuid.result == (int)GlobalConsts.ErrorNumber.Success) //정상적으로 UUID 발급 완료
 		{
-			Memory.Instance.Account = 2;
+			Memory.Instance.Account = (int)MainMenu.Login.UUID;
 			
 			Memory.Instance.uuid = getuuid.uuid;
 			Memory.Instance.userkey = getuuid.key.ToString();
