@@ -113,7 +113,7 @@ public class title_main : MonoBehaviour
             UnityEngine.Object.Instantiate(PrivacyObj, new Vector3(0f, 0f, 20f), Quaternion.identity);
         }
 
-        if (Memory.Instance.Account != 0)
+        if (Memory.Instance.Account != (int)MainMenu.Login.NONE)
         {
             loginBtn.transform.localScale = new Vector3(0f, 0f, 0f);
         }
