@@ -75,8 +75,8 @@ public class Garden_Pot_info : MonoBehaviour {
 		List<object> _material = new List<object>();
 		for(var i = 0; i < icon_atlas.textures.Length; i++)
 		{
-			_texture.Add((object)tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
-			_material.Add((object)tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
+			_texture.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
+			_material.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
 		}
 		
 		tmp_AssetBundle.Unload(false);

@@ -116,13 +116,13 @@ public class sceneControl : MonoBehaviour
     LiveOpsControl.OnApplicationPause(pause);
     if (pause)
     {
-      Debug.Log((object) "MandrakeBoys - Paused");
+      Debug.Log("MandrakeBoys - Paused");
       IgaworksUnityPluginAOS.Common.endSession();
       Nex8Tracking.Tracker.Instance.EndSession();
     }
     else
     {
-      Debug.Log((object) "MandrakeBoys - Resume");
+      Debug.Log("MandrakeBoys - Resume");
       IgaworksUnityPluginAOS.Common.startSession();
       Nex8Tracking.Tracker.Instance.StartSession();
     }
@@ -131,85 +131,85 @@ public class sceneControl : MonoBehaviour
   public void CloseAllWin()
   {
     Memory.Instance.BackButton = false;
-    if ((Object) Memory.Instance.UI_Layer_1 != (Object) null)
-      Object.Destroy((Object) Memory.Instance.UI_Layer_1);
-    if ((Object) Memory.Instance.UI_Layer_2 != (Object) null)
-      Object.Destroy((Object) Memory.Instance.UI_Layer_2);
-    if ((Object) Memory.Instance.UI_Layer_3 != (Object) null)
-      Object.Destroy((Object) Memory.Instance.UI_Layer_3);
-    if ((Object) this._get_Combine_Panel != (Object) null)
-      Object.Destroy((Object) this._get_Combine_Panel);
-    if ((Object) this._get_Tamhum_Main != (Object) null)
+    if (Memory.Instance.UI_Layer_1 != null)
+      Object.Destroy(Memory.Instance.UI_Layer_1);
+    if (Memory.Instance.UI_Layer_2 != null)
+      Object.Destroy(Memory.Instance.UI_Layer_2);
+    if (Memory.Instance.UI_Layer_3 != null)
+      Object.Destroy(Memory.Instance.UI_Layer_3);
+    if (this._get_Combine_Panel != null)
+      Object.Destroy(this._get_Combine_Panel);
+    if (this._get_Tamhum_Main != null)
     {
-      Object.Destroy((Object) this._get_Tamhum_Main);
-      if ((Object) this._get_Tamhum_List != (Object) null)
-        Object.Destroy((Object) this._get_Tamhum_List);
-      if ((Object) this._get_Tamhum_Gogo != (Object) null)
+      Object.Destroy(this._get_Tamhum_Main);
+      if (this._get_Tamhum_List != null)
+        Object.Destroy(this._get_Tamhum_List);
+      if (this._get_Tamhum_Gogo != null)
       {
         GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlayBGM_ResumeMain();
         this._get_Tamhum_Gogo.GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
       }
     }
-    if ((Object) this._get_Menu_Panel != (Object) null)
+    if (this._get_Menu_Panel != null)
     {
-      Object.Destroy((Object) this._get_Menu_Panel);
-      if ((Object) this._get_GameHelp != (Object) null)
-        Object.Destroy((Object) this._get_GameHelp);
-      if ((Object) this._get_GameOption != (Object) null)
-        Object.Destroy((Object) this._get_GameOption);
-      if ((Object) this._get_RegistAccount != (Object) null)
-        Object.Destroy((Object) this._get_GameOption);
+      Object.Destroy(this._get_Menu_Panel);
+      if (this._get_GameHelp != null)
+        Object.Destroy(this._get_GameHelp);
+      if (this._get_GameOption != null)
+        Object.Destroy(this._get_GameOption);
+      if (this._get_RegistAccount != null)
+        Object.Destroy(this._get_GameOption);
     }
-    if ((Object) this._get_FlowerInfo != (Object) null)
-    {
-      GameObject.Find("mainControl").GetComponent<Main_Control>().CloseEventFocus();
-      Object.Destroy((Object) this._get_FlowerInfo);
-    }
-    if ((Object) this._get_Garden_PotInfo != (Object) null)
+    if (this._get_FlowerInfo != null)
     {
       GameObject.Find("mainControl").GetComponent<Main_Control>().CloseEventFocus();
-      Object.Destroy((Object) this._get_Garden_PotInfo);
+      Object.Destroy(this._get_FlowerInfo);
     }
-    if ((Object) this._get_Garden_ItemInfo != (Object) null)
-      Object.Destroy((Object) this._get_Garden_ItemInfo);
-    if ((Object) this._get_Shop_PotList != (Object) null)
-      Object.Destroy((Object) this._get_Shop_PotList);
-    if ((Object) this._get_MailPanel != (Object) null)
-      Object.Destroy((Object) this._get_MailPanel);
-    if ((Object) this._get_HouseMain != (Object) null)
+    if (this._get_Garden_PotInfo != null)
+    {
+      GameObject.Find("mainControl").GetComponent<Main_Control>().CloseEventFocus();
+      Object.Destroy(this._get_Garden_PotInfo);
+    }
+    if (this._get_Garden_ItemInfo != null)
+      Object.Destroy(this._get_Garden_ItemInfo);
+    if (this._get_Shop_PotList != null)
+      Object.Destroy(this._get_Shop_PotList);
+    if (this._get_MailPanel != null)
+      Object.Destroy(this._get_MailPanel);
+    if (this._get_HouseMain != null)
     {
       this._get_HouseMain.GetComponent<House_Panel>().UnLoadAsset();
-      Object.Destroy((Object) this._get_HouseMain);
+      Object.Destroy(this._get_HouseMain);
     }
-    if ((Object) this._get_HousePanelMix != (Object) null)
+    if (this._get_HousePanelMix != null)
     {
       this._get_HousePanelMix.GetComponent<House_Panel_Mix>().UnLoadAsset();
-      Object.Destroy((Object) this._get_HousePanelMix);
+      Object.Destroy(this._get_HousePanelMix);
     }
-    if ((Object) this._get_Shop_Store != (Object) null)
-      Object.Destroy((Object) this._get_Shop_Store);
-    if ((Object) this._get_FriendPanel != (Object) null)
+    if (this._get_Shop_Store != null)
+      Object.Destroy(this._get_Shop_Store);
+    if (this._get_FriendPanel != null)
     {
-      Object.Destroy((Object) this._get_FriendPanel);
-      if ((Object) this._get_FriendFindPanel != (Object) null)
-        Object.Destroy((Object) this._get_FriendFindPanel);
-      if ((Object) this._get_FriendRequestPanel != (Object) null)
-        Object.Destroy((Object) this._get_FriendRequestPanel);
-      if ((Object) this._get_FriendEditPanel != (Object) null)
-        Object.Destroy((Object) this._get_FriendEditPanel);
+      Object.Destroy(this._get_FriendPanel);
+      if (this._get_FriendFindPanel != null)
+        Object.Destroy(this._get_FriendFindPanel);
+      if (this._get_FriendRequestPanel != null)
+        Object.Destroy(this._get_FriendRequestPanel);
+      if (this._get_FriendEditPanel != null)
+        Object.Destroy(this._get_FriendEditPanel);
     }
-    if ((Object) this._get_DetailIllustPanel != (Object) null)
-      Object.Destroy((Object) this._get_DetailIllustPanel);
-    if ((Object) this._get_DetailMandrakePanel != (Object) null)
-      Object.Destroy((Object) this._get_DetailMandrakePanel);
-    if (!((Object) this._get_HouseInfo != (Object) null))
+    if (this._get_DetailIllustPanel != null)
+      Object.Destroy(this._get_DetailIllustPanel);
+    if (this._get_DetailMandrakePanel != null)
+      Object.Destroy(this._get_DetailMandrakePanel);
+    if (!(this._get_HouseInfo != null))
       return;
-    Object.Destroy((Object) this._get_HouseInfo);
+    Object.Destroy(this._get_HouseInfo);
   }
 
   public void Open_HouseEditPanel()
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_House_EditPanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_House_EditPanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<House_EditPanel>().ShowHouseEditPanel();
   }
 
@@ -438,14 +438,14 @@ public class sceneControl : MonoBehaviour
   {
     if (Memory.Instance.DRewardRecv != 0)
       return;
-    this._get_DailyRewardPanel = Object.Instantiate((Object) this.obj_DailyRewardPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    this._get_DailyRewardPanel = Object.Instantiate(this.obj_DailyRewardPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     this._get_DailyRewardPanel.GetComponent<daily_reward_main>().StartWindow(Memory.Instance.DailyRewardResult);
   }
 
   public void Close_DailyReward()
   {
-    if ((Object) this._get_DailyRewardPanel != (Object) null)
-      Object.Destroy((Object) this._get_DailyRewardPanel);
+    if (this._get_DailyRewardPanel != null)
+      Object.Destroy(this._get_DailyRewardPanel);
     this.CheckIAP();
   }
 
@@ -458,9 +458,9 @@ public class sceneControl : MonoBehaviour
   {
     for (int index = 1; index <= 5; ++index)
     {
-      GameObject pot = GameObject.Find(string.Format("Pot{0}", (object) index)).gameObject;
-      GameObject potBuy = GameObject.Find(string.Format("Pot{0}_buy", (object) index)).gameObject;
-      if (msystem.SettingLoad(string.Format("pot{0}_system_open", (object) index)) == "1")
+      GameObject pot = GameObject.Find(string.Format("Pot{0}", index)).gameObject;
+      GameObject potBuy = GameObject.Find(string.Format("Pot{0}_buy", index)).gameObject;
+      if (msystem.SettingLoad(string.Format("pot{0}_system_open", index)) == "1")
       {
         if (msystem.LoadCoolTime(Memory.Instance.pot_id[index]) != null)
         {
@@ -471,12 +471,12 @@ public class sceneControl : MonoBehaviour
         else
         {
           pot.GetComponent<Garden_Pot>().StartCheck();
-          ((Component) GameObject.Find(string.Format("Pot{0}_buy", (object) index)).gameObject.transform.FindChild("PotBuy_Text")).GetComponent<SysFontText>().Text = string.Format(msystem.TextLoad(48), (object) index);
+          GameObject.Find(string.Format("Pot{0}_buy", index)).gameObject.transform.FindChild("PotBuy_Text").GetComponent<SysFontText>().Text = string.Format(msystem.TextLoad(48), index);
           pot.transform.localScale = new Vector3(0.0f, 0.0f, 0.0f);
           potBuy.transform.localScale = new Vector3(1f, 1f, 1f);
         }
         for (int flowerIndex = 1; flowerIndex <= 4; ++flowerIndex)
-          this.get_flower_list.Add(((Component) pot.transform.FindChild(string.Format("Flower{0}", (object) flowerIndex))).gameObject);
+          this.get_flower_list.Add(pot.transform.FindChild(string.Format("Flower{0}", flowerIndex)).gameObject);
       }
       else
       {
@@ -489,182 +489,182 @@ public class sceneControl : MonoBehaviour
 
   public void Open_Garden_DorongInfo()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Garden_DorongInfo, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Garden_DorongInfo, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Garden_DorongInfo>().ShowDorongInfo();
   }
 
   public void Open_ChangePass(string a_question)
   {
-    ((Object.Instantiate((Object) this.obj_ChangePass_Panel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject).GetComponent<Menu_ChangePass>()).ShowWindow(a_question);
+    ((Object.Instantiate(this.obj_ChangePass_Panel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject).GetComponent<Menu_ChangePass>()).ShowWindow(a_question);
   }
 
   public void Open_Combine_Main()
   {
-    if ((Object) this._get_Combine_Panel != (Object) null)
-      Object.Destroy((Object) this._get_Combine_Panel);
-    this._get_Combine_Panel = Object.Instantiate((Object) this.obj_Combine_Panel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    if (this._get_Combine_Panel != null)
+      Object.Destroy(this._get_Combine_Panel);
+    this._get_Combine_Panel = Object.Instantiate(this.obj_Combine_Panel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     this._get_Combine_Panel.GetComponent<combine_main>().ShowCombineMain();
   }
 
   public void Open_Combine_Info(string item_id)
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Combine_Info, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Combine_Info, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<combine_info>().ShowCombineInfo(item_id);
   }
 
   public void Open_Combine_Inven()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Combine_Inven, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Combine_Inven, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<combine_inven>().ShowMaterialInven();
   }
 
   public void Open_Material_Combine(string material_id)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_Meterial_Combine, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_Meterial_Combine, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<combine_mate_combine>().ShowMaterialCombine(material_id);
   }
 
   public void Open_Material_Sell(string material_id)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_Meterial_Sell, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_Meterial_Sell, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<combine_mate_sell>().ShowMaterialSell(material_id);
   }
 
   public void Open_Tamhum_Main()
   {
-    this._get_Tamhum_Main = Object.Instantiate((Object) this.obj_Tamhum_Main, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    this._get_Tamhum_Main = Object.Instantiate(this.obj_Tamhum_Main, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     this._get_Tamhum_Main.GetComponent<Tamhum_Main>().ShowWindow();
   }
 
   public void Open_Tamhum_List(string area_id)
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Tamhum_List, new Vector3(0.0f, 0.0f, 70f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Tamhum_List, new Vector3(0.0f, 0.0f, 70f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Tamhum_List>().ShowWindow(area_id);
   }
 
   public void Open_Tamhum_Gogo(GetRunningExploreResult result)
   {
-    this._get_Tamhum_Gogo = Object.Instantiate((Object) this.obj_Tamhum_Gogo, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    this._get_Tamhum_Gogo = Object.Instantiate(this.obj_Tamhum_Gogo, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     this._get_Tamhum_Gogo.GetComponent<Tamhum_Gogo>().ShowWindow(result);
   }
 
   public void Open_Tamhum_Goguma()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Tamhum_Goguma, new Vector3(0.0f, 0.0f, 70f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Tamhum_Goguma, new Vector3(0.0f, 0.0f, 70f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Tamhum_goguma_main>().ShowWindow();
   }
 
   public void Open_Tamhum_Goguma_Result(List<Dictionary<string, string>> a_result, int select_id, int move_count_max, List<string> temp_box_layer)
   {
-    this._get_Tamhum_Goguma_result = Object.Instantiate((Object) this.obj_Tamhum_Goguma_result, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    this._get_Tamhum_Goguma_result = Object.Instantiate(this.obj_Tamhum_Goguma_result, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     this._get_Tamhum_Goguma_result.GetComponent<Tamhum_goguma_result>().ShowWindow(a_result, select_id, move_count_max, temp_box_layer);
   }
 
   public void Open_RegistAccount()
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_RegistAccount, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_RegistAccount, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<Account_Main>().ShowWindow("menu");
   }
 
   public void Open_CollectionBook_Mand(string a_cate = "1", GameObject return_obj = null, string send_msg = null)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_CollectionBoolMand, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_CollectionBoolMand, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<CollectionBook_Mandrake>().ShowCollectionList_Mandrake(a_cate, return_obj, send_msg);
   }
 
   public void Open_CollectionBook_Illust(GameObject return_obj = null, string send_msg = null)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_CollectionBoolIllust, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_CollectionBoolIllust, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<CollectionBook_Illust>().ShowCollectionList_Illust(return_obj, send_msg);
   }
 
   public void Open_CollectionBook_Story(string a_cate)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_CollectionBoolStory, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_CollectionBoolStory, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<CollectionBook_Story>().ShowCollectionList_Story(a_cate);
   }
 
   public void Open_CollectionReward_Panel(string a_cate)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_CollectionReward, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_CollectionReward, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<CollectionReward_Panel>().ShowCollectionReward(a_cate);
   }
 
   public void Open_DetailMandrakePanel(int mandrake_type, int mandrake_id)
   {
     if (mandrake_type == 2)
-      Memory.Instance.UI_Layer_3 = Object.Instantiate((Object) this.obj_DetailMandrakeMixPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+      Memory.Instance.UI_Layer_3 = Object.Instantiate(this.obj_DetailMandrakeMixPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     else
-      Memory.Instance.UI_Layer_3 = Object.Instantiate((Object) this.obj_DetailMandrakePanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+      Memory.Instance.UI_Layer_3 = Object.Instantiate(this.obj_DetailMandrakePanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_3.GetComponent<mandrakeDetail>().ViewMandrakeStart(mandrake_type, mandrake_id);
   }
 
   public void Open_DetailIllustPanel(string item_id, bool illust_first = false)
   {
-    Memory.Instance.UI_Layer_3 = Object.Instantiate((Object) this.obj_DetailIllustPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_3 = Object.Instantiate(this.obj_DetailIllustPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_3.GetComponent<illustscene>().IllustViewStart(item_id, illust_first);
   }
 
   public void Open_StoryPanel(int item_id, int after_illust_id = 0, bool illust_first = false)
   {
-    this._get_StoryPanel = Object.Instantiate((Object) this.obj_StoryPanel, new Vector3(0.0f, 0.0f, -10f), Quaternion.identity) as GameObject;
+    this._get_StoryPanel = Object.Instantiate(this.obj_StoryPanel, new Vector3(0.0f, 0.0f, -10f), Quaternion.identity) as GameObject;
     this._get_StoryPanel.GetComponent<Story_Panel>().ShowStory(item_id, after_illust_id, illust_first);
   }
 
   public void Open_FriendRequest_Panel()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_FriendRequestPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_FriendRequestPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Friend_Request>().ShowRequestFriend();
   }
 
   public void Open_FriendFind_Panel()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_FriendFindPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_FriendFindPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Friend_Find>().ShowFindFriend();
   }
 
   public void Open_FriendEdit_Panel()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_FriendEditPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_FriendEditPanel, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Friend_Edit>().ShowWindow();
   }
 
   public void Open_Friend_Invite_Panel()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_FriendInvitePanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_FriendInvitePanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Friend_Invite>().ShowWindow();
   }
 
   public void Open_Friend_Panel()
   {
-    this._get_FriendPanel = Object.Instantiate((Object) this.obj_FriendPanel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    this._get_FriendPanel = Object.Instantiate(this.obj_FriendPanel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     this._get_FriendPanel.GetComponent<Friend_GetList>().ShowList();
   }
 
   public void Open_HouseInfo(GameObject a_toggle, string group_id)
   {
-    if ((Object) this._get_HouseInfo == (Object) null)
-      this._get_HouseInfo = Object.Instantiate((Object) this.obj_HouseInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
+    if (this._get_HouseInfo == null)
+      this._get_HouseInfo = Object.Instantiate(this.obj_HouseInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
     this._get_HouseInfo.GetComponent<House_Info>().ShowHouseInfo(a_toggle, group_id);
   }
 
   public void Open_HouseInfoMix(GameObject a_toggle, string mix_id)
   {
-    if ((Object) this._get_HouseInfo == (Object) null)
-      this._get_HouseInfo = Object.Instantiate((Object) this.obj_HouseInfoMix, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
+    if (this._get_HouseInfo == null)
+      this._get_HouseInfo = Object.Instantiate(this.obj_HouseInfoMix, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
     this._get_HouseInfo.GetComponent<House_Info_Mix>().ShowHouseInfoMix(a_toggle, mix_id);
   }
 
   public void Open_House_Main()
   {
-    this._get_HouseMain = Object.Instantiate((Object) this.obj_HouseMain, new Vector3(0.0f, 0.0f, 300f), Quaternion.identity) as GameObject;
+    this._get_HouseMain = Object.Instantiate(this.obj_HouseMain, new Vector3(0.0f, 0.0f, 300f), Quaternion.identity) as GameObject;
     this._get_HouseMain.GetComponent<House_Panel>().ShowHouse();
   }
 
   public void Open_House_Mix()
   {
     this.CloseAllWin();
-    this._get_HousePanelMix = Object.Instantiate((Object) this.obj_HousePanelMix, new Vector3(0.0f, 0.0f, 300f), Quaternion.identity) as GameObject;
+    this._get_HousePanelMix = Object.Instantiate(this.obj_HousePanelMix, new Vector3(0.0f, 0.0f, 300f), Quaternion.identity) as GameObject;
     this._get_HousePanelMix.GetComponent<House_Panel_Mix>().ShowHouse();
   }
 
@@ -676,20 +676,20 @@ public class sceneControl : MonoBehaviour
     }
     else
     {
-      Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_Shop_Store, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
+      Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_Shop_Store, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
       Memory.Instance.UI_Layer_2.GetComponent<Shop_Store_Main>().ShowList(categori);
     }
   }
 
   public void Open_Mail_List()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_MailPanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_MailPanel, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<mail_main>().ShowList();
   }
 
   public void Open_NewFindItem(string item_type, string item_id, string get_count = "1")
   {
-    GameObject newFind = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    GameObject newFind = Object.Instantiate(this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     if (item_type == "mail_mandrake")
       newFind.GetComponent<NewFind_Mandrake>().ShowMandrakeMail(item_type, item_id, get_count);
     else
@@ -698,7 +698,7 @@ public class sceneControl : MonoBehaviour
 
   public void Open_NewFind(int item_type, int item_id, int type)
   {
-    GameObject newFind = Object.Instantiate((Object) this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    GameObject newFind = Object.Instantiate(this.obj_NewFindMandPanel, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     if (item_type == 2)
       newFind.GetComponent<NewFind_Mandrake>().ShowMandrakeMix(item_type, item_id, type);
     else
@@ -707,61 +707,61 @@ public class sceneControl : MonoBehaviour
 
   public void Open_Shop_PotList(int pot_id)
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Shop_PotList, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Shop_PotList, new Vector3(0.0f, 0.0f, 150f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Shop_PotList_Main>().ShowWindow(pot_id, "0");
   }
 
   public void Open_Garden_PotInfo(int pot_id)
   {
-    this._get_Garden_PotInfo = Object.Instantiate((Object) this.obj_Garden_PotInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
+    this._get_Garden_PotInfo = Object.Instantiate(this.obj_Garden_PotInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
     this._get_Garden_PotInfo.GetComponent<Garden_Pot_info>().ShowWindow(pot_id);
   }
 
   public void Open_Garden_PotChange(string a_pot_id, string a_pot_sprite)
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_Garden_Pot_List, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_Garden_Pot_List, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<Garden_Pot_List>().ShowWin(a_pot_id, a_pot_sprite);
   }
 
   public void Open_GardenBG_Change()
   {
-    Memory.Instance.UI_Layer_2 = Object.Instantiate((Object) this.obj_GardenBG_List, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_2 = Object.Instantiate(this.obj_GardenBG_List, new Vector3(0.0f, 0.0f, 30f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_2.GetComponent<GardenBG_List>().ShowWin();
   }
 
   public void Open_FlowerInfo(GameObject get_flower, int flower_id)
   {
-    this._get_FlowerInfo = Object.Instantiate((Object) this.obj_FlowerInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
+    this._get_FlowerInfo = Object.Instantiate(this.obj_FlowerInfo, new Vector3(0.0f, 576f, 200f), Quaternion.identity) as GameObject;
     this._get_FlowerInfo.GetComponent<Garden_Flower_info>().ShowFlowerInfo(get_flower, flower_id);
   }
 
   public void Open_Garden_ItemInfo(GameObject get_obj, int item_id)
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_Garden_ItemInfo, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_Garden_ItemInfo, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Garden_item_info>().ShowWindow(get_obj, item_id);
   }
 
   public void Open_Menu_Panel()
   {
-    this._get_Menu_Panel = Object.Instantiate((Object) this.obj_Menu_Panel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
+    this._get_Menu_Panel = Object.Instantiate(this.obj_Menu_Panel, new Vector3(0.0f, 0.0f, 200f), Quaternion.identity) as GameObject;
     this._get_Menu_Panel.GetComponent<Menu_Panel>().ShowMenu();
   }
 
   public void Open_InGameNotice()
   {
-    this._get_InGameNotice = Object.Instantiate((Object) this.obj_InGameNotice, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    this._get_InGameNotice = Object.Instantiate(this.obj_InGameNotice, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
     this._get_InGameNotice.GetComponent<title_notice>().ViewStart(1);
   }
 
   public void Open_GameOption()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_GameOption, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_GameOption, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Menu_Config>().ShowConfig();
   }
 
   public void Open_GameHelp()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_GameHelp, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_GameHelp, new Vector3(0.0f, 0.0f, 50f), Quaternion.identity) as GameObject;
     Memory.Instance.UI_Layer_1.GetComponent<Menu_Help>().ShowHelp();
   }
 
@@ -770,7 +770,7 @@ public class sceneControl : MonoBehaviour
     string svkey = Memory.Instance.svkey;
     string address = msystem.SettingLoad("question_send_email");
     string subject = this.MyEscapeURL(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "72"));
-    string body = this.MyEscapeURL(string.Format(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), (object) svkey, (object) "\r\n"));
+    string body = this.MyEscapeURL(string.Format(OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), svkey, "\r\n"));
     Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
   }
 
@@ -781,6 +781,6 @@ public class sceneControl : MonoBehaviour
 
   public void Open_WhoMakedGame()
   {
-    Memory.Instance.UI_Layer_1 = Object.Instantiate((Object) this.obj_StaffInfo, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+    Memory.Instance.UI_Layer_1 = Object.Instantiate(this.obj_StaffInfo, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
   }
 }
