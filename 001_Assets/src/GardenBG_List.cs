@@ -338,7 +338,7 @@ public class GardenBG_List : MonoBehaviour
     void ResultBuySeedItem(BuyIllustResult result)
     {
 
-        if (result.result == 0)
+        if (result.result == (int)GlobalConsts.ErrorNumber.Success)
         {
             msystem.SaveSeedShopData(result.illust_id);
             msystem.ChangeUserData((int)OwlSaveKeyName.Money, result.money, false);
@@ -350,9 +350,9 @@ public class GardenBG_List : MonoBehaviour
 
             ShowWin();
         }
-        else if (result.result == 511)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY)
             SyncDataNow();
-        else if (result.result == 517)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST)
             SyncIllustData();
         else //FAIL
             Fail_Connect(0, "error");

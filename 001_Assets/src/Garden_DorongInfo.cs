@@ -148,7 +148,7 @@ public class Garden_DorongInfo : MonoBehaviour {
 		}
 	}
 	private void ResultUnityAdsState(UnityAdsStateResponse result){
-		if(result.result == 0){
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success){
 			GameObject.Find ("mainControl").GetComponent<Main_Control>().CloseLoading();
 			
 			UnityAds_PlayCount_Today = result.playCount;
@@ -219,7 +219,7 @@ public class Garden_DorongInfo : MonoBehaviour {
 			URI, args, ResultUnityAdsReward, Fail_Connect);
 	}
 	private void ResultUnityAdsReward(UnityAdsRequestRewardResponse result){
-		if(result.result == 0){
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success){
 			GameObject.Find ("mainControl").GetComponent<Main_Control>().CloseLoading();
 			
 			UnityAds_PlayCount_Today = result.playCount;

@@ -195,8 +195,8 @@ public class Garden_Pot : MonoBehaviour {
 			_soundControl.PlaySE_ID(11);		
 			msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
 			//잔액 변경
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);							
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);							
 			_sceneControl.Show_PotInfo();			
 			_main_top.ShowUserInfo(false); 			
 			_effectControl.Fx_OpenNewPot();

@@ -241,14 +241,14 @@ public class Garden_Pot_List : MonoBehaviour
 	
 	void ResultBuySeedItem(BuyIllustResult result)
 	{
-		if(result.result == 0)
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success)
 		{
 			//씨앗 구매 기록 저장
 			msystem.SaveSeedShopData(result.illust_id);
 			
 			//잔액 변경
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			
 			//화면 상단 잔액 갱신
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
@@ -256,11 +256,11 @@ public class Garden_Pot_List : MonoBehaviour
 			
 			ShowWin(m_set_potID, m_set_SpriteName);
 		}
-		else if(result.result == 511)
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY)
 		{
 			SyncDataNow();
 		}
-		else if(result.result == 517) //일러스트 갯수가 안맞음.
+		else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST) //일러스트 갯수가 안맞음.
 		{
 			SyncIllustData();
 		}

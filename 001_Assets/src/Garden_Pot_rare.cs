@@ -197,7 +197,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 	
 	private void GetMandrakeBBOPKI(IncMandrakeCurrencyResult result)
 	{
-		if (result.result == 0) {
+		if (result.result == (int)GlobalConsts.ErrorNumber.Success) {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			
 			Dictionary<string, int> new_info = new Dictionary<string, int> ();
@@ -207,7 +207,7 @@ public class Garden_Pot_rare : MonoBehaviour {
 			GameObject.Find ("mainControl").GetComponent<Main_Control> ().CheckNewFind.Push (new_info);
 			
 			msystem.SaveMandrakeCount (1, result.mandrake_id, 1);
-			msystem.ChangeUserData(2,result.use_star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star,result.use_star,false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			
 			GetComponent<Garden_Pot_info>().CloseWin();

@@ -181,8 +181,8 @@ public class Garden_item_info : MonoBehaviour
 	{
 		if(result.is_success){
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();			
-			msystem.ChangeUserData(1, result.money, false);		
-			msystem.ChangeUserData(2, result.star, false);	
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);		
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);	
 			msystem.SaveCoolTimeFromServer(result.id, 0.ToString(),0.ToString(),nextIniItem[0]["id"]);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);					
 			ShowCompleteFx();
@@ -237,8 +237,8 @@ public class Garden_item_info : MonoBehaviour
 	{
 		if(result.is_success){
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();			
-			msystem.ChangeUserData(1, result.money, false);			
-			msystem.ChangeUserData(2, result.star, false);				
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);			
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);				
 			msystem.SetCoolTime(result.id, result.item_id.ToString());	
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);					
 			ShowCompleteFx();

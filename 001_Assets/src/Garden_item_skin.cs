@@ -170,16 +170,16 @@ public class Garden_item_skin : MonoBehaviour {
 	}
 	
 	void ResultBuySeedItem(BuyIllustResult result){
-		if(result.result == 0){
+		if(result.result == (int)GlobalConsts.ErrorNumber.Success){
 			msystem.SaveSeedShopData(result.illust_id);	
-			msystem.ChangeUserData(1, result.money, false);		
-			msystem.ChangeUserData(2, result.star , false);		
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);		
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star , false);		
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);	
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();	
 			ShowSkinList(m_unlock);
-		}else if(result.result == 511){
+		}else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY){
 			SyncDataNow();
-		}else if(result.result == 517){
+		}else if(result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST){
 			SyncIllustData();
 		}else{
 			Fail_Connect(0, "error");
