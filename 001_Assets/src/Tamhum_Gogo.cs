@@ -566,53 +566,53 @@ public class Tamhum_Gogo : MonoBehaviour {
 				Storage.Save("PUSHID", Memory.Instance.Push_ID);
 			}
 			string text = string.Empty;
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> mandrakeData = new Dictionary<string, string>();
 			switch (result.reward_item_type) {
-			case 1:
+			case (int)GlobalConsts.ItemType.UserData:
 				msystem.ChangeUserData(result.reward_item_id, result.reward_item_count);
-				if(result.reward_item_id == 1) {
+				if(result.reward_item_id == (int)GlobalConsts.ItemType_1_ItemNumber.Money) {
 					text = text + Environment.NewLine + (string.Format(msystem.TextLoad(246), new object[] {
 						result.reward_item_count
 					}));
 				}
-				 else if(result.reward_item_id == 2) {
+				 else if(result.reward_item_id == (int)GlobalConsts.ItemType_1_ItemNumber.Star) {
 					text = text + Environment.NewLine + (string.Format(msystem.TextLoad(247), new object[] {
 						result.reward_item_count
 					}));
 				}
 				break;
-			case 2:
+			case (int)GlobalConsts.ItemType.Inventory:
 				msystem.ChangeItemCount(result.reward_item_id, true, result.reward_item_count);
-				if(result.reward_item_id == 140) {
+				if(result.reward_item_id == (int)GlobalConsts.ItemType_2_ItemNumber.Watering) {
 					text = text + Environment.NewLine + (string.Format(msystem.TextLoad(249), new object[] {
 						result.reward_item_count
 					}));
 				}
 				break;
-			case 3:
+			case (int)GlobalConsts.ItemType.Mandrake_Normal:
 				msystem.SaveMandrakeCount(0, result.reward_item_id, result.reward_item_count);
-				dictionary = msystem.GetMandrakeData("0", result.reward_item_id.ToString());
+				mandrakeData = msystem.GetMandrakeData("0", result.reward_item_id.ToString());
 				text = text + Environment.NewLine + (string.Format(msystem.TextLoad(248), new object[] {
-					dictionary["character_title"],
-					dictionary["character_name"]
+					mandrakeData["character_title"],
+					mandrakeData["character_name"]
 				}));
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.reward_item_id.ToString(), "0");
 				break;
-			case 4:
+			case (int)GlobalConsts.ItemType.Mandrake_Rare:
 				msystem.SaveMandrakeCount(1, result.reward_item_id, result.reward_item_count);
-				dictionary = msystem.GetMandrakeData("1", result.reward_item_id.ToString());
+				mandrakeData = msystem.GetMandrakeData("1", result.reward_item_id.ToString());
 				text = text + Environment.NewLine + (string.Format(msystem.TextLoad(248), new object[] {
-					dictionary["character_title"],
-					dictionary["character_name"]
+					mandrakeData["character_title"],
+					mandrakeData["character_name"]
 				}));
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.reward_item_id.ToString(), "1");
 				break;
-			case 5:
+			case (int)GlobalConsts.ItemType.Mandrake_Composite:
 				msystem.SaveMandrakeCount(2, result.reward_item_id, result.reward_item_count);
-				dictionary = msystem.GetMandrakeData("2", result.reward_item_id.ToString());
+				mandrakeData = msystem.GetMandrakeData("2", result.reward_item_id.ToString());
 				text = text + Environment.NewLine + (string.Format(msystem.TextLoad(248), new object[] {
-					dictionary["character_title"],
-					dictionary["character_name"]
+					mandrakeData["character_title"],
+					mandrakeData["character_name"]
 				}));
 				GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake", result.reward_item_id.ToString(), "2");
 				break;
@@ -623,7 +623,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			if(getTamhumDB[0]["reward_illust"] != "-") {
 				text = text + Environment.NewLine + (msystem.TextLoad(251));
 			}
-			msystem.ChangeUserData(2, result.use_star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.use_star, false);
 			msystem.SaveTamhumData(result.explore_id);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

@@ -423,8 +423,8 @@ public class Tamhum_List : MonoBehaviour
             UnDisposableObjectsManager.m_EventManager.RemoveEvent(EventManager.TYPE.Explore, result.event_key);
 
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
-            msystem.ChangeUserData(1, result.use_money, false);
-            msystem.ChangeUserData(2, result.use_star, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.use_money, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.use_star, false);
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo(false);
 
             //"탐험을 떠났습니다. 보상을 기대해 주세요!"

@@ -570,7 +570,7 @@ public class Tamhum_goguma_main : MonoBehaviour {
 		
 		GameObject.Find ( "mainControl" ).GetComponent < Main_Control > ().CloseLoading () ;
 		if ( result.result == (int)GlobalConsts.ErrorNumber.Success ){
-			msystem.ChangeUserData( 2, result.use_star , false );
+			msystem.ChangeUserData( (int)GlobalConsts.ItemType_1_ItemNumber.Star, result.use_star , false );
 			GameObject.Find ( "main_top" ).GetComponent < Menu_Top > ().ShowUserInfo( false );
 			
 			
