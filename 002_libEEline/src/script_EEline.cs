@@ -31,7 +31,7 @@ public class script_EEline : MonoBehaviour
         {
             gobj = new GameObject();
             gobj.name = "script_EElineObject";
-            return gobj.AddComponent<script_EEline>() as script_EEline;
+            return gobj.AddComponent<script_EEline>();
         }
         else
         {
