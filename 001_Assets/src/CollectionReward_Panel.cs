@@ -258,18 +258,18 @@ public class CollectionReward_Panel : MonoBehaviour {
 			icon_sprite.SetSprite("UI_present_icon");
 			break;
 		case "4" : //mate
-			Dictionary<string, string> tmp_mate_db = msystem.GetMandrakeData("1", getDB[i]["reward_id"]);
-			icon_type.Text = string.Format("{0} {1}", tmp_mate_db["character_title"], tmp_mate_db["character_name"]);
+			Dictionary<string, string> tmp_rare_db = msystem.GetMandrakeData("1", getDB[i]["reward_id"]);
+			icon_type.Text = string.Format("{0} {1}", tmp_rare_db["character_title"], tmp_rare_db["character_name"]);
 			icon_sprite.SetSprite("UI_present_icon");
 			break;
 		case "5" : //equipment
-			Dictionary<string, string> tmp_equip_db = msystem.GetMandrakeData("2", getDB[i]["reward_id"]);
-			icon_type.Text = string.Format("{0} {1}", tmp_equip_db["character_title"], tmp_equip_db["character_name"]);
+			Dictionary<string, string> tmp_mix_db = msystem.GetMandrakeData("2", getDB[i]["reward_id"]);
+			icon_type.Text = string.Format("{0} {1}", tmp_mix_db["character_title"], tmp_mix_db["character_name"]);
 			icon_sprite.SetSprite("UI_present_icon");
 			break;
 		case "6" : //unite mate
-			Dictionary<string, string> tmp_unite_db = OwlDataAssetManager.Instance.FindData("db_combine_mate_list", "id", getDB[i]["reward_id"])[0];
-			icon_type.Text = tmp_unite_db["name"];
+			Dictionary<string, string> tmp_material_db = OwlDataAssetManager.Instance.FindData("db_combine_mate_list", "id", getDB[i]["reward_id"])[0];
+			icon_type.Text = tmp_material_db["name"];
 			icon_sprite.SetSprite("UI_present_icon");
 			break;
 		}
